@@ -1,0 +1,33 @@
+using UnityEngine;
+
+public class LastHit : MonoBehaviour
+{
+    int power;
+    int spin;
+    int angle;
+    float displayTimer;
+    // Use this for initialization
+    void Start ()
+    {
+        displayTimer = 0;
+    }
+	
+    void OnGUI ()
+    {
+        // Counts down inside OnGUI, which may run several times a frame, so the two seconds can
+        // end sooner than that.
+        if (displayTimer > 0) {
+            displayTimer -= Time.deltaTime;
+            GUI.Box (new Rect (Screen.width * .5f - 100, 0, 250, 50), "LAST HIT\nPower: " + power + " - Spin: " + spin + " - Angle: " + angle);
+        }
+    }
+	
+    public void setLastHit (int power, int spin, int angle)
+    {
+        this.power = power;
+        this.angle = angle;
+        this.spin = spin;
+        // Shows the last hit for about two seconds of scaled time.
+        displayTimer = 2;
+    }
+}

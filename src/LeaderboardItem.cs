@@ -1,0 +1,62 @@
+using UnityEngine;
+
+/// <summary>
+/// Adds social action buttons and a score to a tournament row; ranks 4 and above hide the badge
+/// instead of showing numbers.
+/// </summary>
+public class LeaderboardItem: TournamentItem
+{
+	public GameObject btnTaunt;
+	public GameObject btnGift;
+	public GameObject btnBeg;
+
+	[SerializeField] private UISprite tauntTick;
+	[SerializeField] private UISprite giftTick;
+	[SerializeField] private UISprite begTick;
+	[SerializeField] protected UILabel score;
+
+
+	/// <summary>
+	/// Each action disables its button collider after the tick shows, so it can be used once per
+	/// row.
+	/// </summary>
+	public void Taunted()
+	{
+		tauntTick.enabled = true;
+		btnTaunt.GetComponent<BoxCollider>().enabled = false;
+	}
+	
+	public void Gifted()
+	{
+		giftTick.enabled = true;
+		btnGift.GetComponent<BoxCollider>().enabled = false;
+	}
+	
+	public void Begged()
+	{
+		begTick.enabled = true;
+		btnBeg.GetComponent<BoxCollider>().enabled = false;
+	}
+
+	public void SetScore( int val )
+	{
+		// "#,#" groups thousands, e.g. 12345 shows as "12,345", but zero shows as an empty string.
+		score.text = val.ToString("#,#");
+	}
+	
+	public  void RemoveSocialButtons()
+	{
+		tauntTick.transform.parent.parent.gameObject.SetActive(false);
+	}
+
+	public override void SetRank( int num )
+	{
+		if(num < 4)
+		{
+			rank.spriteName = "LeaderboardTrophy"+num;		
+		}
+		else
+		{
+			rank.enabled = false;		}
+	}
+}
