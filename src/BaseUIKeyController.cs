@@ -556,7 +556,7 @@ public class BaseUIKeyController : MonoBehaviour {
 	}
 }
 
-public class ButtonUIKeyController : BaseUIKeyController
+public class ButtonKeyController : BaseUIKeyController
 {
 	public Transform targetEffect;
 
@@ -565,8 +565,68 @@ public class ButtonUIKeyController : BaseUIKeyController
 	private Vector3 smallScale;
 	Vector3TweenItem tweenScale = new Vector3TweenItem();
 
+	/// <summary>
+	/// Set by GetEventFromUIButtonMessage; DoActive then sends it as the sender.
+	/// </summary>
+	protected UIButtonMessage buttonMessage;
+
+	/// <summary>
+	/// Takes the target and function name of p_buttonMessage, or of this object's own
+	/// UIButtonMessage when null, so the key or gamepad active press calls the same handler as a
+	/// tap, with that UIButtonMessage (and its passedValue) as the sender.
+	/// </summary>
+	public void GetEventFromUIButtonMessage(UIButtonMessage p_buttonMessage = null)
+	{
+		if (p_buttonMessage == null)
+		{
+			p_buttonMessage = GetComponent<UIButtonMessage>();
+		}
+
+		if (p_buttonMessage == null)
+		{
+			return;
+		}
+
+		buttonMessage = p_buttonMessage;
+		eventHandler = (buttonMessage.target != null) ? buttonMessage.target : buttonMessage.gameObject;
+		activeMethod = buttonMessage.functionName;
+	}
+
+	/// <summary>
+	/// With a UIButtonMessage taken, its current target and function are called with it as the
+	/// only argument; otherwise the base behaviour applies.
+	/// </summary>
+	public override bool DoActive()
+	{
+		if (buttonMessage == null)
+		{
+			return base.DoActive();
+		}
+
+		GetEventFromUIButtonMessage(buttonMessage);
+		if (isDisabled || (!isAllowActiveWhenNotSelected && !isSelected)
+		    || activeMethod == null || activeMethod == string.Empty)
+		{
+			return false;
+		}
+
+		if (!isSelected)
+		{
+			Select(true);
+		}
+
+		eventHandler.SendMessage(activeMethod, buttonMessage);
+		return true;
+	}
+
 	protected override void Start ()
 	{
+		// A button with no handler set follows its own UIButtonMessage.
+		if (eventHandler == null)
+		{
+			GetEventFromUIButtonMessage();
+		}
+
 		if (targetEffect == null)
 		{
 			targetEffect = this.transform;

@@ -118,7 +118,7 @@ public class CharacterSelectionScreen : ScreenBase
 			else
 			{
 				string itemId = "character" + gender;
-				com.weldezo.billing.BillingItem storeItem = BillingController.Instance.GetBillingItem(itemId);
+				BillingStoreItem storeItem = (BillingStoreItem)BillingController.Instance.GetBillingItem(itemId);
 				if(storeItem == null)
 				{
 					// With no billing entry a locked character costs 1000 coins.

@@ -151,7 +151,7 @@ public class GenderSelect : MonoBehaviour
         if (exiting > 0) { return; }
 
         //setup userdata
-        UserData.playerProfile = new PlayerProfile();
+        UserData.playerProfile = new PlayerProfile(false);
         UserData.playerProfile.SetUID("DefaultUserId");
         UserData.playerProfile.isMe = UserData.playerProfile.isPlayer = true;
 
@@ -532,8 +532,8 @@ public class GenderSelect : MonoBehaviour
         UserData.playerProfile.attributeDataChanged = true;
 
         UserData.playerProfile.WriteMiscData();
-        UserData.playerProfile.WriteAvatarData(UserData.playerProfile.avatarData, false);
-        UserData.playerProfile.WriteAssignAttributeData(UserData.playerProfile.stats.assign.SaveAttributes(), false);
+        UserData.playerProfile.WriteAvatarData(UserData.playerProfile.avatarData);
+        UserData.playerProfile.WriteAssignAttributeData(UserData.playerProfile.stats.assign.SaveAttributes());
 
         //update to server which profile index is to be used
         StorageControl.Instance.SaveProfileIndex(1L);
@@ -545,13 +545,13 @@ public class GenderSelect : MonoBehaviour
         //take snapshot of avatar for fb profile
         if (UserData.playerProfile.gender == maleAvatar.gender)
         {
-            Texture tex;
+            Texture2D tex;
             maleAvatar.AddHeadCamera().TakeScreenshot(out tex);
             UserData.playerProfile.icon = tex;
         }
         else
         {
-            Texture tex;
+            Texture2D tex;
             femaleAvatar.AddHeadCamera().TakeScreenshot(out tex);
             UserData.playerProfile.icon = tex;
         }

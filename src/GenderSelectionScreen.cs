@@ -85,7 +85,7 @@ public class GenderSelectionScreen : ScreenBase
             item.OnChooseItem = OnChooseItem;
             items.Add(item);
             string itemId = "character" + gender.ToString();
-            BillingItem storeItem = BillingController.Instance.GetBillingItem(itemId);
+            BillingStoreItem storeItem = (BillingStoreItem)BillingController.Instance.GetBillingItem(itemId);
 			
             // With no billing entry, the card falls back to a coin price of "1000". Entries that
             // are not store items show their coin cost, and store items show their price string,

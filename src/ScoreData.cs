@@ -119,7 +119,7 @@ public class ScoreData {
 		}
 		
 		// Normal match
-		if (UserData.matchMode == MatchMode.NormalMatch) {
+		if (UserData.matchMode != MatchMode.QuickMatch) {
 
 			// new set
 			if (playerScore.games + opponentScore.games >= gamesPerSet) {

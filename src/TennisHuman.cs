@@ -69,7 +69,7 @@ public class TennisHuman : TennisPlayer
 		{
 			targetMoveSpeed = 10f;
 		}
-		else if(controlType == ControlScheme.Gyroscopic)
+		else if(controlType == ControlScheme.Tilt)
 		{
 			targetMoveSpeed = 25f;
 		}
@@ -133,7 +133,7 @@ public class TennisHuman : TennisPlayer
 		{
 			CalibrateTouch();
 		}
-		else if(controlType == ControlScheme.Gyroscopic)
+		else if(controlType == ControlScheme.Tilt)
 		{
 			CalibrateTilt();
 		}
@@ -687,7 +687,7 @@ public class TennisHuman : TennisPlayer
 			UserData.matchInfo.specials++;
 		}
 		
-		if(controlType == ControlScheme.Gyroscopic)
+		if(controlType == ControlScheme.Tilt)
 		{
 			// Tilt spin scaling. Example: (0.1, -0.2) becomes (0.8, -2), then -4 after doubling
 			// the back spin, which cuts x to 0.48.

@@ -32,13 +32,13 @@ public class TrainingManager : MonoBehaviour
 
 		// Random.Range with int arguments excludes the max, hence the +1 so STADIUM4 can be
 		// picked.
-		if(UserData.matchInfo.stadiumType < StadiumType.STADIUM1 || UserData.matchInfo.stadiumType > StadiumType.STADIUM4){
-			UserData.matchInfo.stadiumType = (StadiumType) Random.Range((int) StadiumType.STADIUM1, (int) StadiumType.STADIUM4+1);
+		if(UserData.matchInfo.stadiumType < StadiumType.Default || UserData.matchInfo.stadiumType > StadiumType.TMNT){
+			UserData.matchInfo.stadiumType = (StadiumType) Random.Range((int) StadiumType.Default, (int) StadiumType.TMNT+1);
 		}
 
 		// Same inclusive pick as stadiums: COURT_TERRACOTTA stays reachable through the +1.
-		if(UserData.matchInfo.courtType < CourtType.COURT_GRASS || UserData.matchInfo.courtType > CourtType.COURT_TERRACOTTA){
-			UserData.matchInfo.courtType = (CourtType) Random.Range((int) CourtType.COURT_GRASS, (int) CourtType.COURT_TERRACOTTA+1);
+		if(UserData.matchInfo.courtType < CourtType.Grass || UserData.matchInfo.courtType > CourtType.Clay){
+			UserData.matchInfo.courtType = (CourtType) Random.Range((int) CourtType.Grass, (int) CourtType.Clay+1);
 		}
 
 		//Change court type
@@ -166,7 +166,7 @@ public class TrainingManager : MonoBehaviour
 		if (collidedWithLayer == playerLayer) 
 		{
 			bounceData.collision = BallCollisionTarget.Player;
-			bounceData.playerCollision = bounceData.northSide ? BallPlayerCollision.PlayerTwo : BallPlayerCollision.PlayerOne;
+			bounceData.playerCollision = bounceData.northSide ? BallPlayerCollision.NorthPlayer : BallPlayerCollision.SouthPlayer;
 			bounceData.location = CourtLocation.None;
 		}
 		else if (collidedWithLayer == courtLayer) 
@@ -178,7 +178,7 @@ public class TrainingManager : MonoBehaviour
 			if (bounceData.location == CourtLocation.OOB || bounceData.location == CourtLocation.LeftAlley || bounceData.location == CourtLocation.RightAlley)
 				bounceData.collision = BallCollisionTarget.OOB;
 			else 
-				bounceData.collision = position.z > 0 ? BallCollisionTarget.LeftServiceBox : BallCollisionTarget.RightServiceBox;
+				bounceData.collision = position.z > 0 ? BallCollisionTarget.NorthCourt : BallCollisionTarget.SouthCourt;
 		}
 	}
 

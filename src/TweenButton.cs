@@ -1,5 +1,4 @@
 using UnityEngine;
-using com.weldezo.ui;
 
 /// <summary>
 /// Scales the button down on press and back up on release.

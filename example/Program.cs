@@ -1,0 +1,116 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// The start: plays Unity's part for the game's scripts. It builds the first scene from the scene
+/// table, runs frames until the boot has settled, then reads typed commands, one a line.
+/// </summary>
+public static class Program
+{
+    public static int Main(string[] args)
+    {
+        Start();
+        string line;
+        while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
+        {
+            if (!Execute(line, Console.Out))
+                break;
+        }
+        return 0;
+    }
+
+    /// <summary>Installs the scene table, loads the first scene and runs frames until it has left the splash.</summary>
+    public static void Start()
+    {
+        SceneTable.Install();
+        Host.LoadScene(SceneTable.FirstScene);
+        Host.RunUntil(() => Application.loadedLevelName != SceneTable.FirstScene, 30f);
+        Host.Run(1f);
+    }
+
+    /// <summary>Runs one typed command; false once the program should end.</summary>
+    public static bool Execute(string p_line, TextWriter p_out)
+    {
+        string[] words = p_line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
+            return true;
+        string rest = words.Length > 1 ? words[1] : string.Empty;
+        switch (words[0])
+        {
+            case "wait":
+                Host.Run(float.Parse(rest, CultureInfo.InvariantCulture));
+                break;
+            case "load":
+                Host.LoadScene(rest);
+                Host.Frame();
+                break;
+            case "send":
+                Send(rest, p_out);
+                break;
+            case "key":
+                Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                Host.Frame();
+                break;
+            case "type":
+                Host.Type(rest);
+                Host.Frame();
+                break;
+            case "show":
+                Show(p_out);
+                break;
+            case "quit":
+                Host.Quit();
+                return false;
+            default:
+                p_out.WriteLine("unknown command: " + words[0]);
+                break;
+        }
+        return true;
+    }
+
+    /// <summary>A tap on a button: the handler gets a UIButtonMessage whose passedValue is the value.</summary>
+    private static void Send(string p_args, TextWriter p_out)
+    {
+        string[] parts = p_args.Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        if (parts.Length < 2)
+        {
+            p_out.WriteLine("usage: send OBJECT METHOD [VALUE]");
+            return;
+        }
+        GameObject target = Host.AllObjects().FirstOrDefault(o => o.name == parts[0] && o.activeInHierarchy)
+            ?? Host.AllObjects().FirstOrDefault(o => o.name == parts[0]);
+        if (target == null)
+        {
+            p_out.WriteLine("no object: " + parts[0]);
+            return;
+        }
+        GameObject button = new GameObject("Button_" + parts[1]);
+        UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+        message.target = target;
+        message.functionName = parts[1];
+        message.passedValue = parts.Length > 2 ? parts[2] : null;
+        target.SendMessage(parts[1], message, SendMessageOptions.DontRequireReceiver);
+        UnityEngine.Object.Destroy(button);
+        Host.Frame();
+    }
+
+    /// <summary>Prints the loaded scene and the text of every label on screen.</summary>
+    public static void Show(TextWriter p_out)
+    {
+        p_out.WriteLine("scene: " + Application.loadedLevelName);
+        foreach (GameObject obj in Host.AllObjects())
+        {
+            if (!obj.activeInHierarchy)
+                continue;
+            foreach (UILabel label in obj.GetComponents<UILabel>())
+            {
+                if (label.enabled && !string.IsNullOrEmpty(label.text))
+                    p_out.WriteLine("  " + obj.name + ": " + label.text.Replace("\n", " "));
+            }
+        }
+    }
+}

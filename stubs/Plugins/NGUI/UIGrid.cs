@@ -1,0 +1,39 @@
+// Stand-in for NGUI's UIGrid: lays out its active children in cells, row by row or column by column.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement { Horizontal, Vertical, }
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool hideInactive = true;
+	public bool repositionNow = false;
+
+	private void Start() { Reposition(); }
+
+	private void Update()
+	{
+		if (!repositionNow) return;
+		repositionNow = false;
+		Reposition();
+	}
+
+	public void Reposition()
+	{
+		int x = 0, y = 0;
+		for (int i = 0; i < transform.childCount; i++)
+		{
+			Transform t = transform.GetChild(i);
+			if (hideInactive && !t.gameObject.activeSelf) continue;
+			float z = t.localPosition.z;
+			t.localPosition = arrangement == Arrangement.Horizontal
+				? new Vector3(cellWidth * x, -cellHeight * y, z)
+				: new Vector3(cellWidth * y, -cellHeight * x, z);
+			if (++x >= maxPerLine && maxPerLine > 0) { x = 0; ++y; }
+		}
+	}
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+/// <summary>
+/// Runs the start (example) as a player runs it: a process of its own, typed commands on standard
+/// input, what it prints on standard output, with a data folder of the test's own.
+/// </summary>
+public sealed class Game : IDisposable
+{
+    public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    public Game()
+    {
+        Directory.CreateDirectory(DataPath);
+    }
+
+    public string Run(params string[] p_commands)
+    {
+        ProcessStartInfo info = new ProcessStartInfo("dotnet", Path.Combine(AppContext.BaseDirectory, "example.dll"))
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            RedirectStandardError = true,
+            WorkingDirectory = AppContext.BaseDirectory,
+        };
+        info.Environment["GAME_DATA_PATH"] = DataPath;
+        using (Process process = Process.Start(info))
+        {
+            process.StandardInput.Write(string.Join("\n", p_commands) + "\n");
+            process.StandardInput.Close();
+            string error = process.StandardError.ReadToEndAsync().Result;
+            string output = process.StandardOutput.ReadToEnd();
+            if (!process.WaitForExit(120000))
+                process.Kill();
+            return output + error;
+        }
+    }
+
+    public void Dispose()
+    {
+        Directory.Delete(DataPath, true);
+    }
+}
