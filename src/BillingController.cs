@@ -65,6 +65,7 @@ public class BillingController : BillingWrapper
         // Guards against registering items and the response handler twice.
         if (_init)
             return;
+        _init = true;
 
         //Define prefix for testng in itunes connects sandbox environment
         iOSStoreIdPrefix = "gb_";

@@ -53,12 +53,6 @@ public class NavigationMenu : MonoBehaviour
     private string parentsButtonName = "BTN_Parents";
     private string friendsButtonName = "TrophiesButton";
 
-    /// <summary>
-    /// Sentinel meaning lives were never read in this process. Being static, the value survives
-    /// scene loads, so only the first menu to start reads UserData.LIVES.
-    /// </summary>
-    private static int lives = -1000;
-
     public void Awake()
     {
         current = this;
@@ -67,24 +61,14 @@ public class NavigationMenu : MonoBehaviour
 
     void Start()
     {
-        // On later scenes the cached static count is shown instead of UserData.LIVES, so a change
-        // made through ReadyAddLives appears only in the label of the menu that made it.
-        if (lives == -1000)
-        {
-            lives              = UserData.LIVES;
-            livesLabel.text = lives.ToString();
-        }
-        else
-        {
-            livesLabel.text = lives.ToString();
-        }
+        // Every menu shows the current count, so a life gained or spent on one screen shows on the next.
+        livesLabel.text = UserData.LIVES.ToString();
         // Gives 1.5 seconds of grace after the level loads, for example level time 0.2 gives a
         // delay until 1.7.
         activationDelay = Time.timeSinceLevelLoad + 1.5f;
 
-        // The "#,#" format renders zero as an empty string, which is why ReadyAddMoney writes "0"
-        // by hand.
-        moneyLabel.text = UserData.MONEY.ToString("#,#");
+        // "#,0" keeps a balance of 0 as "0", as ReadyAddMoney writes it.
+        moneyLabel.text = UserData.MONEY.ToString("#,0");
         DisableLivesCapButton();
         SetParentsButton();
         // The billing controller is shared, so each new menu has to point its loading dialog and

@@ -55,19 +55,14 @@ namespace com.weldezo.billing
 		
 		protected string licenseKey;
 		protected bool usingAmazonIAP;
-		private bool _init;
 		private int orderCount;
 		
 		/// <summary>
 		/// Keeps the key and store choice, then reports the owned items (INVENTORY) on a later
-		/// frame. No key is checked or made here.
+		/// frame. No key is checked or made here; each call queries the store again.
 		/// </summary>
 		public virtual void Initialise(string p_key, bool p_usingAmazonIAP)
 		{
-			if (_init)
-				return;
-			_init = true;
-			
 			licenseKey = p_key;
 			usingAmazonIAP = p_usingAmazonIAP;
 			StartCoroutine(QueryInventory());
@@ -87,15 +82,11 @@ namespace com.weldezo.billing
 		}
 		
 		/// <summary>
-		/// Adds the platform's prefix, e.g. "gb_" + "ticket_4" on iOS. An id that already has it is
-		/// returned as is.
+		/// Adds the platform's prefix, e.g. "gb_" + "ticket_4" on iOS.
 		/// </summary>
 		public string AddStoreIdPrefix(string p_storeId)
 		{
-			string prefix = (Application.platform == RuntimePlatform.IPhonePlayer) ? iOSStoreIdPrefix : androidStoreIdPrefix;
-			if (p_storeId == null || prefix == null || prefix == string.Empty || p_storeId.StartsWith(prefix))
-				return p_storeId;
-			return prefix + p_storeId;
+			return ((Application.platform == RuntimePlatform.IPhonePlayer) ? iOSStoreIdPrefix : androidStoreIdPrefix) + p_storeId;
 		}
 		
 		/// <summary>
