@@ -33,6 +33,7 @@ public class BillingTests
             Assert.Equal(2, Regex.Matches(game.Run("show", "load HomeScreen", "show"), "livesLabel: 3\n  moneyLabel: 999,888,777").Count);
 
             NavigationMenu menu = Boot(game);
+            int lives = UserData.LIVES, money = UserData.MONEY;
             UserData.livesCapPurchased = false;
             menu.ReadyAddLives(10);
             Assert.Equal("3", Label("livesLabel"));
@@ -48,6 +49,8 @@ public class BillingTests
             Host.Quit();
             Assert.Empty(Host.Exceptions);
             Assert.Contains("livesLabel: 6\n  moneyLabel: 0", game.Run("show", "quit"));
+            UserData.LIVES = lives;
+            UserData.MONEY = money;
         }
     }
 
@@ -74,8 +77,8 @@ public class BillingTests
         {
             NavigationMenu menu = Boot(game);
             UserData.livesCapPurchased = UserData.isProFeaturePurchased = false;
+            int lives = UserData.LIVES, money = UserData.MONEY;
             UserData.LIVES = 1;
-            int money = UserData.MONEY;
 
             StoreStandIn.PayNextPurchase = true;
             menu.AddMoney("coin_pack_1");
@@ -100,6 +103,8 @@ public class BillingTests
             UserData.livesCapPurchased = UserData.isProFeaturePurchased = false;
             DataManager.LoadUserData();
             Assert.True(UserData.livesCapPurchased && UserData.isProFeaturePurchased);
+            UserData.LIVES = lives;
+            UserData.MONEY = money;
         }
     }
 
