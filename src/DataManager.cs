@@ -156,13 +156,13 @@ public class DataManager : MonoBehaviour
         }
 
         TimeSpan ts = DateTime.Now - UserData.lastSavingTime;
-        // One life per 30 minutes offline. Example: 75 minutes gives 2 lives, and the 15-minute
-        // remainder (900 s) is subtracted so the next life comes 15 minutes from now.
+        // One life per 30 minutes offline. Example: 75 minutes gives 2 lives, and the 15 minutes
+        // (900 s) already run count toward the next life, which comes 15 minutes from now.
         int addLife = (int)(ts.TotalMinutes / 30);
 
         UserData.LIVES += addLife;
         int remindTimeToSecond = (int)ts.TotalSeconds - (addLife * 30 * 60);
-        UserData.timeOfNextLife = Time.realtimeSinceStartup - remindTimeToSecond;
+        UserData.timeOfNextLife = Time.realtimeSinceStartup + 1800 - remindTimeToSecond;
         CapLife();
     }
 

@@ -39,24 +39,16 @@ public static class GenderUtils
     }
 
     /// <summary>
-    /// Display name of a character, as shown on the selection cards and store items.
+    /// Display name of a character, as shown on the selection cards and store items: the enum
+    /// name without "Nick", or the name the tournament lists give.
     /// </summary>
     public static string GenderToName(Gender p_gender)
     {
         switch (p_gender)
         {
-            case Gender.NickSpongebob: return "Spongebob";
-            case Gender.NickPatrick: return "Patrick";
             case Gender.NickKrabs: return "Mr. Krabs";
-            case Gender.NickLeonardo: return "Leonardo";
-            case Gender.NickRaphael: return "Raphael";
-            case Gender.NickDonatello: return "Donatello";
-            case Gender.NickMichaelangelo: return "Michelangelo";
             case Gender.NickSanjay: return "Sanjay and Craig";
-            case Gender.NickMegan: return "Megan";
-            case Gender.NickHector: return "Hector";
-            case Gender.NickSandy: return "Sandy";
-            default: return p_gender.ToString();
+            default: return p_gender.ToString().Replace("Nick", string.Empty);
         }
     }
 }

@@ -78,8 +78,8 @@ public partial class PlayerProfile
 			this.ReadAllPlayerData();
 		}
 		
-		// This runs after ReadAllPlayerData, so it replaces any name just loaded from md.dat.
-		if ((name == null) || (name == string.Empty))
+		// This runs after ReadAllPlayerData: without a name given, a name just loaded from md.dat is kept.
+		if (((name == null) || (name == string.Empty)) && ((this.name == null) || (this.name == string.Empty)))
 		{
 			if (this.isMe) {
 				this.name = "Player";
@@ -87,7 +87,7 @@ public partial class PlayerProfile
 				this.name = "Opponent";
 			}
 		}
-		else
+		else if ((name != null) && (name != string.Empty))
 		{
 			this.name = name;
 		}
@@ -668,14 +668,15 @@ public partial class PlayerProfile
 	}
 
 	/// <summary>
-	/// Saves the current avatarData, not p_avatarData, and only if avatarDataChanged is already
-	/// set. The upload goes through UserData.playerProfile rather than this instance.
+	/// Saves the current avatarData, not p_avatarData. The upload goes through
+	/// UserData.playerProfile rather than this instance.
 	/// </summary>
 	public void UnlockCharacter(AvatarData p_avatarData, bool p_updateData = true) {
 		AddCharacterToAllCharacterList(p_avatarData);
 		
 		if (p_updateData)
 		{
+			this.avatarDataChanged = true;
 			this.WriteAvatarData(this.avatarData);
 			
 			StorageControl.Instance.IncreaseProfileIndex();
