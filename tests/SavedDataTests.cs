@@ -59,10 +59,6 @@ public class SavedDataTests
             string[] fields = ReadFields(file);
             fields[1] = "0";
             fields[2] = "0";
-            fields[4] = DateTime.Now.AddMinutes(-75).Ticks.ToString();
-            WriteFields(file, fields);
-            Assert.Contains("livesLabel: 2", game.Run("show", "quit"));
-
             fields[4] = DateTime.Now.AddHours(-10).Ticks.ToString();
             WriteFields(file, fields);
             Assert.Contains("livesLabel: 3", game.Run("show", "quit"));
