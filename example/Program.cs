@@ -55,6 +55,14 @@ public static class Program
                 Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 Host.Frame();
                 break;
+            case "pad":
+                Host.SetJoystickNames(rest.Length > 0 ? new[] { rest } : new string[0]);
+                break;
+            case "axis":
+                int split = rest.LastIndexOf(' ');
+                Host.SetAxis(rest.Substring(0, split), float.Parse(rest.Substring(split + 1), CultureInfo.InvariantCulture));
+                Host.Frame();
+                break;
             case "type":
                 Host.Type(rest);
                 Host.Frame();
@@ -102,6 +110,10 @@ public static class Program
     public static void Show(TextWriter p_out)
     {
         p_out.WriteLine("scene: " + Application.loadedLevelName);
+        if (PanelsKeyController.currentPanel != null)
+            p_out.WriteLine("  panel: " + PanelsKeyController.currentPanel);
+        if (PanelsKeyController.IsCurrentUISelected())
+            p_out.WriteLine("  highlight: " + PanelsKeyController.currentUI.name);
         foreach (GameObject obj in Host.AllObjects())
         {
             if (!obj.activeInHierarchy)
@@ -111,6 +123,9 @@ public static class Program
                 if (label.enabled && !string.IsNullOrEmpty(label.text))
                     p_out.WriteLine("  " + obj.name + ": " + label.text.Replace("\n", " "));
             }
+            UISprite sprite = obj.GetComponent<UIButtonMessage>() != null ? obj.GetComponentInChildren<UISprite>() : null;
+            if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
+                p_out.WriteLine("  " + obj.name + ": [" + sprite.spriteName + "]");
         }
     }
 }

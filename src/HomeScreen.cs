@@ -12,11 +12,6 @@ public class HomeScreen : ScreenBase
         PanelsKeyController.UpdateUIAction();
     }
 
-    public void StartMatch(Object sender)
-    {
-        StartMatch();
-    }
-
     public void StartMatch()
     {
         if (!ES2.Exists("av.dat"))

@@ -84,9 +84,8 @@ public class ScreenBase : MonoBehaviour {
 		}
 		
 		if (transitionState != TransitionState.Waiting) {
-			// This counts down by the fixed time step once per rendered frame, not by real frame
-			// time.
-			screenSwitchTimer -= Time.fixedDeltaTime;
+			// Counts down by the frame's time.
+			screenSwitchTimer -= Time.deltaTime;
 		}
 		
 		// Play-in starts after tweenDuration (0.25 s) and starts one tween every 0.1 s. With 3

@@ -623,7 +623,7 @@ namespace com.braravan.gamecontroller {
             int controllerIndex = (int)p_player - 1;
 
             // This player does not have a controller plugged in
-            if( controllerIndex >= controllerCount ) {
+            if( controllerIndex >= controllerCount || controllerIndex < 0 ) {
                 return false;
             }
 

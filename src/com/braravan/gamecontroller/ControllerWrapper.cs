@@ -73,19 +73,20 @@ namespace com.braravan.gamecontroller {
             float x = GetAxis_Horizontal();
             float y = GetAxis_Vertical();
             float r = ControllerInput.deadzoneRadius;
-            UpdateKey( KEY_LEFT,  Input.GetKey( KeyCode.LeftArrow )  || x < -r );
-            UpdateKey( KEY_RIGHT, Input.GetKey( KeyCode.RightArrow ) || x > r );
-            UpdateKey( KEY_UP,    Input.GetKey( KeyCode.UpArrow )    || y > r );
-            UpdateKey( KEY_DOWN,  Input.GetKey( KeyCode.DownArrow )  || y < -r );
+            UpdateKey( KEY_LEFT,  Input.GetKey( KeyCode.LeftArrow )  || x < -r, Input.GetKeyDown( KeyCode.LeftArrow ) );
+            UpdateKey( KEY_RIGHT, Input.GetKey( KeyCode.RightArrow ) || x > r,  Input.GetKeyDown( KeyCode.RightArrow ) );
+            UpdateKey( KEY_UP,    Input.GetKey( KeyCode.UpArrow )    || y > r,  Input.GetKeyDown( KeyCode.UpArrow ) );
+            UpdateKey( KEY_DOWN,  Input.GetKey( KeyCode.DownArrow )  || y < -r, Input.GetKeyDown( KeyCode.DownArrow ) );
         }
 
-        private void UpdateKey( int p_key, bool p_pressed ) {
+        /// <summary>A key pressed again (key down) steps at once even if it read as held.</summary>
+        private void UpdateKey( int p_key, bool p_pressed, bool p_down ) {
             float now = Time.realtimeSinceStartup;
             keySteps[ p_key ] = false;
             if( !p_pressed ) {
                 keyHeld[ p_key ] = false;
             }
-            else if( !keyHeld[ p_key ] ) {
+            else if( !keyHeld[ p_key ] || p_down ) {
                 keyHeld[ p_key ] = true;
                 keySteps[ p_key ] = true;
                 keyNextRepeat[ p_key ] = now + keyRepeatDelay;
