@@ -619,6 +619,26 @@ public class ButtonKeyController : BaseUIKeyController
 		return true;
 	}
 
+	/// <summary>
+	/// As a back UI, a button with a UIButtonMessage sends it to its handler too.
+	/// </summary>
+	public override bool DoBack()
+	{
+		if (buttonMessage == null)
+		{
+			return base.DoBack();
+		}
+
+		GetEventFromUIButtonMessage(buttonMessage);
+		if (isDisabled || activeMethod == null || activeMethod == string.Empty)
+		{
+			return false;
+		}
+
+		eventHandler.SendMessage(activeMethod, buttonMessage);
+		return true;
+	}
+
 	protected override void Start ()
 	{
 		// A button with no handler set follows its own UIButtonMessage.

@@ -5,9 +5,9 @@ namespace com.braravan.gamecontroller {
     /// <summary>
     /// The game's access to controller input. Lives on its own kept GameObject; once Initialise
     /// has run it updates ControllerInput every frame. Menu keys combine the keyboard and player
-    /// one's controller: arrows or D-pad/left stick move, Return or A activates, Escape or B goes
-    /// back, LB and RB change tab. A held direction steps once, then repeats after
-    /// keyRepeatDelay every keyRepeatInterval seconds (real time).
+    /// one's controller: arrows or D-pad/left stick move, Return or A activates, B or Back (SELECT)
+    /// goes back (Escape is the screen's own back key), LB and RB change tab. A held direction
+    /// steps once, then repeats after keyRepeatDelay every keyRepeatInterval seconds (real time).
     /// </summary>
     public class ControllerWrapper : MonoBehaviour {
 
@@ -143,7 +143,7 @@ namespace com.braravan.gamecontroller {
         }
 
         public bool GetButtonDown_Back() {
-            return Input.GetKeyDown( KeyCode.Escape ) || GetButtonDown( ControllerButton.B );
+            return GetButtonDown( ControllerButton.B ) || GetButtonDown( ControllerButton.SELECT );
         }
 
         public bool GetButtonDown_TabLeft() {
