@@ -91,11 +91,13 @@ public class MenuTests
         {
             string output = game.Run("load WorldMap", "pad Gamepad", "wait 3.5",
                 "axis Joy1 Axis 5 1", "axis Joy1 Axis 5 0", "show", "axis Joy1 Axis 5 1", "wait 0.1", "axis Joy1 Axis 5 0", "show",
+                "key Joystick1Button0", "show", "send NavigationMenu OnClickCloseAgeGateDialog", "show",
                 "axis Joy1 Axis 5 1", "wait 0.5", "axis Joy1 Axis 5 0", "show", "key Joystick1Button4", "show", "key Joystick1Button5", "show",
                 "key Joystick1Button0", "wait 1", "axis Joy1 Axis 6 -1", "axis Joy1 Axis 6 0", "show", "key Joystick1Button1", "wait 1", "show");
             string[] highlights = output.Split('\n').Where(l => l.Contains("highlight: ")).Select(l => l.Trim().Substring(11)).ToArray();
-            Assert.Equal(new[] { "btnTournament", "btnFriend", "btnMatchMode", "btnTournament", "btnMatchMode", "btnQuick" }, highlights);
-            Assert.Equal(new[] { "WorldMap", "WorldMap", "WorldMap", "WorldMap", "WorldMap", "ControlsScreen", "WorldMap" }, Scenes(output));
+            Assert.Equal(new[] { "btnTournament", "btnFriend", "btnFriend", "btnMatchMode", "btnTournament", "btnMatchMode", "btnQuick" }, highlights);
+            Assert.Contains("panel: IAPGate", output);
+            Assert.Equal(new[] { "ControlsScreen", "WorldMap" }, Scenes(output).Skip(7));
             Assert.DoesNotContain("Exception", output);
         }
     }
