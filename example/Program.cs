@@ -60,6 +60,11 @@ public static class Program
                 break;
             case "axis":
                 int split = rest.LastIndexOf(' ');
+                if (split < 0)
+                {
+                    p_out.WriteLine("usage: axis NAME VALUE");
+                    break;
+                }
                 Host.SetAxis(rest.Substring(0, split), float.Parse(rest.Substring(split + 1), CultureInfo.InvariantCulture));
                 Host.Frame();
                 break;
