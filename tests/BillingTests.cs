@@ -137,7 +137,9 @@ public class BillingTests
             FB.userJson = "{\"id\":\"1001\",\"name\":\"Player One\",\"first_name\":\"Player\",\"friends\":[],\"invitable\":[]}";
             SocialController.Instance.Login();
             Assert.True(Host.RunUntil(() => SocialController.Instance.isConnected, 10f));
-            click("OnClickAskFriends");
+            menu.ShowNoLifeDialog();
+            Host.Run(1.5f);
+            dialog.SendMessage("OnClickAskFriends");
             Assert.True(Host.RunUntil(() => Application.loadedLevelName == "LeaderboardScreen", 5f));
             FB.userJson = null;
             Assert.Empty(Host.Exceptions);

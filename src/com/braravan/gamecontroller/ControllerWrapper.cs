@@ -5,9 +5,9 @@ namespace com.braravan.gamecontroller {
     /// <summary>
     /// The game's access to controller input. Lives on its own kept GameObject; once Initialise
     /// has run it updates ControllerInput every frame. Menu keys combine the keyboard and player
-    /// one's controller: arrows or D-pad/left stick move, Return or A activates, Escape or B goes
-    /// back, LB and RB change tab. A held direction steps once, then repeats after
-    /// keyRepeatDelay every keyRepeatInterval seconds (real time).
+    /// one's controller: arrows or D-pad/left stick move, Return or A activates, B or Back (SELECT)
+    /// goes back (Escape is the screen's own back key), LB and RB change tab. A held direction
+    /// steps once, then repeats after keyRepeatDelay every keyRepeatInterval seconds (real time).
     /// </summary>
     public class ControllerWrapper : MonoBehaviour {
 
@@ -73,19 +73,20 @@ namespace com.braravan.gamecontroller {
             float x = GetAxis_Horizontal();
             float y = GetAxis_Vertical();
             float r = ControllerInput.deadzoneRadius;
-            UpdateKey( KEY_LEFT,  Input.GetKey( KeyCode.LeftArrow )  || x < -r );
-            UpdateKey( KEY_RIGHT, Input.GetKey( KeyCode.RightArrow ) || x > r );
-            UpdateKey( KEY_UP,    Input.GetKey( KeyCode.UpArrow )    || y > r );
-            UpdateKey( KEY_DOWN,  Input.GetKey( KeyCode.DownArrow )  || y < -r );
+            UpdateKey( KEY_LEFT,  Input.GetKey( KeyCode.LeftArrow )  || x < -r, Input.GetKeyDown( KeyCode.LeftArrow ) );
+            UpdateKey( KEY_RIGHT, Input.GetKey( KeyCode.RightArrow ) || x > r,  Input.GetKeyDown( KeyCode.RightArrow ) );
+            UpdateKey( KEY_UP,    Input.GetKey( KeyCode.UpArrow )    || y > r,  Input.GetKeyDown( KeyCode.UpArrow ) );
+            UpdateKey( KEY_DOWN,  Input.GetKey( KeyCode.DownArrow )  || y < -r, Input.GetKeyDown( KeyCode.DownArrow ) );
         }
 
-        private void UpdateKey( int p_key, bool p_pressed ) {
+        /// <summary>A key pressed again (key down) steps at once even if it read as held.</summary>
+        private void UpdateKey( int p_key, bool p_pressed, bool p_down ) {
             float now = Time.realtimeSinceStartup;
             keySteps[ p_key ] = false;
             if( !p_pressed ) {
                 keyHeld[ p_key ] = false;
             }
-            else if( !keyHeld[ p_key ] ) {
+            else if( !keyHeld[ p_key ] || p_down ) {
                 keyHeld[ p_key ] = true;
                 keySteps[ p_key ] = true;
                 keyNextRepeat[ p_key ] = now + keyRepeatDelay;
@@ -142,7 +143,7 @@ namespace com.braravan.gamecontroller {
         }
 
         public bool GetButtonDown_Back() {
-            return Input.GetKeyDown( KeyCode.Escape ) || GetButtonDown( ControllerButton.B );
+            return GetButtonDown( ControllerButton.B ) || GetButtonDown( ControllerButton.SELECT );
         }
 
         public bool GetButtonDown_TabLeft() {
