@@ -111,6 +111,8 @@ public static class Program
                 if (label.enabled && !string.IsNullOrEmpty(label.text))
                     p_out.WriteLine("  " + obj.name + ": " + label.text.Replace("\n", " "));
             }
+            foreach (Avatar avatar in obj.GetComponents<Avatar>())
+                p_out.WriteLine("  " + obj.name + ": avatar " + string.Join(",", avatar.SaveAvatar().data));
         }
     }
 }

@@ -20,32 +20,21 @@ public class Avatar : MonoBehaviour
 
 	[SerializeField] private string handTrophyBone = "Bip01 R Hand";
 
-	private string country = Country.Australia.ToString();
-	private Expression expression;
+	// Not serialized, so a clone starts undressed as Unity makes it (its own slots, drawn through
+	// its own renderer).
+	[System.NonSerialized] private string country = Country.Australia.ToString();
+	[System.NonSerialized] private Expression expression;
 
-	private AvatarPart[] parts = new AvatarPart[(int)AvatarParts.MAX];
-	private int[] colourSets = new int[(int)AvatarParts.MAX];
+	[System.NonSerialized] private AvatarPart[] parts = new AvatarPart[(int)AvatarParts.MAX];
+	[System.NonSerialized] private int[] colourSets = new int[(int)AvatarParts.MAX];
 	/// <summary>
 	/// Parts put away by the worn costume, given back when it comes off.
 	/// </summary>
-	private AvatarPart[] coveredParts = new AvatarPart[(int)AvatarParts.MAX];
-	private AvatarCostume costume;
+	[System.NonSerialized] private AvatarPart[] coveredParts = new AvatarPart[(int)AvatarParts.MAX];
+	[System.NonSerialized] private AvatarCostume costume;
 
-	private AvatarPartRenderer partRenderer;
-	private CreateAvatarIcon headCamera;
-
-	private void Awake()
-	{
-		// Made again per instance, as Unity keeps no private state in a clone, so clones of one
-		// prefab never share their slots or draw through the prefab's renderer.
-		parts = new AvatarPart[(int)AvatarParts.MAX];
-		colourSets = new int[(int)AvatarParts.MAX];
-		coveredParts = new AvatarPart[(int)AvatarParts.MAX];
-		costume = null;
-		partRenderer = null;
-		headCamera = null;
-		attributes = new PlayerAttributes();
-	}
+	[System.NonSerialized] private AvatarPartRenderer partRenderer;
+	[System.NonSerialized] private CreateAvatarIcon headCamera;
 
 	private AvatarPartRenderer PartRenderer
 	{

@@ -398,9 +398,8 @@ public class CharacterSelectionScreen : ScreenBase
 	#region Show character purchase info
 	private void ShowPurchaseConfirmPanel() 
 	{
-		// Reads the price from the selected item, which OnBuyItem does not set, so it can differ
-		// from the item being bought.
-		characterPrice.GetComponent<UILabel>().text = "Use " + currentSelectItem.purchasePrice + " coins.";
+		// Shows the price of the item being bought, the one ConfirmPurchase charges.
+		characterPrice.GetComponent<UILabel>().text = "Use " + currentPurchaseItem.GetCoinPrice() + " coins.";
 		purchaseConfirmDialog.SetActive(true);
 		TweenScale ts = purchaseConfirmDialog.GetComponent<TweenScale>();
 		ts.Play();

@@ -48,9 +48,9 @@ public class GenderSelectionScreen : ScreenBase
 		
         yield return new WaitForSeconds(0.3f);
         
-		bool owned = false;
         for (int i = 0; i < GenderUtils.sortedGenders.Length; i++)
         {
+            bool owned = false;
             var gender = GenderUtils.sortedGenders[i];
             // A null or empty showCharacterList means every available character is shown.
             if (showCharacterList != null && showCharacterList.Count > 0)
