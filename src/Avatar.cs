@@ -113,6 +113,11 @@ public class Avatar : MonoBehaviour
 
 		parts[l_slot] = p_part;
 		PartRenderer.ApplyRenderer(p_part);
+		if (p_part.part == AvatarParts.Body)
+		{
+			SetSkinColor(skinColour);
+			SetEyeColor(eyeColour);
+		}
 	}
 
 	public void RemovePart(AvatarParts p_slot)
@@ -204,11 +209,27 @@ public class Avatar : MonoBehaviour
 	public void SetSkinColor(int p_colour)
 	{
 		skinColour = p_colour;
+		SetBodyColour("_SkinColor", AvatarColours.skinColours, p_colour);
 	}
 
 	public void SetEyeColor(int p_colour)
 	{
 		eyeColour = p_colour;
+		SetBodyColour("_EyeColor", AvatarColours.eyeColours, p_colour);
+	}
+
+	/// <summary>
+	/// Colours the body's materials with the palette entry; an index outside the palette is ignored.
+	/// </summary>
+	private void SetBodyColour(string p_property, Color[] p_palette, int p_index)
+	{
+		if (p_index < 0 || p_index >= p_palette.Length)
+			return;
+
+		foreach (SkinnedMeshRenderer l_renderer in PartRenderer.rendererHolders[(int)AvatarParts.Body].GetComponentsInChildren<SkinnedMeshRenderer>(true))
+		{
+			l_renderer.material.SetColor(p_property, p_palette[p_index]);
+		}
 	}
 
 	/// <summary>
