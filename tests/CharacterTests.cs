@@ -57,6 +57,31 @@ public class CharacterTests
     }
 
     [Fact]
+    public void ASignedInPlayerIsNamedFromFacebookAndTheNewProfileIsSent()
+    {
+        using (Game game = new Game())
+        {
+            string user = Path.Combine(game.DataPath, "fb.json");
+            File.WriteAllText(user, "{\"id\":\"1001\",\"name\":\"Player One\",\"first_name\":\"Player\",\"friends\":[]}");
+            Environment.SetEnvironmentVariable("FB_USER", user);
+            string output;
+            try
+            {
+                output = game.Run("send NavigationMenu OnClickConnectFacebook", "wait 5", "send HomeScreen StartMatch", "wait 5",
+                    "send " + Sanjay + " OnSelectChooseItem", "show", "send GenderSelectUI ChangeScreen", "wait 3", "show", "quit");
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("FB_USER", null);
+            }
+            Assert.Contains("nameLabel: Player One", output);
+            Assert.Contains("Send full profile to server", output);
+            Assert.Equal("PlayTutorial", Scene(output, 1));
+            Assert.Equal(new[] { "1001", "Player One" }, SavedDataTests.ReadFields(Path.Combine(game.DataPath, "md.dat"), '|')[0..2]);
+        }
+    }
+
+    [Fact]
     public void CharacterSelectionBuysWithCoinsAndSavesTheChosenCharacter()
     {
         using (Game game = new Game())
