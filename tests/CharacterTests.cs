@@ -91,12 +91,12 @@ public class CharacterTests
                 "load CharacterSelection", "wait 4", "show", "send NickSpongebobCharacter_selection(Clone) OnSelectBuyItem", "show",
                 "send CharacterSelectionUI ConfirmPurchase Yes", "wait 2", "show", "send CharacterSelectionUI StartMatch", "wait 2", "show", "quit",
             };
-            string output = game.Run(NewProfile);
-            output = game.Run(commands);
+            game.Run(NewProfile);
+            string output = game.Run(commands);
 
             Assert.Contains("lblName: Sanjay and Craig", output.Split("scene: ")[1]);
             Assert.Contains("moneyLabel: 999,888,777\n  characterPrice: Use 5000 coins.", output);
-            Assert.Contains("moneyLabel: 999,883,777", Scene(output, 2) + output.Split("scene: ")[3]);
+            Assert.Contains("moneyLabel: 999,883,777", output.Split("scene: ")[3]);
             Assert.Contains("lblName: Spongebob", output.Split("scene: ")[3]);
             Assert.Equal("WorldMap", Scene(output, 3));
             Assert.StartsWith("2[]", SavedDataTests.ReadFields(Path.Combine(game.DataPath, "av.dat"))[0]);
