@@ -131,6 +131,8 @@ public static class Program
             UISprite sprite = obj.GetComponent<UIButtonMessage>() != null ? obj.GetComponentInChildren<UISprite>() : null;
             if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
                 p_out.WriteLine("  " + obj.name + ": [" + sprite.spriteName + "]");
+            foreach (Avatar avatar in obj.GetComponents<Avatar>())
+                p_out.WriteLine("  " + obj.name + ": avatar " + string.Join(",", avatar.SaveAvatar().data));
         }
     }
 }

@@ -20,32 +20,21 @@ public class Avatar : MonoBehaviour
 
 	[SerializeField] private string handTrophyBone = "Bip01 R Hand";
 
-	private string country = Country.Australia.ToString();
-	private Expression expression;
+	// Not serialized, so a clone starts undressed as Unity makes it (its own slots, drawn through
+	// its own renderer).
+	[System.NonSerialized] private string country = Country.Australia.ToString();
+	[System.NonSerialized] private Expression expression;
 
-	private AvatarPart[] parts = new AvatarPart[(int)AvatarParts.MAX];
-	private int[] colourSets = new int[(int)AvatarParts.MAX];
+	[System.NonSerialized] private AvatarPart[] parts = new AvatarPart[(int)AvatarParts.MAX];
+	[System.NonSerialized] private int[] colourSets = new int[(int)AvatarParts.MAX];
 	/// <summary>
 	/// Parts put away by the worn costume, given back when it comes off.
 	/// </summary>
-	private AvatarPart[] coveredParts = new AvatarPart[(int)AvatarParts.MAX];
-	private AvatarCostume costume;
+	[System.NonSerialized] private AvatarPart[] coveredParts = new AvatarPart[(int)AvatarParts.MAX];
+	[System.NonSerialized] private AvatarCostume costume;
 
-	private AvatarPartRenderer partRenderer;
-	private CreateAvatarIcon headCamera;
-
-	private void Awake()
-	{
-		// Made again per instance, as Unity keeps no private state in a clone, so clones of one
-		// prefab never share their slots or draw through the prefab's renderer.
-		parts = new AvatarPart[(int)AvatarParts.MAX];
-		colourSets = new int[(int)AvatarParts.MAX];
-		coveredParts = new AvatarPart[(int)AvatarParts.MAX];
-		costume = null;
-		partRenderer = null;
-		headCamera = null;
-		attributes = new PlayerAttributes();
-	}
+	[System.NonSerialized] private AvatarPartRenderer partRenderer;
+	[System.NonSerialized] private CreateAvatarIcon headCamera;
 
 	private AvatarPartRenderer PartRenderer
 	{
@@ -124,6 +113,11 @@ public class Avatar : MonoBehaviour
 
 		parts[l_slot] = p_part;
 		PartRenderer.ApplyRenderer(p_part);
+		if (p_part.part == AvatarParts.Body)
+		{
+			SetSkinColor(skinColour);
+			SetEyeColor(eyeColour);
+		}
 	}
 
 	public void RemovePart(AvatarParts p_slot)
@@ -215,11 +209,27 @@ public class Avatar : MonoBehaviour
 	public void SetSkinColor(int p_colour)
 	{
 		skinColour = p_colour;
+		SetBodyColour("_SkinColor", AvatarColours.skinColours, p_colour);
 	}
 
 	public void SetEyeColor(int p_colour)
 	{
 		eyeColour = p_colour;
+		SetBodyColour("_EyeColor", AvatarColours.eyeColours, p_colour);
+	}
+
+	/// <summary>
+	/// Colours the body's materials with the palette entry; an index outside the palette is ignored.
+	/// </summary>
+	private void SetBodyColour(string p_property, Color[] p_palette, int p_index)
+	{
+		if (p_index < 0 || p_index >= p_palette.Length)
+			return;
+
+		foreach (SkinnedMeshRenderer l_renderer in PartRenderer.rendererHolders[(int)AvatarParts.Body].GetComponentsInChildren<SkinnedMeshRenderer>(true))
+		{
+			l_renderer.material.SetColor(p_property, p_palette[p_index]);
+		}
 	}
 
 	/// <summary>
