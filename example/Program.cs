@@ -26,10 +26,25 @@ public static class Program
     /// <summary>Installs the scene table, loads the first scene and runs frames until it has left the splash.</summary>
     public static void Start()
     {
+        StartServer();
         SceneTable.Install();
         Host.LoadScene(SceneTable.FirstScene);
         Host.RunUntil(() => Application.loadedLevelName != SceneTable.FirstScene, 30f);
         Host.Run(1f);
+    }
+
+    /// <summary>
+    /// Starts the game server stand-in and maps the game's server hosts to it (ServerConnection's
+    /// and ServerWrapper.serverUrl's), unless the GAME_HOST_MAP setting maps them already.
+    /// </summary>
+    public static void StartServer()
+    {
+        string[] hosts = { new Uri(ServerConnection.SERVER_URL).Host, "game-sandbox.example" };
+        if (hosts.All(Host.HostMap.ContainsKey))
+            return;
+        GameServer server = GameServer.Start();
+        foreach (string host in hosts)
+            Host.HostMap.TryAdd(host, server.Address);
     }
 
     /// <summary>Runs one typed command; false once the program should end.</summary>
@@ -58,6 +73,9 @@ public static class Program
             case "type":
                 Host.Type(rest);
                 Host.Frame();
+                break;
+            case "pick":
+                Pick(rest, p_out);
                 break;
             case "show":
                 Show(p_out);
@@ -95,6 +113,18 @@ public static class Program
         message.passedValue = parts.Length > 2 ? parts[2] : null;
         target.SendMessage(parts[1], message, SendMessageOptions.DontRequireReceiver);
         UnityEngine.Object.Destroy(button);
+        Host.Frame();
+    }
+
+    /// <summary>Turns the named number picker (an IPNumberPicker) to a value, as the player's finger does.</summary>
+    private static void Pick(string p_args, TextWriter p_out)
+    {
+        string[] parts = p_args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        IPNumberPicker picker = Host.AllObjects().Where(o => parts.Length == 2 && o.name == parts[0]).Select(o => o.GetComponent<IPNumberPicker>()).FirstOrDefault(c => c != null);
+        if (picker == null)
+            p_out.WriteLine("no picker: " + p_args);
+        else
+            picker.CurrentValue = int.Parse(parts[1], CultureInfo.InvariantCulture);
         Host.Frame();
     }
 

@@ -268,8 +268,8 @@ public partial class PlayerProfile
 	#region Connecting to Server functions
 	/// <summary>
 	/// Each call raises loadingCounter. The callback lowers it, and on a cache hit that happens
-	/// synchronously. While an earlier request is still marked as loading, a new call returns
-	/// without contacting the server unless p_force is set.
+	/// synchronously. While an earlier request is still marked as loading, a new call lowers it
+	/// again and returns without contacting the server unless p_force is set.
 	/// </summary>
 	public void RetrieveFullProfile(bool p_force = false)
 	{
@@ -285,6 +285,7 @@ public partial class PlayerProfile
 		}
 		if (!p_force && cachedProfiles.ContainsKey(uid + "_profile_loading"))
 		{
+			this.loadingCounter--;
 			return;
 		}
 		if (isMe) {

@@ -94,6 +94,8 @@ public class SkipSplashScreen : MonoBehaviour
         if (dataLoaded && Crosstales.BadWord.BadWordFilter.isInitalized) {
             DataManager.LoadInitData ();
             GameConfig.Initialize ();
+            DataManager.instance.UpdateNewestGameData ();
+            DataManager.instance.AutoLoadInboxMessages ();
             StartCoroutine (LoadHomeScreen ());
         }
     }

@@ -34,7 +34,6 @@ public class SocialController : MonoBehaviour
     public LoadingDialog loadingDialog;
     public GameObject objectCallback;
 
-    public bool isConnected { get; private set; }
     public int lastWeekRanking { get; private set; }
 
     private bool _isInit;
@@ -43,6 +42,14 @@ public class SocialController : MonoBehaviour
     private bool isNewRankingWeek;
 
     #region Properties
+    /// <summary>
+    /// Signed in to Facebook, with the server user set from it.
+    /// </summary>
+    public bool isConnected
+    {
+        get { return FacebookWrapper.Instance.isLoggedIn && !string.IsNullOrEmpty(ServerConnection.Instance.currentUserId); }
+    }
+
     public bool isInternetReachable
     {
         get { return Application.internetReachability != NetworkReachability.NotReachable; }
@@ -292,7 +299,6 @@ public class SocialController : MonoBehaviour
     {
         isLoggingIn = false;
         isLoginPending = false;
-        isConnected = p_success;
         if (p_success)
         {
             StorageControl.Instance.SaveSocialConnection(true);

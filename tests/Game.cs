@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 
@@ -9,6 +10,8 @@ using System.IO;
 public sealed class Game : IDisposable
 {
     public readonly string DataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    /// <summary>Settings (environment variables) of the runs, besides the data folder.</summary>
+    public readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
 
     public Game()
     {
@@ -25,6 +28,8 @@ public sealed class Game : IDisposable
             WorkingDirectory = AppContext.BaseDirectory,
         };
         info.Environment["GAME_DATA_PATH"] = DataPath;
+        foreach (KeyValuePair<string, string> setting in Settings)
+            info.Environment[setting.Key] = setting.Value;
         using (Process process = Process.Start(info))
         {
             process.StandardInput.Write(string.Join("\n", p_commands) + "\n");

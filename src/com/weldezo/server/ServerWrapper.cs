@@ -307,7 +307,7 @@ namespace com.weldezo.server
 		public bool GetFriendsCurrentLevels(string p_userId)
 		{
 			Hashtable data = new Hashtable();
-			data["uid"] = currentUserId;
+			data["uid"] = p_userId;
 			data["gid"] = gameId;
 			return SendRequest("getFriendsCurrentLevels", data, true);
 		}
@@ -619,6 +619,8 @@ namespace com.weldezo.server
 			Log("Sending request to server:\n    " + p_request.ToString());
 			WWW www = p_request.ToRequest();
 			yield return www;
+			if (p_request.action == "getTime")
+				_isRequestingServerTime = false;
 
 			if (this.currentRequest == p_request)
 				this.currentRequest = null;
