@@ -141,9 +141,10 @@ public class SocialTests
             string lastWeek = (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 86400000 / 7 - 1).ToString();
             world.Send("submitTotalWL", "uid", "1001", "wk", lastWeek, "ew", "4");
             world.Send("submitTotalWL", "uid", "1002", "wk", lastWeek, "ew", "2");
-            string[] shows = game.Run("send NavigationMenu ShowFacebookConnectDialog", "send NavigationMenu OnClickAgeGateDialog", "show",
+            string output = game.Run("send NavigationMenu ShowFacebookConnectDialog", "send NavigationMenu OnClickAgeGateDialog", "show",
                 "send NavigationMenu OnClickCloseAgeGateResultDialog", World.Connect[0], World.Connect[1], World.Connect[2], "show",
-                World.Connect[3], "wait 2", "show", World.Connect[3], "wait 2", "show", World.Connect[3], "wait 3", "show").Split("scene: ");
+                World.Connect[3], "wait 2", "show", World.Connect[3], "wait 2", "show", World.Connect[3], "wait 3", "show");
+            string[] shows = output.Split("scene: ");
             Assert.Contains("ageGateResultDialog: Sorry, you must be 13 or older", shows[1]);
             Assert.DoesNotContain("facebookConnectDialog", shows[1]);
             Assert.Contains("facebookConnectDialog: Connect to Facebook", shows[2]);
@@ -151,7 +152,7 @@ public class SocialTests
             Assert.Contains("You finished #1 on last week's leaderboard! You win 500 coins!", shows[4]);
             Assert.Contains("moneyLabel: 999,889,777", shows[4]);
             Assert.StartsWith("GenderSelect", shows[5]);
-            Assert.DoesNotContain("Exception", shows[5]);
+            Assert.DoesNotContain("Exception", output);
         }
     }
 

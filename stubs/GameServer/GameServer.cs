@@ -142,10 +142,10 @@ public sealed class GameServer : IDisposable
             case "getAvatarIcon":
                 return new JsonObject { ["ic"] = icons.GetValueOrDefault(uid, string.Empty) };
             case "submitPvPMatch":
-                matches.Add(new[] { uid, Field(p, "uids"), Field(p, "winner") });
+                matches.Add(Field(p, "uids").Split(','));
                 return new JsonObject { ["winner"] = Field(p, "winner") };
             case "getChallengers":
-                IEnumerable<string> challengers = matches.Select(m => m[1].Split(',')).Where(u => u.Contains(uid)).SelectMany(u => u).Where(u => u != uid).Distinct();
+                IEnumerable<string> challengers = matches.Where(u => u.Contains(uid)).SelectMany(u => u).Where(u => u != uid).Distinct();
                 return new JsonObject { ["challengers"] = string.Join(",", challengers) };
             case "getRankList":
                 IEnumerable<string> ranked = winsLosses.Where(w => w.Key.StartsWith(week + ":")).Select(w => w.Key.Substring(w.Key.IndexOf(':') + 1))
