@@ -11,7 +11,7 @@ using Xunit;
 /// A game server stand-in of the test's own and the Facebook user "1001" with the playing friend
 /// "1002": for a run of the start (pointed at the server through its settings) or in-process.
 /// </summary>
-public sealed class World : IDisposable
+public sealed class SocialWorld : IDisposable
 {
     public const string User = "{\"id\":\"1001\",\"name\":\"Player One\",\"first_name\":\"Player\",\"friends\":[{\"id\":\"1002\",\"name\":\"Friend Two\",\"installed\":true}],\"invitable\":[{\"id\":\"i1\",\"name\":\"Someone\"}]}";
     public static readonly string ServerHost = new Uri(ServerConnection.SERVER_URL).Host;
@@ -29,9 +29,12 @@ public sealed class World : IDisposable
         return game;
     }
 
+    private string dataPath;
+
     public void InProcess()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_PATH", Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")));
+        dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", dataPath);
         Host.Reset();
         SceneTable.Install();
         Host.HostMap[ServerHost] = Server.Address;
@@ -60,6 +63,8 @@ public sealed class World : IDisposable
         Server.Dispose();
         FB.Logout();
         FB.userJson = null;
+        if (Directory.Exists(dataPath))
+            Directory.Delete(dataPath, true);
     }
 }
 
@@ -76,7 +81,7 @@ public class SocialTests
     [Fact]
     public void J9_ProfileWinsLossesIconPvPAndRankListReachTheServerAndComeBack()
     {
-        using (World world = new World())
+        using (SocialWorld world = new SocialWorld())
         {
             world.InProcess();
             ServerConnection.Instance.currentUserId = "1001";
@@ -117,12 +122,12 @@ public class SocialTests
     [Fact]
     public void J10_AtStartTheGameStoresTheServerConfigAndPollsTheInbox()
     {
-        using (World world = new World())
+        using (SocialWorld world = new SocialWorld())
         using (Game game = world.Game())
         {
             world.Send("sendMessages", "suid", "1002", "ruids", "1001", "item", "0", "msg", "gift_1");
             world.Send("sendMessages", "suid", "1002", "ruids", "1001", "item", "0", "msg", "beg_1");
-            string output = game.Run(Commands(World.Connect, "wait 12", "quit"));
+            string output = game.Run(Commands(SocialWorld.Connect, "wait 12", "quit"));
             Assert.Contains("gameDataVer\tint\t1", File.ReadAllText(Path.Combine(game.DataPath, "PlayerPrefs.txt")));
             byte[] saved = File.ReadAllBytes(Path.Combine(game.DataPath, "ud.dat"));
             Array.Reverse(saved);
@@ -135,15 +140,15 @@ public class SocialTests
     [Fact]
     public void J11_AgeGateThenConnectPaysTheBonusOnceThenTheWeeklyRewardAndMovesOn()
     {
-        using (World world = new World())
+        using (SocialWorld world = new SocialWorld())
         using (Game game = world.Game())
         {
             string lastWeek = (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 86400000 / 7 - 1).ToString();
             world.Send("submitTotalWL", "uid", "1001", "wk", lastWeek, "ew", "4");
             world.Send("submitTotalWL", "uid", "1002", "wk", lastWeek, "ew", "2");
             string output = game.Run("send NavigationMenu ShowFacebookConnectDialog", "send NavigationMenu OnClickAgeGateDialog", "show",
-                "send NavigationMenu OnClickCloseAgeGateResultDialog", World.Connect[0], World.Connect[1], World.Connect[2], "show",
-                World.Connect[3], "wait 2", "show", World.Connect[3], "wait 2", "show", World.Connect[3], "wait 3", "show");
+                "send NavigationMenu OnClickCloseAgeGateResultDialog", SocialWorld.Connect[0], SocialWorld.Connect[1], SocialWorld.Connect[2], "show",
+                SocialWorld.Connect[3], "wait 2", "show", SocialWorld.Connect[3], "wait 2", "show", SocialWorld.Connect[3], "wait 3", "show");
             string[] shows = output.Split("scene: ");
             Assert.Contains("ageGateResultDialog: Sorry, you must be 13 or older", shows[1]);
             Assert.DoesNotContain("facebookConnectDialog", shows[1]);
@@ -159,7 +164,7 @@ public class SocialTests
     [Fact]
     public void J15_AWonMatchIsPostedAsAFacebookStory()
     {
-        using (World world = new World())
+        using (SocialWorld world = new SocialWorld())
         {
             world.InProcess();
             world.LogIn();
@@ -174,17 +179,17 @@ public class SocialTests
     [Fact]
     public void AFailedClockSyncIsTriedAgainAndFriendsLevelsAskForTheGivenUser()
     {
-        using (World world = new World())
+        using (SocialWorld world = new SocialWorld())
         {
             world.InProcess();
-            Host.HostMap.Remove(World.ServerHost);
+            Host.HostMap.Remove(SocialWorld.ServerHost);
             ServerConnection.Instance.currentUserId = "1001";
             bool first = false, second = false;
             ServerConnection.Instance.GetMyWinsLoses(r => first = !r.error);
             Host.Run(0.5f);
             Assert.False(ServerConnection.Instance.isTimeSet);
 
-            Host.HostMap[World.ServerHost] = world.Server.Address;
+            Host.HostMap[SocialWorld.ServerHost] = world.Server.Address;
             Hashtable input = null;
             ServerConnection.Instance.OnServerRequestReturn += r => { if (r.action == "getFriendsCurrentLevels") input = r.input; };
             ServerConnection.Instance.GetRankList(r => second = !r.error);
@@ -198,7 +203,7 @@ public class SocialTests
     [Fact]
     public void ASecondLoadOfAProfileAlreadyLoadingDoesNotStayLoading()
     {
-        using (World world = new World())
+        using (SocialWorld world = new SocialWorld())
         {
             world.InProcess();
             PlayerProfile first = new PlayerProfile(false), second = new PlayerProfile(false);
@@ -214,7 +219,7 @@ public class SocialTests
     [Fact]
     public void TheServerConfigIsDownloadedOnlyWhenNewerAndSetsACharacterPrice()
     {
-        using (World world = new World())
+        using (SocialWorld world = new SocialWorld())
         {
             world.InProcess();
             SceneTable.Make("DataManager", typeof(DataManager));
@@ -237,7 +242,7 @@ public class SocialTests
     [Fact]
     public void ABegIsGiftedBackOnlyToThoseNotGiftedToday()
     {
-        using (World world = new World())
+        using (SocialWorld world = new SocialWorld())
         {
             world.InProcess();
             SceneTable.Make("DataManager", typeof(DataManager));
