@@ -236,9 +236,6 @@ public class ResultsScreen : ScreenBase
 
         if (SocialController.Instance.isConnected)
         {
-            shareWinMatch = false;
-            shareWinTournament = false;
-
             if (shareWinMatch)
             {
                 NavigationMenu.current.ShowShareFacebookButton("Won a PvP Match");
@@ -267,8 +264,6 @@ public class ResultsScreen : ScreenBase
                 // becomes 9.
                 xpGain = (int)(xpGain * 0.2f);
             }
-            // A win adds to xpGained, while a loss below overwrites it.
-            UserData.matchInfo.xpGained += xpGain;
 
             if (UserData.matchInfo.matchType == MatchType.FriendVS)
             {
@@ -389,6 +384,9 @@ public class ResultsScreen : ScreenBase
                     }
                 }
             }
+
+            // A win adds to xpGained, while a loss below overwrites it.
+            UserData.matchInfo.xpGained += xpGain;
         }
         else
         {
@@ -947,9 +945,9 @@ public class ResultsScreen : ScreenBase
     {
         int unlockTournamentId = (int)UserData.tournamentProgression.currentTournament;
         // A win at local rank 3 (state 6 before advancing) unlocks the next tournament, except
-        // from tournament 9 onward.
+        // in the last one (8), which has no next.
         if (UserData.matchInfo.DidPlayerWin()
-            && newLocalRank == 3 && unlockTournamentId < 9)
+            && newLocalRank == 3 && unlockTournamentId < 8)
         {
             return true;
         }
