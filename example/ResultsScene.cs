@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -49,7 +50,7 @@ public static partial class SceneTable
             tournamentIcons[i] = new GameObject("tournamentIcon" + i).AddComponent<UISprite>();
             tournamentIcons[i].transform.parent = icons.transform;
         }
-        Set(unlock, "tournamentIcons", new System.Collections.Generic.List<UISprite>(tournamentIcons));
+        Set(unlock, "tournamentIcons", new List<UISprite>(tournamentIcons));
         Fill(unlock, 1);
         Set(screen, "itemUnlockDialog", unlock);
 
