@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The ResultsScreen scene: the score dialog (its tween starts the count-up when it has played in),
 /// the level-up stats panel, the unlock dialog, the trophies, the shop and locker buttons, and the
-/// `_result` avatar prefabs it loads.
+/// icon atlases it loads.
 /// </summary>
 public static partial class SceneTable
 {
@@ -102,14 +102,13 @@ public static partial class SceneTable
         return button.AddComponent<ButtonKeyController>();
     }
 
-    /// <summary>The `_result` character prefabs and icon atlases, unless the table already has them.</summary>
+    /// <summary>The icon atlases of the characters.</summary>
     private static void ResultPrefabs()
     {
         foreach (Gender gender in Enum.GetValues(typeof(Gender)))
         {
             if (gender < Gender.Male || gender >= Gender.Max)
                 continue;
-            prefabs.TryAdd("characters/" + gender + "Character_result", () => new GameObject("Character_result", typeof(Animator), typeof(Avatar)));
             prefabs.TryAdd("atlas/" + gender + "IconsAtlas", () => new GameObject("IconsAtlas", typeof(UIAtlas)));
         }
     }
