@@ -112,7 +112,7 @@ public static class Program
             p_out.WriteLine("usage: send OBJECT METHOD [VALUE]");
             return;
         }
-        GameObject target = Host.AllObjects().FirstOrDefault(o => o.name == parts[0] && o.activeInHierarchy)
+        GameObject target = parts[0].Contains('/') ? GameObject.Find(parts[0]) : Host.AllObjects().FirstOrDefault(o => o.name == parts[0] && o.activeInHierarchy)
             ?? Host.AllObjects().FirstOrDefault(o => o.name == parts[0]);
         if (target == null)
         {

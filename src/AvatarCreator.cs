@@ -893,8 +893,7 @@ public class AvatarCreator : ScreenBase
         else
         {
             avatar.AddCostume(costumes[selectedItem]);
-            // Unlike AssignCostume, this path does not check that the hair list has any entries.
-            if (!avatar.GetCurrentCostume.removeHair && avatar.IsSlotEmpty(AvatarParts.Hair))
+            if (!avatar.GetCurrentCostume.removeHair && avatar.IsSlotEmpty(AvatarParts.Hair) && parts[(int)AvatarParts.Hair].Count > 0)
             {
                 avatar.AddPart(parts[(int)AvatarParts.Hair][0], false);
             }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 public class AvatarPart : AvatarPartBase
 {
 	public AvatarParts part;
-	public AvatarColourSet[] colourSets = new AvatarColourSet[1];
+	public AvatarColourSet[] colourSets = { new AvatarColourSet() };
 	/// <summary>
 	/// The colour set last applied to this asset; shared by every avatar wearing it.
 	/// </summary>
