@@ -176,10 +176,10 @@ public class ResultsTests : IDisposable
 
         Match(MatchType.FriendVS, 0, 1);
         Assert.Equal("AvatarEditor", Tap("ShopScreen"));
-        Assert.True(AvatarCreator.startInProshop);
+        Assert.Contains("btnProShop: [ProShopTab]", Shown());
         Match(MatchType.FriendVS, 0, 1);
         Assert.Equal("AvatarEditor", Tap("LockerScreen"));
-        Assert.False(AvatarCreator.startInProshop);
+        Assert.Contains("btnLocker: [LockerTab]", Shown());
         Assert.Empty(Host.Exceptions);
     }
 }
