@@ -76,6 +76,8 @@ public class AvatarLoader : MonoBehaviour {
 				aiGender = Gender.Male;
 			} else if (index >= 13) {
 				aiGender = Gender.Male;
+			} else {
+				aiGender = (Gender)index;
 			}
 		}
 

@@ -189,7 +189,7 @@ public class TennisHuman : TennisPlayer
 	{
 		Vector3 ret  = new Vector3();
 		
-		if(forceSmallZ || (ret.z < 0.15f && ret.z > -0.15f))
+		if(forceSmallZ || (acceleration.z < 0.15f && acceleration.z > -0.15f))
 		{
 			// Example: acceleration.x 0 gives -90, 1 gives 0.
 			ret.x = (acceleration.x*90f)-90f;

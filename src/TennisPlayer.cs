@@ -109,9 +109,65 @@ public class TennisPlayer : MonoBehaviour
 	public float maxAccuracy = 3f;
 	#endregion
 
+	#region Engine
+	/// <summary>
+	/// How far the ball may be from the player, sideways and along the court, to be hit.
+	/// </summary>
+	private const float reachSide = 2.5f;
+	private const float reachDepth = 1.2f;
+	private const float reachHeight = 3.5f;
+	/// <summary>
+	/// Running speed in metres a second at speed stat 1.
+	/// </summary>
+	private const float runSpeed = 6f;
+	/// <summary>
+	/// Players wait a metre behind the baseline, or this far from the net in net play.
+	/// </summary>
+	private const float homeDepth = 1f;
+	private const float netPlayDepth = 4f;
+	/// <summary>
+	/// The player stands this far behind where the ball will first bounce.
+	/// </summary>
+	private const float behindBounce = 3.5f;
+	/// <summary>
+	/// A serve not started after this many seconds is started by itself.
+	/// </summary>
+	private const float autoServeTime = 3f;
+	private const float tossSpeed = 5f;
+	private const float tossHeight = 1.6f;
+	private const float hitHeight = 0.8f;
+	private const float netHeight = 0.914f;
+	/// <summary>
+	/// Meter points won by a return, by its quality (Bad to Perfect).
+	/// </summary>
+	private static readonly int[] powerGain = new int[] {5, 10, 15, 20};
+
+	protected float serveTimer;
+	private bool tossed;
+	private float tossTimer;
+	private Vector3 tossStart;
+	private Vector3 runTarget;
+	#endregion
+
 	public PlayerAttributes Stats
 	{
 		get { return stats; }
+	}
+
+	/// <summary>
+	/// This player serves the current point.
+	/// </summary>
+	public bool IsServer
+	{
+		get { return gameFlow != null && northSide == gameFlow.serve.serviceNorth; }
+	}
+
+	/// <summary>
+	/// Sign of z on this player's half.
+	/// </summary>
+	protected float SideSign
+	{
+		get { return northSide ? 1f : -1f; }
 	}
 
 	#region Unity
@@ -149,6 +205,7 @@ public class TennisPlayer : MonoBehaviour
 		northSide = myTransform.position.z > 0;
 		courtBounds = northSide ? CourtBoundsData.SouthCourtBounds : CourtBoundsData.NorthCourtBounds;
 		targetScale = maxAccuracy;
+		runTarget = myTransform.position;
 		ResetValues();
 		ResetTargetCursor();
 	}
@@ -165,6 +222,10 @@ public class TennisPlayer : MonoBehaviour
 		powerShotReady = false;
 		powerShotOffensive = powerShotDefensive = powerDash = -1;
 		powerShotOffensivePerformed = powerShotDefensivePerformed = false;
+		serveTimer = tossTimer = 0f;
+		tossed = false;
+		if (myTransform != null)
+			runTarget = myTransform.position;
 	}
 
 	protected virtual void GetInput()
@@ -191,17 +252,176 @@ public class TennisPlayer : MonoBehaviour
 		targetActualPosition.z = Mathf.Lerp(targetActualPosition.z, targetDesiredPosition.z, 0.5f);
 	}
 
+	/// <summary>
+	/// The server tosses once tossBall is set (or by itself after a while) and hits the ball at
+	/// the top of the toss.
+	/// </summary>
 	protected virtual void ServeUpdate()
 	{
+		if (!IsServer || ball == null || currentAnimationState != TennisAnimationState.Serving)
+			return;
+
+		serveTimer += Time.deltaTime;
+		if (!tossBall)
+		{
+			if (serveTimer < autoServeTime)
+				return;
+			canHitBall = tossBall = true;
+		}
+
+		if (!tossed)
+		{
+			tossed = true;
+			tossTimer = 0f;
+			tossStart = myTransform.position + Vector3.up * tossHeight + Vector3.forward * (-SideSign * 0.3f);
+			ball.Reset(tossStart);
+		}
+
+		// The toss is kinematic: up at tossSpeed, hit at its top.
+		tossTimer += Time.deltaTime;
+		float l_top = tossSpeed / gravity;
+		float l_time = Mathf.Min(tossTimer, l_top);
+		ball.transform.position = tossStart + Vector3.up * (tossSpeed * l_time - 0.5f * gravity * l_time * l_time);
+		if (tossTimer >= l_top)
+			HitBall(true);
 	}
 
 	/// <summary>
-	/// Times the ball's flight while it comes to this player.
+	/// Runs to where the coming ball can be met and hits it once canHitBall is set and the ball is
+	/// in reach (after its bounce, or on the volley in net play); otherwise walks back home.
 	/// </summary>
 	protected virtual void RallyUpdate()
 	{
 		if (shouldHitBall)
 			flightTimer += Time.deltaTime;
+
+		if (gameFlow == null || ball == null)
+			return;
+
+		Vector3 l_ball = ball.transform.position;
+		Vector3 l_me = myTransform.position;
+		if (shouldHitBall)
+		{
+			runTarget = Intercept(l_ball, ball.GetComponent<Rigidbody>().velocity);
+			bool l_volley = gameFlow.IsNetPlay(this) && l_ball.y < reachHeight;
+			// Ahead: how far the ball still has to come, along z, to reach the player.
+			float l_ahead = (l_ball.z - l_me.z) * SideSign * -1f;
+			if (canHitBall && (gameFlow.ballBounces > 0 || l_volley) && Mathf.Abs(l_ball.x - l_me.x) <= reachSide
+				&& Mathf.Abs(l_ahead) <= reachDepth && l_ball.y <= reachHeight)
+				HitBall(false);
+		}
+		else
+		{
+			runTarget = HomePosition(gameFlow.IsNetPlay(this));
+		}
+
+		myTransform.position = Vector3.MoveTowards(l_me, runTarget, runSpeed * Stats.speed * Time.deltaTime);
+	}
+
+	/// <summary>
+	/// Where to meet the ball: on its line at the player's depth, behind its first bounce.
+	/// </summary>
+	private Vector3 Intercept(Vector3 p_ball, Vector3 p_velocity)
+	{
+		Vector3 l_to = runTarget;
+		if (p_velocity.z * SideSign > 0.1f)
+		{
+			if (gameFlow.ballBounces == 0 && p_ball.y > 0f)
+			{
+				float l_fall = (p_velocity.y + Mathf.Sqrt(p_velocity.y * p_velocity.y + 2f * gravity * p_ball.y)) / gravity;
+				float l_bounceZ = p_ball.z + p_velocity.z * l_fall;
+				float l_home = HomePosition(gameFlow.IsNetPlay(this)).z;
+				l_to.z = (l_bounceZ + SideSign * behindBounce) * SideSign > l_home * SideSign ? l_home : l_bounceZ + SideSign * behindBounce;
+				if (gameFlow.IsNetPlay(this))
+					l_to.z = l_home;
+				l_to.z = SideSign * Mathf.Max(l_to.z * SideSign, 1f);
+			}
+			l_to.x = p_ball.x + p_velocity.x * (l_to.z - p_ball.z) / p_velocity.z;
+		}
+		l_to.x = Mathf.Clamp(l_to.x, CourtBoundsData.CourtInSingles.xMin - 3f, CourtBoundsData.CourtInSingles.xMax + 3f);
+		l_to.y = 0f;
+		return l_to;
+	}
+
+	/// <summary>
+	/// Where the player waits between shots: the middle, behind the baseline or at the net.
+	/// </summary>
+	public Vector3 HomePosition(bool p_netPlay)
+	{
+		float l_depth = p_netPlay ? netPlayDepth : CourtBoundsData.CourtInSingles.yMax + homeDepth;
+		return new Vector3(0f, 0f, SideSign * l_depth);
+	}
+
+	/// <summary>
+	/// Puts the player where the point starts and readies the serve.
+	/// </summary>
+	public void PlaceForPoint(Vector3 p_position)
+	{
+		myTransform = transform;
+		myTransform.position = runTarget = p_position;
+		ChangeAnimationState(IsServer ? TennisAnimationState.Serving : TennisAnimationState.None);
+	}
+
+	/// <summary>
+	/// Meets the ball: the target is the aim spread by the target's size, the angle clears the net
+	/// (higher for a lob, lower with top spin), and a power shot armed now is spent.
+	/// </summary>
+	private void HitBall(bool p_serve)
+	{
+		hitting = true;
+		ChangeAnimationState(TennisAnimationState.Swinging);
+		powerShotOffensivePerformed = powerShotOffensive > 0;
+		powerShotDefensivePerformed = powerShotDefensive > 0;
+
+		float l_range = Mathf.Max(maxAccuracy - minAccuracy, 0.01f);
+		float l_precision = (Mathf.Clamp(targetScale, minAccuracy, maxAccuracy) - minAccuracy) / l_range;
+		shotQuality = l_precision < 0.25f ? ShotQuality.Perfect : l_precision < 0.5f ? ShotQuality.Great : l_precision < 0.8f ? ShotQuality.Good : ShotQuality.Bad;
+
+		float l_spread = targetScale * 0.3f / Stats.accuracy;
+		Vector2 l_off = Random.insideUnitCircle * l_spread;
+		Vector3 l_target = new Vector3(targetActualPosition.x + l_off.x, 0.1f, targetActualPosition.z + l_off.y);
+
+		Vector3 l_from = ball.transform.position;
+		if (!p_serve)
+		{
+			l_from.y = Mathf.Max(l_from.y, hitHeight);
+			ball.transform.position = l_from;
+		}
+		float l_extra = p_serve ? 0f : (spin.y < 0 ? -spin.y * 3f : -spin.y * 0.5f);
+		if (powerShotOffensivePerformed || powerShotDefensivePerformed)
+			l_extra -= 2f;
+		float l_angle = NetClearingAngle(l_from, l_target, p_serve ? 0.15f : 0.5f) + Mathf.Max(l_extra, -3f);
+
+		if (!p_serve)
+			AddPowerMeter(powerGain[(int)shotQuality]);
+
+		BallHit(l_target, l_angle);
+
+		ChangeAnimationState(TennisAnimationState.None);
+		if (opponent != null)
+		{
+			opponent.shouldHitBall = true;
+			opponent.flightTimer = 0f;
+		}
+	}
+
+	/// <summary>
+	/// The lowest launch angle (degrees) from p_from to p_to that passes over the net by p_margin,
+	/// at least 2 degrees.
+	/// </summary>
+	protected float NetClearingAngle(Vector3 p_from, Vector3 p_to, float p_margin)
+	{
+		Vector3 l_flat = p_to - p_from;
+		l_flat.y = 0f;
+		float l_distance = l_flat.magnitude;
+		float l_toNet = Mathf.Abs(l_flat.z) > 0.01f ? l_distance * Mathf.Abs(p_from.z) / Mathf.Abs(l_flat.z) : 0f;
+		if (l_distance < 0.1f || l_toNet <= 0f || l_toNet >= l_distance)
+			return 10f;
+
+		float l_ratio = l_toNet / l_distance;
+		float l_drop = p_from.y - p_to.y;
+		float l_tan = (netHeight + p_margin - p_from.y + l_ratio * l_ratio * l_drop) / (l_toNet * (1f - l_ratio));
+		return Mathf.Max(Mathf.Atan(l_tan) * Mathf.Rad2Deg, 2f);
 	}
 
 	/// <summary>
@@ -214,12 +434,19 @@ public class TennisPlayer : MonoBehaviour
 			return;
 
 		bool l_serve = gameFlow != null && gameFlow.gameState == GameFlowStates.Service;
-		ball.BallHit(this, Mathf.Abs(spin.x), spin.y, Vector3.right * Mathf.Sign(spin.x), l_serve, smashing, powerShotOffensivePerformed || powerShotDefensivePerformed);
+		bool l_power = powerShotOffensivePerformed || powerShotDefensivePerformed;
+		ball.BallHit(this, Mathf.Abs(spin.x), spin.y, Vector3.right * Mathf.Sign(spin.x), l_serve, smashing, l_power);
+		if (gameFlow != null && (l_power || gameFlow.ballPowered))
+		{
+			gameFlow.ballPowered = l_power && powerShotOffensivePerformed && allowUsingPowers.Length > 0;
+			ball.TogglePowerUpEffect(gameFlow.ballPowered, gameFlow.ballPowered ? allowUsingPowers[Random.Range(0, allowUsingPowers.Length)] : PowerEffect.None);
+		}
 		LaunchBall(ball.transform.position, targetPosition, angle);
 
 		powerShotReady = false;
 		powerShotOffensive = powerShotDefensive = -1;
 		shouldHitBall = false;
+		canHitBall = false;
 		flightTimer = 0f;
 	}
 

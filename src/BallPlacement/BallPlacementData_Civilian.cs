@@ -90,7 +90,7 @@ namespace BallPlacement
         {
             if(data.canPowershot)
             {
-                if(powershotChance>0f)
+                if(powershots>0)
                     powershotChance = (powershotChance*powershots+data.powershot)/(powershots+1);
                 else
                     powershotChance = data.powershot;

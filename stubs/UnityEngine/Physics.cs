@@ -1,5 +1,6 @@
 // Stand-in for Unity's engine part: plain physics. Rigidbodies fall and move in the fixed step; a body's SphereCollider
-// bounces off BoxColliders (OnCollisionEnter to both sides); Physics.Raycast against box and sphere colliders; layers.
+// bounces off BoxColliders (OnCollisionEnter to both sides) unless their layers are set to ignore each other; Physics.Raycast
+// against box and sphere colliders; layers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -176,6 +177,12 @@ namespace UnityEngine
     {
         public const int DefaultRaycastLayers = ~4;
         public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        static readonly bool[,] ignored = new bool[32, 32];
+
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            if (layer1 >= 0 && layer1 < 32 && layer2 >= 0 && layer2 < 32) ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
+        }
 
         static IEnumerable<T> Live<T>() where T : Component
         {
@@ -205,7 +212,7 @@ namespace UnityEngine
                 {
                     body.transform.position += body.velocity * (dt / steps);
                     foreach (BoxCollider box in boxes)
-                        if (box.gameObject != body.gameObject && !box.destroyed)
+                        if (box.gameObject != body.gameObject && !box.destroyed && !ignored[body.gameObject.layer & 31, box.gameObject.layer & 31])
                             Collide(body, sphere, box, r, now);
                 }
                 body.touching.Clear();

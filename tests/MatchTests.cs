@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>A match in PlayTennis: serve, rally, points into ScoreData, power shot, forfeit, results.</summary>
+public class MatchTests
+{
+    /// <summary>Boots in this process with the data folder of p_game, then loads PlayTennis with the gamepad scheme.</summary>
+    private static GameFlowManager StartMatch(Game p_game)
+    {
+        System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", p_game.DataPath);
+        Host.Reset();
+        SceneTable.Install();
+        SkipSplashScreen.isOpenFirstTime = true;
+        Host.LoadScene(SceneTable.FirstScene);
+        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+        UserData.controls = ControlScheme.GameController;
+        UserData.matchMode = MatchMode.QuickMatch;
+        UserData.matchInfo.Clear();
+        Host.LoadScene("PlayTennis");
+        Assert.True(Host.RunUntil(() => GameFlowManager.gameFlow != null && GameFlowManager.gameFlow.gameState == GameFlowStates.Service, 5f));
+        return GameFlowManager.gameFlow;
+    }
+
+    [Fact]
+    public void IdleHumanLosesAQuickMatchThatEndsInResults()
+    {
+        using (Game game = new Game())
+        {
+            string output = game.Run("load PlayTennis", "wait 8", "show", "wait 300", "show");
+            Assert.Contains("playerPointsLabel: 0", output);
+            Assert.Contains("Match result: Loss 0-3", output);
+            Assert.EndsWith("scene: ResultsScreen\n", output.Replace("\r", ""));
+            Assert.DoesNotContain("Exception", output);
+        }
+    }
+
+    [Fact]
+    public void KeysAndIdlePointsPlayAQuickMatchWithAPowerShotAndRecordPlacements()
+    {
+        using (Game game = new Game())
+        {
+            GameFlowManager flow = StartMatch(game);
+            TennisPlayer human = flow.player;
+            ScoreData score = flow.Score;
+            int[] won = new int[2], last = new int[1];
+            int spent = 0;
+            List<bool> servers = new List<bool> { flow.serve.serviceNorth };
+            score.NewGame += p => servers.Add(flow.serve.serviceNorth);
+            KeyCode[] keys = { KeyCode.Space, KeyCode.D, KeyCode.W };
+            int k = 0, points = 0, lastPoints = 0;
+            while (Application.loadedLevelName == "PlayTennis" && Time.time < 900f)
+            {
+                int before = human.powerMeter;
+                // Every third point the human does nothing.
+                if (points % 3 != 2)
+                    Host.PressKey(human.powerMeter >= 50 && human.shouldHitBall ? KeyCode.Q : keys[k++ % 3]);
+                Host.Run(0.2f);
+                spent += before - human.powerMeter >= 50 ? 1 : 0;
+                int total = score.playerScore.points + score.opponentScore.points + score.playerScore.games + score.opponentScore.games;
+                if (total != lastPoints) { points++; lastPoints = total; won[score.playerScore.points + score.playerScore.games * 4 > last[0] ? 0 : 1]++; }
+                last[0] = score.playerScore.points + score.playerScore.games * 4;
+            }
+            Assert.Equal("ResultsScreen", Application.loadedLevelName);
+            Assert.Empty(Host.Exceptions);
+            Assert.True(spent > 0 && UserData.matchInfo.specials > 0);
+            Assert.Equal(UserData.matchInfo.playerScore > UserData.matchInfo.opponentScore ? MatchResults.Win : MatchResults.Loss, UserData.lastMatchResults);
+            Assert.Equal(3, UserData.matchInfo.playerScore + UserData.matchInfo.opponentScore);
+            Assert.True(won[0] > 0 && won[1] > 0);
+            for (int i = 1; i < servers.Count; i++)
+                Assert.NotEqual(servers[i - 1], servers[i]);
+            Assert.NotNull(UserData.playerProfile.playStyle.data);
+            Assert.True(File.Exists(Path.Combine(game.DataPath, "pd.dat")));
+        }
+    }
+}
