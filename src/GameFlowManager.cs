@@ -238,7 +238,8 @@ public class GameFlowManager : ScreenBase
 			return;
 		}
 
-		serve.secondServe = rule == ResetRules.Fault;
+		// A let replays the serve it stopped, first or second.
+		serve.secondServe = rule == ResetRules.Fault || (rule == ResetRules.Let && serve.secondServe);
 		bounces = 0;
 		rallyHits = 0;
 		netTouched = false;

@@ -74,4 +74,54 @@ public class MatchTests
             Assert.True(File.Exists(Path.Combine(game.DataPath, "pd.dat")));
         }
     }
+
+    [Fact]
+    public void ForfeitEndsTheMatchAsLost()
+    {
+        using (Game game = new Game())
+        {
+            string output = game.Run("load PlayTennis", "wait 4", "send GameFlowManager ForfeitButtonPressed", "send GameFlowManager ForfeitConfirmed", "wait 2", "show");
+            Assert.Contains("Match result: Forfeit 0-0\nscene: ResultsScreen", output.Replace("\r", ""));
+        }
+    }
+
+    /// <summary>A hit (Player layer) or bounce (Court 8, OutOfBounds 9, Net 10) at x, z.</summary>
+    private static void At(GameFlowManager p_flow, float p_x, float p_z, int p_layer)
+    {
+        p_flow.BallBounced(new Vector3(p_x, p_layer == 11 ? 1f : 0f, p_z), p_layer);
+    }
+
+    [Fact]
+    public void BouncesDecideFaultsLetsAndPoints()
+    {
+        using (Game game = new Game())
+        {
+            GameFlowManager flow = StartMatch(game);
+            ScoreData score = flow.Score;
+            // The player serves from the south into the north deuce box (x < 0, 0 < z < 6.4): the
+            // wrong box is a fault, out on the second serve a double fault.
+            At(flow, 1f, -12f, 11); At(flow, 2f, 3f, 8);
+            Assert.Equal(GameFlowStates.BallOut, flow.gameState);
+            Host.Run(1.6f);
+            Assert.True(flow.serve.secondServe);
+            At(flow, 1f, -12f, 11); At(flow, -2f, 8f, 9);
+            Assert.Equal(new[] { 0, 1, 1, 1 }, new[] { score.playerScore.points, score.opponentScore.points, UserData.matchInfo.faults, UserData.matchInfo.doubleFaults });
+            Host.Run(1.6f);
+            // Ad court now (x > 0). Net then in the box: a let, the score stays.
+            At(flow, -1f, -12f, 11); At(flow, 0f, 0f, 10); At(flow, 2f, 3f, 8);
+            Host.Run(1.6f);
+            Assert.Equal(1, score.opponentScore.points);
+            Assert.False(flow.serve.secondServe);
+            // Serve in, returned in, then out after its bounce: the returner wins.
+            At(flow, -1f, -12f, 11); At(flow, 2f, 3f, 8); At(flow, 2f, 12f, 11); At(flow, 1f, -5f, 8); At(flow, 1f, -14f, 9);
+            Assert.Equal(2, score.opponentScore.points);
+            Host.Run(1.6f);
+            // A return into the returner's own half loses; a serve bouncing twice wins.
+            At(flow, 1f, -12f, 11); At(flow, -2f, 3f, 8); At(flow, -2f, 12f, 11); At(flow, 0f, 3f, 8);
+            Host.Run(1.6f);
+            At(flow, -1f, -12f, 11); At(flow, 2f, 3f, 8); At(flow, 2f, 9f, 8);
+            Assert.Equal(new[] { 2, 2 }, new[] { score.playerScore.points, score.opponentScore.points });
+            Assert.Empty(Host.Exceptions);
+        }
+    }
 }
