@@ -116,6 +116,7 @@ public class TennisPlayer : MonoBehaviour
 	private const float reachSide = 2.5f;
 	private const float reachDepth = 1.2f;
 	private const float reachHeight = 3.5f;
+	private const float smashHeight = 2.2f;
 	/// <summary>
 	/// Running speed in metres a second at speed stat 1.
 	/// </summary>
@@ -315,7 +316,9 @@ public class TennisPlayer : MonoBehaviour
 			runTarget = HomePosition(gameFlow.IsNetPlay(this));
 		}
 
-		myTransform.position = Vector3.MoveTowards(l_me, runTarget, runSpeed * Stats.speed * Time.deltaTime);
+		// An armed defensive power (the dash) doubles the running speed.
+		float l_dash = powerShotDefensive > 0 ? 2f : 1f;
+		myTransform.position = Vector3.MoveTowards(l_me, runTarget, runSpeed * Stats.speed * l_dash * Time.deltaTime);
 	}
 
 	/// <summary>
@@ -369,7 +372,16 @@ public class TennisPlayer : MonoBehaviour
 	private void HitBall(bool p_serve)
 	{
 		hitting = true;
-		ChangeAnimationState(TennisAnimationState.Swinging);
+		// A high ball is smashed; one at the far end of the reach is met diving (or sliding).
+		Vector3 l_ball = ball.transform.position;
+		smashing = !p_serve && l_ball.y > smashHeight;
+		bool l_stretch = !p_serve && Mathf.Abs(l_ball.x - myTransform.position.x) > reachSide * 0.7f;
+		if (l_stretch && isAllowDiving)
+			ChangeAnimationState(TennisAnimationState.Diving);
+		else if (l_stretch && isAllowSliding)
+			ChangeAnimationState(TennisAnimationState.Sliding);
+		else
+			ChangeAnimationState(TennisAnimationState.Swinging);
 		powerShotOffensivePerformed = powerShotOffensive > 0;
 		powerShotDefensivePerformed = powerShotDefensive > 0;
 
@@ -388,7 +400,7 @@ public class TennisPlayer : MonoBehaviour
 			ball.transform.position = l_from;
 		}
 		float l_extra = p_serve ? 0f : (spin.y < 0 ? -spin.y * 3f : -spin.y * 0.5f);
-		if (powerShotOffensivePerformed || powerShotDefensivePerformed)
+		if (powerShotOffensivePerformed || powerShotDefensivePerformed || smashing)
 			l_extra -= 2f;
 		float l_angle = NetClearingAngle(l_from, l_target, p_serve ? 0.15f : 0.5f) + Mathf.Max(l_extra, -3f);
 
