@@ -196,6 +196,7 @@ public class GameFlowManager : ScreenBase
 	{
 		p_player.gameFlow = this;
 		p_player.ball = ball;
+		p_player.gameObject.layer = playerLayer;
 		p_player.opponent = p_opponent;
 
 		TennisHuman l_human = p_player as TennisHuman;
