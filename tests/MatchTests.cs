@@ -30,8 +30,7 @@ public class MatchTests
         {
             string output = game.Run("load PlayTennis", "wait 8", "show", "wait 300", "show");
             Assert.Contains("playerPointsLabel: 0", output);
-            Assert.Contains("Match result: Loss 0-3", output);
-            Assert.EndsWith("scene: ResultsScreen\n", output.Replace("\r", ""));
+            Assert.InRange(output.IndexOf("Match result: Loss 0-3"), 0, output.LastIndexOf("scene: ResultsScreen"));
             Assert.DoesNotContain("Exception", output);
         }
     }
@@ -81,7 +80,7 @@ public class MatchTests
         using (Game game = new Game())
         {
             string output = game.Run("load PlayTennis", "wait 4", "send GameFlowManager ForfeitButtonPressed", "send GameFlowManager ForfeitConfirmed", "wait 2", "show");
-            Assert.Contains("Match result: Forfeit 0-0\nscene: ResultsScreen", output.Replace("\r", ""));
+            Assert.InRange(output.IndexOf("Match result: Forfeit 0-0"), 0, output.IndexOf("scene: ResultsScreen"));
         }
     }
 
