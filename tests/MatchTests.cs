@@ -84,6 +84,24 @@ public class MatchTests
         }
     }
 
+    [Fact]
+    public void OpponentsWithoutAvatarTakeTheNextGenderEachLoad()
+    {
+        using (Game game = new Game())
+        {
+            AvatarLoader loader = StartMatch(game).GetComponent<AvatarLoader>();
+            string name = UserData.opponentName;
+            PlayerProfile profile = UserData.opponentProfile;
+            UserData.opponentName = "Nobody";
+            UserData.opponentProfile = new PlayerProfile(false, string.Empty);
+            loader.LoadPlayer(true);
+            Gender gender = loader.LoadPlayer(false).avatar.gender;
+            UserData.opponentName = name;
+            UserData.opponentProfile = profile;
+            Assert.Equal(Gender.Female, gender);
+        }
+    }
+
     /// <summary>A hit (Player layer) or bounce (Court 8, OutOfBounds 9, Net 10) at x, z.</summary>
     private static void At(GameFlowManager p_flow, float p_x, float p_z, int p_layer)
     {
@@ -122,5 +140,26 @@ public class MatchTests
             Assert.Equal(new[] { 2, 2 }, new[] { score.playerScore.points, score.opponentScore.points });
             Assert.Empty(Host.Exceptions);
         }
+    }
+}
+
+public class MatchSlipTests
+{
+    [Fact]
+    public void PowershotChanceIsTheMeanOfAllCountedShots()
+    {
+        BallPlacement.BallPlacementInfo info = new BallPlacement.BallPlacementInfo();
+        info.AddPlacementInfo(new Vector3(0f, 0f, 10f), new Vector3(0f, 0f, 10f), new Vector3(1f, 0f, 5f), Vector2.zero, true, false);
+        info.AddPlacementInfo(new Vector3(0f, 0f, 10f), new Vector3(0f, 0f, 10f), new Vector3(1f, 0f, 5f), Vector2.zero, true, true);
+        Assert.Contains(";002050", info.SavePlacementInfo());
+    }
+
+    [Fact]
+    public void TiltWithTheDeviceLeanedUsesTheAngleOfItsAxes()
+    {
+        TennisHuman human = new GameObject("human").AddComponent<TennisHuman>();
+        Vector3 rotation = human.ConvertAccelerationToRotation(new Vector3(0.5f, -0.5f, -0.7f), false);
+        Assert.Equal(Mathf.Atan2(-0.7f, 0.5f) * Mathf.Rad2Deg, rotation.x, 3);
+        Assert.Equal(-45f, human.ConvertAccelerationToRotation(new Vector3(0.5f, -0.5f, -0.1f), false).x, 3);
     }
 }
