@@ -181,7 +181,6 @@ public class GameFlowManager : ScreenBase
 		// Each side is taken from where the player stands when it starts.
 		player.transform.position = new Vector3(0f, 0f, -CourtBoundsData.CourtInSingles.yMax);
 		opponent.transform.position = new Vector3(0f, 0f, CourtBoundsData.CourtInSingles.yMax);
-		opponent.northSide = true;
 		SetUpPlayer(player, opponent, true);
 		SetUpPlayer(opponent, player, false);
 
@@ -228,8 +227,8 @@ public class GameFlowManager : ScreenBase
 	}
 
 	/// <summary>
-	/// Readies the next serve: after a fault the same server serves again from the same side,
-	/// otherwise the first serve of the point. After the match, play ends.
+	/// Readies the next serve: after a fault the second serve from the same side, otherwise the
+	/// first serve of the point, from the side its score gives. After the match, play ends.
 	/// </summary>
 	protected virtual void ResetGame(ResetRules rule)
 	{
@@ -245,7 +244,6 @@ public class GameFlowManager : ScreenBase
 		rallyHits = 0;
 		netTouched = false;
 		pointTimer = 0f;
-		playerNetPlay = opponentNetPlay = false;
 
 		gameState = GameFlowStates.Service;
 		player.ResetValues();
