@@ -183,6 +183,7 @@ namespace UnityEngine
         {
             if (layer1 >= 0 && layer1 < 32 && layer2 >= 0 && layer2 < 32) ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
         }
+        internal static void ResetAll() { Array.Clear(ignored, 0, ignored.Length); }
 
         static IEnumerable<T> Live<T>() where T : Component
         {
