@@ -26,10 +26,25 @@ public static class Program
     /// <summary>Installs the scene table, loads the first scene and runs frames until it has left the splash.</summary>
     public static void Start()
     {
+        StartServer();
         SceneTable.Install();
         Host.LoadScene(SceneTable.FirstScene);
         Host.RunUntil(() => Application.loadedLevelName != SceneTable.FirstScene, 30f);
         Host.Run(1f);
+    }
+
+    /// <summary>
+    /// Starts the game server stand-in and maps the game's server hosts to it (ServerConnection's
+    /// and ServerWrapper.serverUrl's), unless the GAME_HOST_MAP setting maps them already.
+    /// </summary>
+    public static void StartServer()
+    {
+        string[] hosts = { new Uri(ServerConnection.SERVER_URL).Host, "game-sandbox.example" };
+        if (hosts.All(Host.HostMap.ContainsKey))
+            return;
+        GameServer server = GameServer.Start();
+        foreach (string host in hosts)
+            Host.HostMap.TryAdd(host, server.Address);
     }
 
     /// <summary>Runs one typed command; false once the program should end.</summary>
@@ -55,9 +70,25 @@ public static class Program
                 Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 Host.Frame();
                 break;
+            case "pad":
+                Host.SetJoystickNames(rest.Length > 0 ? new[] { rest } : new string[0]);
+                break;
+            case "axis":
+                int split = rest.LastIndexOf(' ');
+                if (split < 0)
+                {
+                    p_out.WriteLine("usage: axis NAME VALUE");
+                    break;
+                }
+                Host.SetAxis(rest.Substring(0, split), float.Parse(rest.Substring(split + 1), CultureInfo.InvariantCulture));
+                Host.Frame();
+                break;
             case "type":
                 Host.Type(rest);
                 Host.Frame();
+                break;
+            case "pick":
+                Pick(rest, p_out);
                 break;
             case "show":
                 Show(p_out);
@@ -98,10 +129,26 @@ public static class Program
         Host.Frame();
     }
 
+    /// <summary>Turns the named number picker (an IPNumberPicker) to a value, as the player's finger does.</summary>
+    private static void Pick(string p_args, TextWriter p_out)
+    {
+        string[] parts = p_args.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        IPNumberPicker picker = Host.AllObjects().Where(o => parts.Length == 2 && o.name == parts[0]).Select(o => o.GetComponent<IPNumberPicker>()).FirstOrDefault(c => c != null);
+        if (picker == null)
+            p_out.WriteLine("no picker: " + p_args);
+        else
+            picker.CurrentValue = int.Parse(parts[1], CultureInfo.InvariantCulture);
+        Host.Frame();
+    }
+
     /// <summary>Prints the loaded scene and the text of every label on screen.</summary>
     public static void Show(TextWriter p_out)
     {
         p_out.WriteLine("scene: " + Application.loadedLevelName);
+        if (PanelsKeyController.currentPanel != null)
+            p_out.WriteLine("  panel: " + PanelsKeyController.currentPanel);
+        if (PanelsKeyController.IsCurrentUISelected())
+            p_out.WriteLine("  highlight: " + PanelsKeyController.currentUI.name);
         foreach (GameObject obj in Host.AllObjects())
         {
             if (!obj.activeInHierarchy)
@@ -111,6 +158,11 @@ public static class Program
                 if (label.enabled && !string.IsNullOrEmpty(label.text))
                     p_out.WriteLine("  " + obj.name + ": " + label.text.Replace("\n", " "));
             }
+            UISprite sprite = obj.GetComponent<UIButtonMessage>() != null ? obj.GetComponentInChildren<UISprite>() : null;
+            if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
+                p_out.WriteLine("  " + obj.name + ": [" + sprite.spriteName + "]");
+            foreach (Avatar avatar in obj.GetComponents<Avatar>())
+                p_out.WriteLine("  " + obj.name + ": avatar " + string.Join(",", avatar.SaveAvatar().data));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -46,10 +47,32 @@ public static partial class SceneTable
         Set(loader, "powerMeter", Meter("powerMeter", obj.transform));
         Set(loader, "powerMeter2", Meter("powerMeter2", obj.transform));
 
+        JoystickControl joystick = new GameObject("joystickControl").AddComponent<JoystickControl>();
+        joystick.transform.parent = obj.transform;
+        Fill(joystick, 1);
+        Unfill(joystick, "human");
+        Set(flow, "joystickControl", joystick);
+
         Fill(flow, 0);
         Fill(loader, 0);
+        // The players are the code's to set, at run time.
+        Unfill(flow, "player", "opponent");
         obj.SetActive(true);
         return obj;
+    }
+
+    /// <summary>Takes away the blank objects Fill gave the named fields.</summary>
+    private static void Unfill(Component p_component, params string[] p_fields)
+    {
+        foreach (string name in p_fields)
+        {
+            FieldInfo field = p_component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (field != null && field.GetValue(p_component) is Component filled)
+            {
+                UnityEngine.Object.DestroyImmediate(filled.gameObject);
+                field.SetValue(p_component, null);
+            }
+        }
     }
 
     /// <summary>The singles court (Court layer), the ground around it (OutOfBounds) and the net.</summary>
