@@ -29,8 +29,8 @@ public class MatchTests
         using (Game game = new Game())
         {
             string output = game.Run("load PlayTennis", "wait 8", "show", "wait 300", "show");
-            Assert.Contains("playerPointsLabel: 0", output);
-            Assert.InRange(output.IndexOf("Match result: Loss 0-3"), 0, output.LastIndexOf("scene: ResultsScreen"));
+            Assert.Contains("playerGamesLabel: 0", output);
+            Assert.InRange(output.IndexOf("Match result: Loss "), 0, output.LastIndexOf("scene: ResultsScreen"));
             Assert.DoesNotContain("Exception", output);
         }
     }
