@@ -149,8 +149,7 @@ public class GameFlowManager : ScreenBase
 		GameGlobal.training = false;
 		Time.timeScale = 1f;
 
-		// A quick match is games only; a one-set match is one set of six; three sets of three.
-		GameConfig.GAMES_PER_SET = UserData.matchMode == MatchMode.OneSetMatch ? 6 : 3;
+		// Sets of GameConfig.GAMES_PER_SET games: three for a three-set match, otherwise one.
 		GameConfig.SETS_PER_MATCH = UserData.matchMode == MatchMode.ThreeSetMatch ? 3 : 1;
 
 		if (ball == null)
