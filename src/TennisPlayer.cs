@@ -207,6 +207,8 @@ public class TennisPlayer : MonoBehaviour
 		courtBounds = northSide ? CourtBoundsData.SouthCourtBounds : CourtBoundsData.NorthCourtBounds;
 		targetScale = maxAccuracy;
 		runTarget = myTransform.position;
+		if (opponentTransform == null)
+			opponentTransform = opponentHelper;
 		ResetValues();
 		ResetTargetCursor();
 	}
@@ -245,6 +247,10 @@ public class TennisPlayer : MonoBehaviour
 				ServeUpdate();
 			else if (gameFlow.gameState == GameFlowStates.PostService || gameFlow.gameState == GameFlowStates.Rally)
 				RallyUpdate();
+		}
+		else if (GameGlobal.training)
+		{
+			RallyUpdate();
 		}
 
 		targetDesiredPosition.x = Mathf.Clamp(targetDesiredPosition.x, courtBounds.xMin, courtBounds.xMax);
@@ -296,24 +302,27 @@ public class TennisPlayer : MonoBehaviour
 		if (shouldHitBall)
 			flightTimer += Time.deltaTime;
 
-		if (gameFlow == null || ball == null)
+		// Training has no game flow: the player waits at the stand target and meets the machine's
+		// ball there, as it comes (the launch type sets its height).
+		bool l_training = gameFlow == null;
+		if (ball == null || (l_training && !GameGlobal.training))
 			return;
 
 		Vector3 l_ball = ball.transform.position;
 		Vector3 l_me = myTransform.position;
 		if (shouldHitBall)
 		{
-			runTarget = Intercept(l_ball, ball.GetComponent<Rigidbody>().velocity);
-			bool l_volley = gameFlow.IsNetPlay(this) && l_ball.y < reachHeight;
+			runTarget = l_training ? TrainingStand() : Intercept(l_ball, ball.GetComponent<Rigidbody>().velocity);
+			bool l_volley = l_training || (gameFlow.IsNetPlay(this) && l_ball.y < reachHeight);
 			// Ahead: how far the ball still has to come, along z, to reach the player.
 			float l_ahead = (l_ball.z - l_me.z) * SideSign * -1f;
-			if (canHitBall && (gameFlow.ballBounces > 0 || l_volley) && Mathf.Abs(l_ball.x - l_me.x) <= reachSide
+			if (canHitBall && (l_volley || gameFlow.ballBounces > 0) && Mathf.Abs(l_ball.x - l_me.x) <= reachSide
 				&& Mathf.Abs(l_ahead) <= reachDepth && l_ball.y <= reachHeight)
 				HitBall(false);
 		}
 		else
 		{
-			runTarget = HomePosition(gameFlow.IsNetPlay(this));
+			runTarget = l_training ? TrainingStand() : HomePosition(gameFlow.IsNetPlay(this));
 		}
 
 		// An armed defensive power (the dash) doubles the running speed.
@@ -344,6 +353,13 @@ public class TennisPlayer : MonoBehaviour
 		l_to.x = Mathf.Clamp(l_to.x, CourtBoundsData.CourtInSingles.xMin - 3f, CourtBoundsData.CourtInSingles.xMax + 3f);
 		l_to.y = 0f;
 		return l_to;
+	}
+
+	private Vector3 TrainingStand()
+	{
+		Vector3 l_stand = trainingStandTarget != null ? trainingStandTarget.position : runTarget;
+		l_stand.y = 0f;
+		return l_stand;
 	}
 
 	/// <summary>
@@ -543,7 +559,8 @@ public class TennisPlayer : MonoBehaviour
 		ball.Reset(p_from);
 		LaunchBall(p_from, l_to, p_angle);
 
-		shouldHitBall = true;
+		// Every machine ball is there to be returned.
+		shouldHitBall = canHitBall = true;
 		flightTimer = 0f;
 	}
 

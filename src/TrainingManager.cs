@@ -60,7 +60,7 @@ public class TrainingManager : MonoBehaviour
 		courtLayer = LayerMask.NameToLayer("Court");
 		netLayer = LayerMask.NameToLayer("Net");
 		
-		player = GetComponent<AvatarLoader>().LoadPlayer(false);
+		player = GetComponent<AvatarLoader>().LoadPlayer(true);
 		
 		if (player == null) Debug.LogError("Player not found");
 		
@@ -74,7 +74,7 @@ public class TrainingManager : MonoBehaviour
 		shotAngleCalculator = GetComponent<ShotAngleCalculator>();
 		
 		player.shotAngleCalculator = shotAngleCalculator;
-		((TennisAI)player).targetObj = playerHitTarget;
+		((TennisHuman)player).targetObj = playerHitTarget;
 		player.opponentHelper = ballMachine.transform;
 		
 		bounceData = new BallBounceData();

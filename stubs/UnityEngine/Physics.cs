@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine part: plain physics. Rigidbodies fall and move in the fixed step; a body's SphereCollider
 // bounces off BoxColliders (OnCollisionEnter to both sides) unless their layers are set to ignore each other; Physics.Raycast
-// against box and sphere colliders; layers.
+// against box and sphere colliders, and OnMouseDown on the collider under a mouse press; layers.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -184,6 +184,14 @@ namespace UnityEngine
             if (layer1 >= 0 && layer1 < 32 && layer2 >= 0 && layer2 < 32) ignored[layer1, layer2] = ignored[layer2, layer1] = ignore;
         }
         internal static void ResetAll() { Array.Clear(ignored, 0, ignored.Length); }
+
+        // a press of the mouse's first button sends OnMouseDown to the object whose collider is under it, seen from the main camera
+        internal static void MouseDown()
+        {
+            Camera cam = Camera.main;
+            if (cam != null && Raycast(cam.ScreenPointToRay(Input.mousePosition), out RaycastHit hit, cam.farClipPlane))
+                hit.collider.gameObject.SendMessage("OnMouseDown", SendMessageOptions.DontRequireReceiver);
+        }
 
         static IEnumerable<T> Live<T>() where T : Component
         {
