@@ -83,6 +83,11 @@ public static class Program
                 Host.SetAxis(rest.Substring(0, split), float.Parse(rest.Substring(split + 1), CultureInfo.InvariantCulture));
                 Host.Frame();
                 break;
+            case "mouse":
+                string[] at = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                Host.SetMouse(new Vector3(float.Parse(at[0], CultureInfo.InvariantCulture), float.Parse(at[1], CultureInfo.InvariantCulture), 0f), 0, at.Length < 3 || at[2] != "up");
+                Host.Frame();
+                break;
             case "type":
                 Host.Type(rest);
                 Host.Frame();

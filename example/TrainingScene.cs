@@ -40,12 +40,16 @@ public static partial class SceneTable
         Set(loader, "powerMeter", Meter("powerMeter", obj.transform));
         Fill(manager, 0);
         Fill(loader, 0);
+        // The buttons' screen layer, away from the court the ball flies over.
+        Transform ui = new GameObject("UI Root").transform;
+        ui.parent = obj.transform;
         foreach (string name in new[] { "Calibrate", "PlayerDoPowerShot" })
         {
-            UIButtonMessage button = Button(name, obj.transform).GetComponent<UIButtonMessage>();
+            UIButtonMessage button = Button(name, ui).GetComponent<UIButtonMessage>();
             button.target = obj;
             button.functionName = name;
         }
+        ui.position = new Vector3(0f, 1000f, 0f);
         obj.SetActive(true);
 
         GameObject court = GameObject.Find("Court");
