@@ -355,6 +355,9 @@ public class TennisPlayer : MonoBehaviour
 		return l_to;
 	}
 
+	/// <summary>
+	/// Where the player waits in training: on the ground at the stand target.
+	/// </summary>
 	private Vector3 TrainingStand()
 	{
 		Vector3 l_stand = trainingStandTarget != null ? trainingStandTarget.position : runTarget;
