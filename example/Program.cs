@@ -9,7 +9,7 @@ using UnityEngine;
 /// The start: plays Unity's part for the game's scripts. It builds the first scene from the scene
 /// table, runs frames until the boot has settled, then reads typed commands, one a line.
 /// </summary>
-public static class Program
+public static partial class Program
 {
     public static int Main(string[] args)
     {
@@ -90,6 +90,11 @@ public static class Program
             case "pick":
                 Pick(rest, p_out);
                 break;
+            case "press":
+            case "release":
+            case "drag":
+                Finger(words[0], rest, p_out);
+                break;
             case "show":
                 Show(p_out);
                 break;
@@ -164,5 +169,7 @@ public static class Program
             foreach (Avatar avatar in obj.GetComponents<Avatar>())
                 p_out.WriteLine("  " + obj.name + ": avatar " + string.Join(",", avatar.SaveAvatar().data));
         }
+        foreach (string box in GUI.boxes)
+            p_out.WriteLine("  gui: " + box.Replace("\n", " "));
     }
 }

@@ -58,6 +58,7 @@ public static partial class SceneTable
         // The players are the code's to set, at run time.
         Unfill(flow, "player", "opponent");
         obj.SetActive(true);
+        MatchPieces(obj, ball, p_flow == typeof(GameFlowManager));
         return obj;
     }
 
@@ -163,7 +164,7 @@ public static partial class SceneTable
             return character;
         }
         if (p_path.StartsWith("stadiums/"))
-            return Prefab(new GameObject(p_path.Substring(9), typeof(ChangeCourtColour)));
+            return Prefab(Stadium(p_path.Substring(9)));
         return null;
     }
 }

@@ -56,6 +56,12 @@ public class GameFlowManager : ScreenBase
 	[SerializeField] private UILabel messageLabel;
 	#endregion
 
+	/// <summary>
+	/// The stadium's umpire, and the scene's serve slot machine that picks the first server.
+	/// </summary>
+	private Umpire umpire;
+	private ServeSlotMachine serveSlotMachine;
+
 	protected int playerLayer;
 	private int courtLayer;
 	private int netLayer;
@@ -170,6 +176,7 @@ public class GameFlowManager : ScreenBase
 		{
 			l_court.SetCourtMesh(UserData.matchInfo.courtType);
 			l_loader.court = l_court.transform;
+			umpire = l_court.GetComponentInChildren<Umpire>();
 		}
 		UserData.matchInfo.UpdateCourtType();
 
@@ -187,6 +194,34 @@ public class GameFlowManager : ScreenBase
 		InputEnabled = false;
 		UpdateScoreLabels();
 		ShowMessage("NEW GAME");
+		SpinForServe();
+	}
+
+	/// <summary>
+	/// The serve slot machine, when the scene holds one, decides who serves first; the
+	/// announcement follows its spin.
+	/// </summary>
+	private void SpinForServe()
+	{
+		serveSlotMachine = (ServeSlotMachine)FindObjectOfType(typeof(ServeSlotMachine));
+		if (serveSlotMachine == null)
+		{
+			Invoke("DoneNewGameAnnoucement", newGameAnnouncementTime);
+			return;
+		}
+		serveSlotMachine.OnSpinComplete += OnServeSpinComplete;
+		serveSlotMachine.ChangeSpinServe();
+		serveSlotMachine.Spin();
+	}
+
+	private void OnServeSpinComplete(string p_itemName, int p_itemValue)
+	{
+		serveSlotMachine.OnSpinComplete -= OnServeSpinComplete;
+		score.isPlayerServeTurn = p_itemName == "Player";
+		serve.serviceNorth = !score.isPlayerServeTurn;
+		if (serveSlotMachine.header != null)
+			serveSlotMachine.header.ShowHeader(score.isPlayerServeTurn ? SlotMachineHeader.YOU_SERVE : SlotMachineHeader.YOU_RECEIVE);
+		ShowMessage(score.isPlayerServeTurn ? "YOU SERVE" : "YOU RECEIVE");
 		Invoke("DoneNewGameAnnoucement", newGameAnnouncementTime);
 	}
 
@@ -351,7 +386,10 @@ public class GameFlowManager : ScreenBase
 			if (l_in && l_north != lastHitNorth && ServiceBox().Contains(l_spot))
 			{
 				if (netTouched)
+				{
+					Announce(Announcements.Let);
 					PointOver(ResetRules.Let, "LET");
+				}
 				else
 					bounces = 1;
 			}
@@ -365,7 +403,11 @@ public class GameFlowManager : ScreenBase
 		if (l_in && l_north != lastHitNorth)
 			bounces = 1;
 		else
+		{
+			if (!l_in)
+				Announce(Announcements.Out);
 			BallWentOut(l_other);
+		}
 	}
 
 	/// <summary>
@@ -382,6 +424,11 @@ public class GameFlowManager : ScreenBase
 		score.AddScore(l_playerWins);
 		ResetRules l_rule = score.matchCompleted ? ResetRules.Match : newSet ? ResetRules.Set : newGame ? ResetRules.Game : ResetRules.Point;
 		newGame = newSet = false;
+		bool l_deuce = score.playerScore.points == 3 && score.opponentScore.points == 3 && !score.playerScore.advantage && !score.opponentScore.advantage;
+		Announce(l_rule == ResetRules.Match ? (l_playerWins ? Announcements.PlayerWin : Announcements.OpponentWin) : l_rule == ResetRules.Set ? Announcements.Set
+			: l_rule == ResetRules.Game ? Announcements.Game : l_deuce ? Announcements.Deuce : l_playerWins ? Announcements.PlayerPoint : Announcements.OpponentPoint);
+		if (l_playerWins && umpire != null)
+			umpire.CommandUmpire(UmpireAnimations.ClapHands);
 		PointOver(l_rule, l_playerWins ? "POINT " + UserData.playerProfile.name : "POINT " + UserData.opponentName);
 	}
 
@@ -396,6 +443,7 @@ public class GameFlowManager : ScreenBase
 		{
 			if (l_playerServed)
 				UserData.matchInfo.faults++;
+			Announce(Announcements.Fault);
 			PointOver(ResetRules.Fault, "FAULT");
 			return;
 		}
@@ -403,6 +451,7 @@ public class GameFlowManager : ScreenBase
 		if (l_playerServed)
 			UserData.matchInfo.doubleFaults++;
 		ShowMessage("DOUBLE FAULT");
+		Announce(Announcements.DoubleFault);
 		BallWentOut(serve.serviceNorth ? BallPlayerCollision.SouthPlayer : BallPlayerCollision.NorthPlayer);
 	}
 
@@ -504,6 +553,16 @@ public class GameFlowManager : ScreenBase
 	private static string PointsText(Score p_score)
 	{
 		return p_score.advantage ? "AD" : p_score.GetPoints.ToString();
+	}
+
+	/// <summary>
+	/// The umpire's call: its idle sounds stop for a while so the call is heard.
+	/// </summary>
+	private void Announce(Announcements p_call)
+	{
+		if (umpire != null)
+			umpire.StopAndLockAnimationSound();
+		Announcer.Announce(p_call);
 	}
 
 	private void ShowMessage(string p_text)

@@ -193,8 +193,8 @@ public class ServeSlotMachine : MonoBehaviour
 					reels[1] = UnityEngine.Random.Range(3, 7);
 					reels[2] = UnityEngine.Random.Range(3, 7);
 
-					// The third reel is redrawn once when it repeats an earlier reel.
-					if (reels[2] == reels[0] || reels[2] == reels[1])
+					// The third reel is redrawn until it repeats neither earlier reel.
+					while (reels[2] == reels[0] || reels[2] == reels[1])
 					{
 						reels[2] = UnityEngine.Random.Range(3, 7);
 					}

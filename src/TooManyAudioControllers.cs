@@ -17,6 +17,7 @@ public class TooManyAudioControllers : MonoBehaviour
 	/// </summary>
 	private void Awake()
 	{
+		instance = this;
 		Object[] audioController = Object.FindObjectsOfType(typeof(AudioController));
 		Debug.Log("=====found audio controller: " + audioController.Length);
 		if(audioController.Length > 1)

@@ -19,6 +19,10 @@ public class MatchTests
         UserData.matchMode = MatchMode.QuickMatch;
         UserData.matchInfo.Clear();
         Host.LoadScene("PlayTennis");
+        Host.Frame();
+        // The serve spin lands on the player, who serves first.
+        foreach (SWP_InternalSlotReel reel in ((SWP_SlotMachine)Object.FindObjectOfType(typeof(SWP_SlotMachine))).AllReels)
+            reel.FixedReelValue = reel.ReelItems.FindIndex(i => i.ReelItemName == "Player");
         Assert.True(Host.RunUntil(() => GameFlowManager.gameFlow != null && GameFlowManager.gameFlow.gameState == GameFlowStates.Service, 5f));
         return GameFlowManager.gameFlow;
     }

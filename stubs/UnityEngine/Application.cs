@@ -70,7 +70,7 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static bool isDebugBuild { get { return false; } }
+        public static bool isDebugBuild { get { return Environment.GetEnvironmentVariable("GAME_DEBUG_BUILD") == "1"; } }
         static void Write(string kind, object message)
         {
             lock (Console.Out) Console.Out.WriteLine(kind + (message == null ? "Null" : message.ToString()));

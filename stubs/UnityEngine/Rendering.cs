@@ -121,9 +121,10 @@ namespace UnityEngine
         public static void Blit(Texture source, RenderTexture dest, Material mat) { }
     }
 
-    // immediate-mode GUI draws nothing here
+    // immediate-mode GUI draws nothing here; the texts of this frame's boxes are kept
     public static class GUI
     {
-        public static void Box(Rect position, string text) { }
+        public static readonly List<string> boxes = new List<string>();
+        public static void Box(Rect position, string text) { boxes.Add(text); }
     }
 }
