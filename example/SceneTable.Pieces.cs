@@ -124,8 +124,9 @@ public static partial class SceneTable
             ToolButton("btn" + move, tool, move).transform.parent = tool.transform.Find("uiContainer");
         tool.SetActive(true);
 
-        Make("AudioController", typeof(AudioController));
+        // The first controller stays; the one of the next scene's copy is removed.
         Make("AudioController", typeof(AudioController), typeof(TooManyAudioControllers));
+        Make("AudioController", typeof(AudioController));
         Make("autoDestroy", typeof(AutoDestroy));
 
         GameObject pivot = Make("avatarPivot", typeof(BoxCollider), typeof(RotateAvatar));

@@ -1,5 +1,5 @@
 // Stand-in for ClockStone Audio Toolkit's AudioController: no sound. It records what plays (the latest
-// audio object of each id, one music at a time) and logs "Audio: play <id>" style lines.
+// audio object of each id, one music at a time, the category volumes) and logs "Audio: play <id>" style lines.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,6 +7,8 @@ public class AudioController : MonoBehaviour
 {
 	private static readonly Dictionary<string, AudioObject> latest = new Dictionary<string, AudioObject>();
 	private static AudioObject music;
+	/// <summary>The volume of each category, as last set.</summary>
+	public static readonly Dictionary<string, float> categoryVolumes = new Dictionary<string, float>();
 
 	/// <summary>Ids of the sounds playing now.</summary>
 	public static List<string> PlayingIds
@@ -68,6 +70,7 @@ public class AudioController : MonoBehaviour
 
 	public static void SetCategoryVolume(string name, float volume)
 	{
+		categoryVolumes[name] = volume;
 		Debug.Log("Audio: volume " + name + " " + volume);
 	}
 }
