@@ -1,4 +1,4 @@
-// Stand-in for ClockStone Audio Toolkit's AudioObject: one playing sound, without sound. It plays until
+// Stand-in for ClockStone Audio Toolkit's AudioObject: one playing sound, without sound; fades are logged. It plays until
 // stopped; a fade-out with stopAfterFadeOut (or a Stop with fade time) ends it once the fade time has passed.
 using UnityEngine;
 
@@ -25,12 +25,15 @@ public class AudioObject
 
 	public void FadeIn(float fadeInTime)
 	{
+		Debug.Log("Audio: fade in " + audioID);
 		fadeOutEnd = -1f;
 	}
 
 	public void FadeOut(float fadeOutTime)
 	{
-		if (!stopped) fadeOutEnd = Time.time + fadeOutTime;
+		if (stopped) return;
+		Debug.Log("Audio: fade out " + audioID);
+		fadeOutEnd = Time.time + fadeOutTime;
 	}
 
 	public void Stop()
