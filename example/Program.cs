@@ -35,10 +35,18 @@ public static class Program
 
     /// <summary>
     /// Starts the game server stand-in and maps the game's server hosts to it (ServerConnection's
-    /// and ServerWrapper.serverUrl's), unless the GAME_HOST_MAP setting maps them already.
+    /// and ServerWrapper.serverUrl's), unless the GAME_HOST_MAP setting maps them already; the same
+    /// for the Facebook picture stand-in and the picture hosts (Graph API, default photo's CDN).
     /// </summary>
     public static void StartServer()
     {
+        string[] pictureHosts = { "graph.facebook.com", "b.static.ak.fbcdn.net" };
+        if (!pictureHosts.All(Host.HostMap.ContainsKey))
+        {
+            FacebookPictures pictures = FacebookPictures.Start();
+            foreach (string host in pictureHosts)
+                Host.HostMap.TryAdd(host, pictures.Address);
+        }
         string[] hosts = { new Uri(ServerConnection.SERVER_URL).Host, "game-sandbox.example" };
         if (hosts.All(Host.HostMap.ContainsKey))
             return;
@@ -158,9 +166,11 @@ public static class Program
                 if (label.enabled && !string.IsNullOrEmpty(label.text))
                     p_out.WriteLine("  " + obj.name + ": " + label.text.Replace("\n", " "));
             }
-            UISprite sprite = obj.GetComponent<UIButtonMessage>() != null ? obj.GetComponentInChildren<UISprite>() : null;
-            if (sprite != null && sprite.enabled && !string.IsNullOrEmpty(sprite.spriteName))
-                p_out.WriteLine("  " + obj.name + ": [" + sprite.spriteName + "]");
+            // A button's sprites, less those of buttons inside it (a list row's own buttons).
+            string sprites = obj.GetComponent<UIButtonMessage>() == null ? string.Empty : string.Concat(obj.GetComponentsInChildren<UISprite>()
+                .Where(s => s.enabled && !string.IsNullOrEmpty(s.spriteName) && s.GetComponentInParent<UIButtonMessage>().gameObject == obj).Select(s => " [" + s.spriteName + "]"));
+            if (sprites.Length > 0)
+                p_out.WriteLine("  " + obj.name + ":" + sprites);
             foreach (Avatar avatar in obj.GetComponents<Avatar>())
                 p_out.WriteLine("  " + obj.name + ": avatar " + string.Join(",", avatar.SaveAvatar().data));
         }

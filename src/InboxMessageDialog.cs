@@ -453,6 +453,11 @@ public class InboxMessageDialog : MonoBehaviour
 		}
 	}
 	
+	void OnDestroy()
+	{
+		ServerConnection.Instance.OnServerRequestReturn -= OnServerRequestReturn;
+	}
+	
 	private void ReloadItemList() 
 	{
 		InboxMessageVO l_message;

@@ -72,6 +72,11 @@ public class InviteFriendsDialog : MonoBehaviour
 		ReloadListKeyControllerLink(firstUIItem, lastUIItem);
 	}
 	
+	void OnDestroy()
+	{
+		FacebookWrapper.Instance.OnFacebookCallback -= OnFacebookCallback;
+	}
+	
 	private void ReloadItemList() 
 	{
 		List<FacebookUser> l_friends = SocialController.Instance.GetInviteFriends();

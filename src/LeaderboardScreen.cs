@@ -146,6 +146,7 @@ public class LeaderboardScreen : ScreenBase {
 				if (listFriendId.IndexOf(uid) == -1) {
 					listUid.RemoveAt(i);
 					listRankPoint.RemoveAt(i);
+					minusAmount -= 1;
 				}
 				
 				i -= 1;
@@ -772,6 +773,11 @@ public class LeaderboardScreen : ScreenBase {
 		// sprite, while the other tabs get the "_inactive" suffix. The base name is the text
 		// before the first '_', so it must not contain one.
 		buttonItem.spriteName = buttonItem.spriteName.Split('_')[0] + ((!p_leaderboard) ? string.Empty : "_inactive");
+		
+		BoxCollider mailboxCollider = btnMailbox.GetComponent<BoxCollider>() as BoxCollider;
+		buttonItem = btnMailbox.GetComponentInChildren<UISprite>() as UISprite;
+		mailboxCollider.enabled = p_mailbox;
+		buttonItem.spriteName = buttonItem.spriteName.Split('_')[0] + ((!p_mailbox) ? string.Empty : "_inactive");
 		
 		BoxCollider inviteCollider = btnInviteFriend.GetComponent<BoxCollider>() as BoxCollider;
 		buttonItem = btnInviteFriend.GetComponentInChildren<UISprite>() as UISprite;
