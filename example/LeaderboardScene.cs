@@ -5,7 +5,7 @@ using UnityEngine;
 /// The LeaderboardScreen scene: the leaderboard, mailbox and invite tabs, each a sliding panel with
 /// its scroll view and grid, the play button, the stats panel, and the row prefabs the lists copy
 /// (LeaderboardItem, InboxMessageItem, InviteFriendItem). The opponent's avatar is the `_selection`
-/// character prefab, placed by the screen.
+/// character prefab, which the screen places.
 /// </summary>
 public static partial class SceneTable
 {
@@ -15,12 +15,11 @@ public static partial class SceneTable
         Screen("LeaderboardScreen", typeof(LeaderboardScreen), screen =>
         {
             Transform root = screen.transform;
-            UIGrid grid = List("leaderboardPanel", root, screen, "tweenLeaderboard");
+            UIGrid grid = TabList("leaderboardPanel", root, screen, "tweenLeaderboard");
             Set(screen, "draggablePanel", grid.transform.parent.GetComponent<UIScrollView>());
             Set(screen, "friendsGrid", grid);
             Set(screen, "leaderboardItemPrefab", LeaderboardRow());
-            InboxMessageDialog inbox = ListDialog<InboxMessageDialog>("inboxMessageDialog", root, screen, "tweenMessage", InboxRow());
-            Set(screen, "inboxMessageDialog", inbox);
+            Set(screen, "inboxMessageDialog", ListDialog<InboxMessageDialog>("inboxMessageDialog", root, screen, "tweenMessage", InboxRow()));
             Set(screen, "inviteFriendsDialog", ListDialog<InviteFriendsDialog>("inviteFriendsDialog", root, screen, "tweenInvite", InviteRow()));
             string[] tabs = { "btnLeaderboard", "OnClickLeaderboard", "ui_leaderBoardButton", "btnMailbox", "OnClickMailbox", "ui_messageButton", "btnInviteFriend", "OnClickInviteFriend", "ui_inviteButton" };
             for (int i = 0; i < tabs.Length; i += 3)
@@ -30,6 +29,11 @@ public static partial class SceneTable
                 Set(screen, tabs[i], tab.gameObject);
                 Set(screen, tabs[i + 2], tab);
             }
+            // The opponent's place: its stats and loading spinner (the screen puts the avatar itself in the world).
+            GameObject place = Child("avatarStats", root);
+            Set(screen, "avatarStats", place);
+            Set(screen, "avatarLoading", Child("avatarLoading", place.transform).transform);
+            Set(screen, "statsPanel", Child("statsPanel", place.transform, typeof(StatsPanel)).GetComponent<StatsPanel>());
             ButtonKeyController play = KeyButton("btnPlay", root, screen.gameObject, "StartMatch");
             play.GetComponentInChildren<UISprite>(true).spriteName = "play";
             Set(screen, "buttonPlay", play.transform);
@@ -37,7 +41,7 @@ public static partial class SceneTable
     }
 
     /// <summary>A tab's sliding panel holding a scroll view and its grid.</summary>
-    private static UIGrid List(string p_panel, Transform p_parent, Component p_screen, string p_tween)
+    private static UIGrid TabList(string p_panel, Transform p_parent, Component p_screen, string p_tween)
     {
         GameObject panel = Child(p_panel, p_parent, typeof(TweenPosition));
         Set(p_screen, p_tween, panel.GetComponent<TweenPosition>());
@@ -48,7 +52,7 @@ public static partial class SceneTable
     /// <summary>The mailbox or invite dialog on its tab's panel, its list and row prefab set.</summary>
     private static T ListDialog<T>(string p_panel, Transform p_parent, Component p_screen, string p_tween, GameObject p_row) where T : Component
     {
-        UIGrid grid = List(p_panel, p_parent, p_screen, p_tween);
+        UIGrid grid = TabList(p_panel, p_parent, p_screen, p_tween);
         T dialog = grid.transform.parent.parent.gameObject.AddComponent<T>();
         Set(dialog, "draggablePanel", grid.transform.parent.GetComponent<UIScrollView>());
         Set(dialog, "grid", grid);
@@ -57,7 +61,7 @@ public static partial class SceneTable
     }
 
     /// <summary>A list row: a button that selects it, dragged with the scroll view and reached by keys, with its sprites and labels.</summary>
-    private static T Row<T>(string p_function, params string[] p_parts) where T : TournamentItem
+    private static T ListRow<T>(string p_function, params string[] p_parts) where T : TournamentItem
     {
         GameObject row = new GameObject(typeof(T).Name, typeof(BoxCollider), typeof(UIButtonMessage), typeof(UIDragScrollView), typeof(ScrollButtonKeyController));
         row.GetComponent<UIButtonMessage>().functionName = p_function;
@@ -90,7 +94,7 @@ public static partial class SceneTable
 
     private static GameObject LeaderboardRow()
     {
-        LeaderboardItem item = Row<LeaderboardItem>("OnLeaderboardItemSelected", "rank", "country", "back", "face", "label", "score");
+        LeaderboardItem item = ListRow<LeaderboardItem>("OnLeaderboardItemSelected", "rank", "country", "back", "face", "label", "score");
         Transform social = Child("socialButtons", item.transform).transform;
         foreach (string action in new[] { "Gift", "Beg", "Taunt" })
             RowButton(item, "btn" + action, social, "OnLeaderboardSelect" + action, action.ToLowerInvariant() + "Tick", "tick");
@@ -100,7 +104,7 @@ public static partial class SceneTable
 
     private static GameObject InboxRow()
     {
-        InboxMessageItem item = Row<InboxMessageItem>("OnMessageItemSelect", "checkBtn", "back", "face", "label");
+        InboxMessageItem item = ListRow<InboxMessageItem>("OnMessageItemSelect", "checkBtn", "back", "face", "label");
         RowButton(item, "btnAccept", item.transform, "OnMessageAcceptSelect", null, null);
         RowButton(item, "btnClose", item.transform, "OnMessageCloseSelect", null, null);
         Fill(item, 1);
@@ -109,7 +113,7 @@ public static partial class SceneTable
 
     private static GameObject InviteRow()
     {
-        InviteFriendItem item = Row<InviteFriendItem>("OnInviteItemSelect", "checkBtn", "back", "face", "label", "country");
+        InviteFriendItem item = ListRow<InviteFriendItem>("OnInviteItemSelect", "checkBtn", "back", "face", "label", "country");
         RowButton(item, "btnInvite", item.transform, "OnInviteButtonSelect", null, null);
         Fill(item, 1);
         return Host.Asset(item.gameObject);
