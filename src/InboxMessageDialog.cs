@@ -455,7 +455,9 @@ public class InboxMessageDialog : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		ServerConnection.Instance.OnServerRequestReturn -= OnServerRequestReturn;
+		if (isInitted) {
+			ServerConnection.Instance.OnServerRequestReturn -= OnServerRequestReturn;
+		}
 	}
 	
 	private void ReloadItemList() 

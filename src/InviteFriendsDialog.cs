@@ -74,7 +74,9 @@ public class InviteFriendsDialog : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		FacebookWrapper.Instance.OnFacebookCallback -= OnFacebookCallback;
+		if (isInitted) {
+			FacebookWrapper.Instance.OnFacebookCallback -= OnFacebookCallback;
+		}
 	}
 	
 	private void ReloadItemList() 
