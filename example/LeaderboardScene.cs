@@ -74,8 +74,8 @@ public static partial class SceneTable
         return item;
     }
 
-    /// <summary>A button of a row whose handler is on the list's screen; its tick (or check box) sprite below it.</summary>
-    private static GameObject RowButton(Component p_item, string p_name, Transform p_parent, string p_function, string p_tick, string p_sprite)
+    /// <summary>A button of a row, its handler on the list's screen; the named tick, hidden until the action is done, below it.</summary>
+    private static void RowButton(Component p_item, string p_name, Transform p_parent, string p_function, string p_tick = null)
     {
         GameObject button = Button(p_name, p_parent);
         button.GetComponent<UIButtonMessage>().functionName = p_function;
@@ -84,12 +84,11 @@ public static partial class SceneTable
         if (p_tick != null)
         {
             UISprite tick = Child(p_tick, button.transform, typeof(UISprite)).GetComponent<UISprite>();
-            tick.spriteName = p_sprite;
+            tick.spriteName = "tick";
             tick.enabled = false;
             Set(p_item, p_tick, tick);
         }
         Set(p_item, p_name, button);
-        return button;
     }
 
     private static GameObject LeaderboardRow()
@@ -97,7 +96,7 @@ public static partial class SceneTable
         LeaderboardItem item = ListRow<LeaderboardItem>("OnLeaderboardItemSelected", "rank", "country", "back", "face", "label", "score");
         Transform social = Child("socialButtons", item.transform).transform;
         foreach (string action in new[] { "Gift", "Beg", "Taunt" })
-            RowButton(item, "btn" + action, social, "OnLeaderboardSelect" + action, action.ToLowerInvariant() + "Tick", "tick");
+            RowButton(item, "btn" + action, social, "OnLeaderboardSelect" + action, action.ToLowerInvariant() + "Tick");
         Fill(item, 1);
         return Host.Asset(item.gameObject);
     }
@@ -105,8 +104,8 @@ public static partial class SceneTable
     private static GameObject InboxRow()
     {
         InboxMessageItem item = ListRow<InboxMessageItem>("OnMessageItemSelect", "checkBtn", "back", "face", "label");
-        RowButton(item, "btnAccept", item.transform, "OnMessageAcceptSelect", null, null);
-        RowButton(item, "btnClose", item.transform, "OnMessageCloseSelect", null, null);
+        RowButton(item, "btnAccept", item.transform, "OnMessageAcceptSelect");
+        RowButton(item, "btnClose", item.transform, "OnMessageCloseSelect");
         Fill(item, 1);
         return Host.Asset(item.gameObject);
     }
@@ -114,7 +113,7 @@ public static partial class SceneTable
     private static GameObject InviteRow()
     {
         InviteFriendItem item = ListRow<InviteFriendItem>("OnInviteItemSelect", "checkBtn", "back", "face", "label", "country");
-        RowButton(item, "btnInvite", item.transform, "OnInviteButtonSelect", null, null);
+        RowButton(item, "btnInvite", item.transform, "OnInviteButtonSelect");
         Fill(item, 1);
         return Host.Asset(item.gameObject);
     }
