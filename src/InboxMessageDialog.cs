@@ -453,6 +453,13 @@ public class InboxMessageDialog : MonoBehaviour
 		}
 	}
 	
+	void OnDestroy()
+	{
+		if (isInitted) {
+			ServerConnection.Instance.OnServerRequestReturn -= OnServerRequestReturn;
+		}
+	}
+	
 	private void ReloadItemList() 
 	{
 		InboxMessageVO l_message;

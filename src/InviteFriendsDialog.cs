@@ -72,6 +72,13 @@ public class InviteFriendsDialog : MonoBehaviour
 		ReloadListKeyControllerLink(firstUIItem, lastUIItem);
 	}
 	
+	void OnDestroy()
+	{
+		if (isInitted) {
+			FacebookWrapper.Instance.OnFacebookCallback -= OnFacebookCallback;
+		}
+	}
+	
 	private void ReloadItemList() 
 	{
 		List<FacebookUser> l_friends = SocialController.Instance.GetInviteFriends();
