@@ -90,6 +90,9 @@ public static class Program
             case "pick":
                 Pick(rest, p_out);
                 break;
+            case "tap":
+                Tap(rest);
+                break;
             case "show":
                 Show(p_out);
                 break;
@@ -138,6 +141,29 @@ public static class Program
             p_out.WriteLine("no picker: " + p_args);
         else
             picker.CurrentValue = int.Parse(parts[1], CultureInfo.InvariantCulture);
+        Host.Frame();
+    }
+
+    /// <summary>
+    /// A finger on the screen at X Y (default 400 300), read as a touch and as mouse button 0; with
+    /// DX DY it moves that far at once and stays down half a second (a swipe) before it lifts.
+    /// </summary>
+    private static void Tap(string p_args)
+    {
+        float[] v = p_args.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(a => float.Parse(a, CultureInfo.InvariantCulture)).ToArray();
+        Vector2 at = v.Length >= 2 ? new Vector2(v[0], v[1]) : new Vector2(400f, 300f);
+        Host.SetMouse(at, 0, true);
+        Host.SetTouches(new[] { new Touch { position = at, phase = TouchPhase.Began } });
+        Host.Frame();
+        if (v.Length >= 4)
+        {
+            at += new Vector2(v[2], v[3]);
+            Host.SetMouse(at, 0, true);
+            Host.SetTouches(new[] { new Touch { position = at, phase = TouchPhase.Moved } });
+            Host.Run(0.5f);
+        }
+        Host.SetMouse(at, 0, false);
+        Host.SetTouches(new[] { new Touch { position = at, phase = TouchPhase.Ended } });
         Host.Frame();
     }
 

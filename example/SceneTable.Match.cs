@@ -12,8 +12,8 @@ public static partial class SceneTable
 {
     private const float CourtHalfWidth = 4.115f, CourtHalfLength = 11.885f;
 
-    /// <summary>The PlayTennis scene, its screen of the given GameFlowManager class.</summary>
-    private static GameObject PlayTennis(Type p_flow)
+    /// <summary>The PlayTennis scene, its screen of the given GameFlowManager class; p_setup adds the objects of its own.</summary>
+    private static GameObject PlayTennis(Type p_flow, Action<Component> p_setup = null)
     {
         Court();
         Ball ball = MakeBall();
@@ -53,6 +53,7 @@ public static partial class SceneTable
         Unfill(joystick, "human");
         Set(flow, "joystickControl", joystick);
 
+        p_setup?.Invoke(flow);
         Fill(flow, 0);
         Fill(loader, 0);
         // The players are the code's to set, at run time.

@@ -477,6 +477,11 @@ public class GameFlowManager : ScreenBase
 		UserData.matchInfo.playerScore = MatchScore(score.playerScore);
 		UserData.matchInfo.opponentScore = MatchScore(score.opponentScore);
 		UserData.lastMatchResults = forfeit ? MatchResults.Forfeit : score.DidPlayerWin() ? MatchResults.Win : MatchResults.Loss;
+		if (UserData.matchInfo.matchType == MatchType.Tutorial)
+		{
+			UserData.isFinishedTutorial = UserData.isJustFinishedTutorial = true;
+			DataManager.SaveTutorial();
+		}
 		Debug.Log("Match result: " + UserData.lastMatchResults + " " + UserData.matchInfo.playerScore + "-" + UserData.matchInfo.opponentScore);
 
 		TennisHuman l_human = player as TennisHuman;

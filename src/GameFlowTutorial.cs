@@ -272,13 +272,14 @@ public class GameFlowTutorial : GameFlowManager
 
         if ( collidedWithLayer == playerLayer )
         {
-            // Positive z is taken as the player's half, and everything else as the opponent's.
+            // A hit on positive z is the opponent's, sending the ball to the player's half; any
+            // other hit is the player's.
             bool isPlayerSide = position.z > 0;
 
-            if ( gameFlow.gameState == GameFlowStates.Service )
+            // The serve's hit has just moved play from Service to PostService.
+            if ( gameFlow.gameState == GameFlowStates.PostService )
             {
-                // A serve landing on the opponent's half completes the serve lesson and unlocks
-                // the rally lessons.
+                // The player's serve completes the serve lesson and unlocks the rally lessons.
                 if ( isPlayerSide == false && tutorialControl.isFinishTutorialServe == false )
                 {
                     tutorialControl.isFinishTutorialServe = true;
@@ -378,7 +379,7 @@ public class GameFlowTutorial : GameFlowManager
     }
 
     //Add new
-    protected virtual void BallWentOut ( BallPlayerCollision winner )
+    protected override void BallWentOut ( BallPlayerCollision winner )
     {
         base.BallWentOut ( winner );
 

@@ -596,7 +596,10 @@ public class TennisHuman : TennisPlayer
 	
 	protected override void ServeUpdate ()
 	{
-		base.ServeUpdate();
+		// The serve (and its own after a while) waits while shots are not allowed, as in a
+		// tutorial lesson before the serve.
+		if(allowInputShot)
+			base.ServeUpdate();
 		
 		if(currentAnimationState != TennisAnimationState.Serving)
 			return;

@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J30: the tutorial match (PlayTutorial), played in this process through the start's typed commands.</summary>
+public class TutorialTests
+{
+    /// <summary>What the player does when each lesson shows.</summary>
+    private static readonly Dictionary<string, string> answers = new Dictionary<string, string>
+    {
+        { "tutorialNormalShot", "tap" },
+        { "tutorialTopSpin", "tap 400 300 0 300" },
+        { "tutorialBackSpin", "tap 400 300 0 -400" },
+        { "tutorialPowerShot", "send GameFlowTutorial PlayerDoPowerShot" },
+        { "tutorialNetPlay", "send netPlayButtonInactive OnClick" },
+    };
+
+    private static string Run(string p_command)
+    {
+        StringWriter writer = new StringWriter();
+        Program.Execute(p_command, writer);
+        return writer.ToString();
+    }
+
+    [Fact]
+    public void CoachTutorialTeachesTheLessonsInOrderWithTimeFrozenThenEndsFinishedAndGoesToWorldMap()
+    {
+        using (Game game = new Game())
+        {
+            File.WriteAllText(Path.Combine(game.DataPath, "av.dat"), "");
+            System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", game.DataPath);
+            Host.Reset();
+            SceneTable.Install();
+            SkipSplashScreen.isOpenFirstTime = true;
+            Host.LoadScene(SceneTable.FirstScene);
+            Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+            Host.Run(1f);
+            // The boot starts the controllers and their plug checks once a process, while earlier
+            // tests here may have quit (stopping them) and Host.Reset restarts the clock.
+            com.braravan.gamecontroller.ControllerWrapper.Instance.Initialise();
+            typeof(com.braravan.gamecontroller.ControllerInput).GetField("lastPlugCheckTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1f);
+            foreach (string command in new[] { "send NavigationMenu HelpWindowClickCoach", "wait 3", "pad X", "wait 3", "axis Joy1 Axis 5 1", "wait 2", "axis Joy1 Axis 5 0" })
+                Run(command);
+            Assert.Equal("PlayTutorial", Application.loadedLevelName);
+
+            List<string> lessons = new List<string> { "tutorialMoveJoystick" };
+            int meterBeforePowerLesson = 0;
+            float end = Time.time + 600f;
+            while (Application.loadedLevelName == "PlayTutorial" && Time.time < end)
+            {
+                TennisPlayer human = GameFlowManager.gameFlow.player;
+                string shown = Run("show").Split('\n').Where(l => l.StartsWith("  tutorial")).Select(l => l.Trim().Split(':')[0]).LastOrDefault();
+                bool fresh = shown != null && !lessons.Contains(shown);
+                if (fresh)
+                    lessons.Add(shown);
+                if (fresh && answers.ContainsKey(shown))
+                {
+                    Assert.Equal(shown == "tutorialNetPlay" ? 1f : 0f, Time.timeScale);
+                    if (shown == "tutorialPowerShot")
+                        Assert.Equal(100, human.powerMeter);
+                    Run(answers[shown]);
+                    Assert.Equal(1f, Time.timeScale);
+                }
+                else if (lessons.Contains("tutorialPowerShot") && human.shouldHitBall && !human.canHitBall)
+                {
+                    Run("tap");
+                }
+                else
+                {
+                    Run("wait 0.5");
+                }
+                if (!lessons.Contains("tutorialPowerShot") && Time.timeScale == 1f)
+                    meterBeforePowerLesson = Mathf.Max(meterBeforePowerLesson, human.powerMeter);
+            }
+
+            Assert.Equal(new[] { "tutorialMoveJoystick", "tutorialServe", "tutorialNormalShot", "tutorialTopSpin", "tutorialBackSpin", "tutorialPowerShot", "tutorialNetPlay" }, lessons);
+            Assert.InRange(meterBeforePowerLesson, 1, 30);
+            Assert.Equal("False", File.ReadAllText(Path.Combine(game.DataPath, "firstTimePowerShot")));
+            Assert.Equal("ResultsScreen", Application.loadedLevelName);
+            UserData.isFinishedTutorial = false;
+            DataManager.LoadTutorial();
+            Assert.True(UserData.isFinishedTutorial);
+            for (int i = 0; i < 4 && Application.loadedLevelName == "ResultsScreen"; i++)
+            {
+                Run("send ResultsScreen SwitchScreen");
+                Host.Run(1.5f);
+            }
+            Assert.Equal("WorldMap", Application.loadedLevelName);
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+}
