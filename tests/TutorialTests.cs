@@ -25,34 +25,45 @@ public class TutorialTests
         return writer.ToString();
     }
 
+    /// <summary>Boots in this process with a saved profile, takes Help → Coach and moves with the gamepad stick: the serve lesson is next.</summary>
+    private static void StartTutorial(Game p_game)
+    {
+        File.WriteAllText(Path.Combine(p_game.DataPath, "av.dat"), "");
+        System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", p_game.DataPath);
+        Host.Reset();
+        SceneTable.Install();
+        SkipSplashScreen.isOpenFirstTime = true;
+        Host.LoadScene(SceneTable.FirstScene);
+        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+        Host.Run(1f);
+        // The boot starts the controllers and their plug checks once a process, while earlier
+        // tests here may have quit (stopping them) and Host.Reset restarts the clock.
+        com.braravan.gamecontroller.ControllerWrapper.Instance.Initialise();
+        typeof(com.braravan.gamecontroller.ControllerInput).GetField("lastPlugCheckTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1f);
+        foreach (string command in new[] { "send NavigationMenu HelpWindowClickCoach", "wait 3", "pad X", "wait 3", "axis Joy1 Axis 5 1", "wait 2", "axis Joy1 Axis 5 0" })
+            Run(command);
+        Assert.Equal("PlayTutorial", Application.loadedLevelName);
+    }
+
+    /// <summary>The lesson popup on screen, as the start shows it.</summary>
+    private static string Lesson()
+    {
+        return Run("show").Split('\n').Where(l => l.StartsWith("  tutorial")).Select(l => l.Trim().Split(':')[0]).LastOrDefault();
+    }
+
     [Fact]
     public void CoachTutorialTeachesTheLessonsInOrderWithTimeFrozenThenEndsFinishedAndGoesToWorldMap()
     {
         using (Game game = new Game())
         {
-            File.WriteAllText(Path.Combine(game.DataPath, "av.dat"), "");
-            System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", game.DataPath);
-            Host.Reset();
-            SceneTable.Install();
-            SkipSplashScreen.isOpenFirstTime = true;
-            Host.LoadScene(SceneTable.FirstScene);
-            Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
-            Host.Run(1f);
-            // The boot starts the controllers and their plug checks once a process, while earlier
-            // tests here may have quit (stopping them) and Host.Reset restarts the clock.
-            com.braravan.gamecontroller.ControllerWrapper.Instance.Initialise();
-            typeof(com.braravan.gamecontroller.ControllerInput).GetField("lastPlugCheckTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1f);
-            foreach (string command in new[] { "send NavigationMenu HelpWindowClickCoach", "wait 3", "pad X", "wait 3", "axis Joy1 Axis 5 1", "wait 2", "axis Joy1 Axis 5 0" })
-                Run(command);
-            Assert.Equal("PlayTutorial", Application.loadedLevelName);
-
+            StartTutorial(game);
             List<string> lessons = new List<string> { "tutorialMoveJoystick" };
             int meterBeforePowerLesson = 0;
             float end = Time.time + 600f;
             while (Application.loadedLevelName == "PlayTutorial" && Time.time < end)
             {
                 TennisPlayer human = GameFlowManager.gameFlow.player;
-                string shown = Run("show").Split('\n').Where(l => l.StartsWith("  tutorial")).Select(l => l.Trim().Split(':')[0]).LastOrDefault();
+                string shown = Lesson();
                 bool fresh = shown != null && !lessons.Contains(shown);
                 if (fresh)
                     lessons.Add(shown);
@@ -90,6 +101,38 @@ public class TutorialTests
             }
             Assert.Equal("WorldMap", Application.loadedLevelName);
             Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ALessonLeftByKeyReturnAndAMissedBallIsClosedWhenThePointIsLost()
+    {
+        using (Game game = new Game())
+        {
+            StartTutorial(game);
+            float end = Time.time + 120f;
+            while (Lesson() != "tutorialTopSpin" && Time.time < end)
+                Run(Time.timeScale == 0f ? "tap" : "wait 0.5");
+            Assert.Equal(0f, Time.timeScale);
+            Run("key Return");
+            Assert.Equal(1f, Time.timeScale);
+            Assert.True(Host.RunUntil(() => GameFlowManager.gameFlow.gameState == GameFlowStates.BallOut, 10f));
+            Assert.Null(Lesson());
+            Assert.Empty(Host.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void AForfeitedTutorialEndsFinishedToo()
+    {
+        using (Game game = new Game())
+        {
+            File.WriteAllText(Path.Combine(game.DataPath, "av.dat"), "");
+            string output = game.Run("send NavigationMenu HelpWindowClickCoach", "wait 3", "send GameFlowTutorial ForfeitButtonPressed", "wait 1",
+                "send GameFlowTutorial ForfeitConfirmed", "wait 3", "show", "send ResultsScreen SwitchScreen", "wait 2", "show", "quit");
+            Assert.Contains("Match result: Forfeit", output);
+            Assert.Equal(new[] { "ResultsScreen", "WorldMap" }, output.Split("scene: ").Skip(1).Select(s => s.Split('\n')[0]));
+            Assert.Equal("True", File.ReadAllText(Path.Combine(game.DataPath, "tutorialFinished")));
         }
     }
 }
