@@ -596,8 +596,8 @@ public class TennisHuman : TennisPlayer
 	
 	protected override void ServeUpdate ()
 	{
-		// The serve (and its own after a while) waits while shots are not allowed, as in a
-		// tutorial lesson before the serve.
+		// No serve, not even the one that goes by itself, while shots are not allowed (the
+		// tutorial's lessons before the serve).
 		if(allowInputShot)
 			base.ServeUpdate();
 		
