@@ -596,7 +596,10 @@ public class TennisHuman : TennisPlayer
 	
 	protected override void ServeUpdate ()
 	{
-		base.ServeUpdate();
+		// No serve, not even the one that goes by itself, while shots are not allowed (the
+		// tutorial's lessons before the serve).
+		if(allowInputShot)
+			base.ServeUpdate();
 		
 		if(currentAnimationState != TennisAnimationState.Serving)
 			return;
