@@ -10,12 +10,7 @@ public class BillingTests
     /// <summary>Boots in this process with the data folder of p_game, up to HomeScreen's menu.</summary>
     private static NavigationMenu Boot(Game p_game)
     {
-        System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", p_game.DataPath);
-        Host.Reset();
-        SceneTable.Install();
-        SkipSplashScreen.isOpenFirstTime = true;
-        Host.LoadScene(SceneTable.FirstScene);
-        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+        p_game.Boot();
         Host.Run(1f);
         return NavigationMenu.current;
     }

@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using UnityEngine;
 
 /// <summary>
 /// Runs the start (example) as a player runs it: a process of its own, typed commands on standard
-/// input, what it prints on standard output, with a data folder of the test's own.
+/// input, what it prints on standard output, with a data folder of the test's own. Boot runs the
+/// start's boot in the test's own process instead, for what only a test may reach.
 /// </summary>
 public sealed class Game : IDisposable
 {
@@ -40,6 +42,17 @@ public sealed class Game : IDisposable
                 process.Kill();
             return output + error;
         }
+    }
+
+    /// <summary>Boots in this process, with this game's data folder, up to HomeScreen.</summary>
+    public void Boot()
+    {
+        Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
+        Host.Reset();
+        SceneTable.Install();
+        SkipSplashScreen.isOpenFirstTime = true;
+        Host.LoadScene(SceneTable.FirstScene);
+        Xunit.Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
     }
 
     public void Dispose()

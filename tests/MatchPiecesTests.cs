@@ -13,12 +13,7 @@ public class MatchPiecesTests
     /// <summary>Boots in this process with the data folder of p_game, then loads the scene and waits for the first serve.</summary>
     private static GameFlowManager Load(Game p_game, string p_scene, ControlScheme p_controls, StadiumType p_stadium)
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_PATH", p_game.DataPath);
-        Host.Reset();
-        SceneTable.Install();
-        SkipSplashScreen.isOpenFirstTime = true;
-        Host.LoadScene(SceneTable.FirstScene);
-        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+        p_game.Boot();
         UserData.controls = p_controls;
         UserData.matchMode = MatchMode.QuickMatch;
         UserData.matchInfo.Clear();

@@ -9,12 +9,7 @@ public class MatchTests
     /// <summary>Boots in this process with the data folder of p_game, then loads PlayTennis with the gamepad scheme.</summary>
     private static GameFlowManager StartMatch(Game p_game)
     {
-        System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", p_game.DataPath);
-        Host.Reset();
-        SceneTable.Install();
-        SkipSplashScreen.isOpenFirstTime = true;
-        Host.LoadScene(SceneTable.FirstScene);
-        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+        p_game.Boot();
         UserData.controls = ControlScheme.GameController;
         UserData.matchMode = MatchMode.QuickMatch;
         UserData.matchInfo.Clear();

@@ -19,12 +19,7 @@ public class ResultsTests : IDisposable
 
     public ResultsTests()
     {
-        Environment.SetEnvironmentVariable("GAME_DATA_PATH", game.DataPath);
-        Host.Reset();
-        SceneTable.Install();
-        SkipSplashScreen.isOpenFirstTime = true;
-        Host.LoadScene(SceneTable.FirstScene);
-        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+        game.Boot();
         lives = UserData.LIVES;
         money = UserData.MONEY;
         player = UserData.playerProfile;

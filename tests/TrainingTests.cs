@@ -13,12 +13,7 @@ public class TrainingTests
     /// <summary>Boots in this process with the data folder of p_game and loads Training.</summary>
     private static TrainingManager StartTraining(Game p_game)
     {
-        System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", p_game.DataPath);
-        Host.Reset();
-        SceneTable.Install();
-        SkipSplashScreen.isOpenFirstTime = true;
-        Host.LoadScene(SceneTable.FirstScene);
-        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+        p_game.Boot();
         UserData.LIVES = 3;
         Host.LoadScene("Training");
         Host.Frame();

@@ -29,12 +29,7 @@ public class TutorialTests
     private static void StartTutorial(Game p_game)
     {
         File.WriteAllText(Path.Combine(p_game.DataPath, "av.dat"), "");
-        System.Environment.SetEnvironmentVariable("GAME_DATA_PATH", p_game.DataPath);
-        Host.Reset();
-        SceneTable.Install();
-        SkipSplashScreen.isOpenFirstTime = true;
-        Host.LoadScene(SceneTable.FirstScene);
-        Assert.True(Host.RunUntil(() => Application.loadedLevelName == "HomeScreen", 30f));
+        p_game.Boot();
         Host.Run(1f);
         // The boot starts the controllers and their plug checks once a process, while earlier
         // tests here may have quit (stopping them) and Host.Reset restarts the clock.

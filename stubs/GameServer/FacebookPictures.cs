@@ -3,51 +3,19 @@
 // with the same blank image, a 1x1 white PNG.
 using System;
 using System.Net;
-using System.Net.Sockets;
-using System.Threading;
 
-public sealed class FacebookPictures : IDisposable
+public sealed class FacebookPictures : LoopbackServer
 {
     private static readonly byte[] blank = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mP8/5+hHgAHggJ/PchI7wAAAABJRU5ErkJggg==");
-    private readonly HttpListener listener = new HttpListener();
-
-    /// <summary>"address:port" of the server, as Host.HostMap and GAME_HOST_MAP take it.</summary>
-    public string Address { get; private set; }
-
-    private FacebookPictures()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        Address = IPAddress.Loopback + ":" + ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        listener.Prefixes.Add("http://" + Address + "/");
-        listener.Start();
-        new Thread(Serve) { IsBackground = true }.Start();
-    }
 
     public static FacebookPictures Start()
     {
         return new FacebookPictures();
     }
 
-    public void Dispose()
+    protected override void Respond(HttpListenerRequest p_request, HttpListenerResponse p_response)
     {
-        listener.Close();
-    }
-
-    private void Serve()
-    {
-        while (listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = listener.GetContext(); }
-            catch (Exception) { return; }
-            using (HttpListenerResponse response = context.Response)
-            {
-                response.ContentType = "image/png";
-                response.KeepAlive = false;
-                response.OutputStream.Write(blank, 0, blank.Length);
-            }
-        }
+        p_response.ContentType = "image/png";
+        p_response.OutputStream.Write(blank, 0, blank.Length);
     }
 }

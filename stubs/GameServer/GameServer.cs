@@ -18,9 +18,8 @@ using System.Text.Json.Nodes;
 using System.Threading;
 using System.Web;
 
-public sealed class GameServer : IDisposable
+public sealed class GameServer : LoopbackServer
 {
-    private readonly HttpListener listener = new HttpListener();
     private readonly JsonObject data;
     private readonly Dictionary<string, Dictionary<string, string>> profiles = new Dictionary<string, Dictionary<string, string>>();
     private readonly Dictionary<string, int> profileIndex = new Dictionary<string, int>();
@@ -30,20 +29,9 @@ public sealed class GameServer : IDisposable
     private readonly Dictionary<string, List<string>> inboxes = new Dictionary<string, List<string>>();
     private int lastMessageId;
 
-    /// <summary>"address:port" of the server, as Host.HostMap and GAME_HOST_MAP take it.</summary>
-    public string Address { get; private set; }
-
     private GameServer()
     {
         data = JsonNode.Parse(File.ReadAllText(Path.Combine(Path.GetDirectoryName(typeof(GameServer).Assembly.Location), "GameServerData.json"))).AsObject();
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Address = IPAddress.Loopback + ":" + port;
-        listener.Prefixes.Add("http://" + Address + "/");
-        listener.Start();
-        new Thread(Serve) { IsBackground = true }.Start();
     }
 
     public static GameServer Start()
@@ -51,31 +39,16 @@ public sealed class GameServer : IDisposable
         return new GameServer();
     }
 
-    public void Dispose()
+    protected override void Respond(HttpListenerRequest p_request, HttpListenerResponse p_response)
     {
-        listener.Close();
-    }
-
-    private void Serve()
-    {
-        while (listener.IsListening)
-        {
-            HttpListenerContext context;
-            try { context = listener.GetContext(); }
-            catch (Exception) { return; }
-            using (HttpListenerResponse response = context.Response)
-            {
-                Dictionary<string, string> fields = new Dictionary<string, string>();
-                string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                foreach (var form in new[] { HttpUtility.ParseQueryString(context.Request.Url.Query), HttpUtility.ParseQueryString(body) })
-                    foreach (string key in form.AllKeys.Where(k => k != null))
-                        fields[key] = form[key];
-                byte[] reply = Encoding.UTF8.GetBytes(Answer(fields));
-                response.ContentType = "application/json";
-                response.KeepAlive = false;
-                response.OutputStream.Write(reply, 0, reply.Length);
-            }
-        }
+        Dictionary<string, string> fields = new Dictionary<string, string>();
+        string body = new StreamReader(p_request.InputStream, Encoding.UTF8).ReadToEnd();
+        foreach (var form in new[] { HttpUtility.ParseQueryString(p_request.Url.Query), HttpUtility.ParseQueryString(body) })
+            foreach (string key in form.AllKeys.Where(k => k != null))
+                fields[key] = form[key];
+        byte[] reply = Encoding.UTF8.GetBytes(Answer(fields));
+        p_response.ContentType = "application/json";
+        p_response.OutputStream.Write(reply, 0, reply.Length);
     }
 
     /// <summary>The reply to one request, given its fields.</summary>
