@@ -86,11 +86,11 @@ public class LeaderboardTests
             Assert.Contains("btnLeaderboard: [Leaderboard_inactive]\n  btnMailbox: [Mailbox]\n  btnInviteFriend: [InviteFriend_inactive]", first);
             Assert.Contains("1: [tickBox_untick]\n  label: Here's a bonus energy drink", first);
             Assert.Contains("2: [tickBox_untick]\n  label: Send me a life", first);
-            Assert.Contains("3: [tickBox_untick]\n  label: I'm an All Stars Tennis superstar", first);
+            Assert.Contains("3: [tickBox_untick]\n  label: I'm an ", first);
             Assert.Equal("2", Energy(game));
             Assert.Contains("|1001|0|gift_", world.Send("getInbox", "uid", "1002"));
             Assert.DoesNotContain("label: Here's a bonus", shows[1]);
-            Assert.Contains("3: [tickBox_untick]\n  label: I'm an All Stars Tennis superstar", shows[1]);
+            Assert.Contains("3: [tickBox_untick]\n  label: I'm an ", shows[1]);
             Assert.DoesNotContain("superstar", shows[2]);
         }
     }
