@@ -30,13 +30,13 @@ public class TrainingManager : MonoBehaviour
 		GameGlobal.training = true;
 		GameGlobal.trainingBallMachine = ballMachine;
 
-		// Random.Range with int arguments excludes the max, hence the +1 so STADIUM4 can be
+		// Random.Range with int arguments excludes the max, hence the +1 so TMNT can be
 		// picked.
 		if(UserData.matchInfo.stadiumType < StadiumType.Default || UserData.matchInfo.stadiumType > StadiumType.TMNT){
 			UserData.matchInfo.stadiumType = (StadiumType) Random.Range((int) StadiumType.Default, (int) StadiumType.TMNT+1);
 		}
 
-		// Same inclusive pick as stadiums: COURT_TERRACOTTA stays reachable through the +1.
+		// Same inclusive pick as stadiums: Clay stays reachable through the +1.
 		if(UserData.matchInfo.courtType < CourtType.Grass || UserData.matchInfo.courtType > CourtType.Clay){
 			UserData.matchInfo.courtType = (CourtType) Random.Range((int) CourtType.Grass, (int) CourtType.Clay+1);
 		}
