@@ -72,10 +72,13 @@ public class DataManager : MonoBehaviour
     /// </summary>
     public static void SaveUserData()
     {
-        // A negative timeOfNextLife means lives are full, so the saved time moves forward;
-        // otherwise the old time is kept so regeneration continues from it.
+        // A negative timeOfNextLife means lives are full, so the saved time is now; otherwise it
+        // is when the running 30 minutes began, so a restart credits only time no life was
+        // granted for.
         if (UserData.timeOfNextLife < 0)
             UserData.lastSavingTime = DateTime.Now;
+        else
+            UserData.lastSavingTime = DateTime.Now.AddSeconds(UserData.timeOfNextLife - Time.realtimeSinceStartup - 1800);
 
         string data = string.Empty;
 
@@ -224,7 +227,12 @@ public class DataManager : MonoBehaviour
 
     public static bool CheckLifeToPlay(bool p_showDialog)
     {
-        return true;
+        if (UserData.LIVES > 0)
+            return true;
+
+        if (p_showDialog)
+            NavigationMenu.current.ShowNoLifeDialog();
+        return false;
     }
 
     #endregion

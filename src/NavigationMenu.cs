@@ -78,7 +78,18 @@ public class NavigationMenu : MonoBehaviour
     }
 
 	void Update () {
-	
+		// A life spent from full starts the 30-minute timer, and a due timer grants the next life.
+		if (UserData.timeOfNextLife < 0 && UserData.LIVES < (UserData.livesCapPurchased ? 6 : 3))
+			UserData.timeOfNextLife = Time.realtimeSinceStartup + 1800;
+		if (UserData.timeOfNextLife >= 0 && Time.realtimeSinceStartup >= UserData.timeOfNextLife) {
+			DataManager.AddTimeLife();
+			LivesChanged();
+		}
+
+		if (noLifeDialog.isShowing && UserData.timeOfNextLife >= 0) {
+			int remainSecs = (int)(UserData.timeOfNextLife - Time.realtimeSinceStartup);
+			noLifeDialog.ShowTime(remainSecs / 60, remainSecs % 60);
+		}
 	}
 
     #region IBM PURCHASE

@@ -104,6 +104,30 @@ public class BillingTests
     }
 
     [Fact]
+    public void J22_WithNoLifeTheFriendMatchOpensTheDialogCountingDownToTheLifeTheTimerGrants()
+    {
+        using (Game game = new Game())
+        {
+            Boot(game);
+            int lives = UserData.LIVES;
+            UserData.LIVES = 0;
+            Host.LoadScene("LeaderboardScreen");
+            Host.Run(1f);
+            Object.FindObjectOfType<LeaderboardScreen>().StartMatch(null);
+            Host.Run(2f);
+            Assert.Equal("LeaderboardScreen", Application.loadedLevelName);
+            Assert.True(PanelsKeyController.IsActivating("NoLifeDialog"));
+            Assert.Matches("^29:5\\d$", Label("timerText"));
+
+            Host.Run(1800f);
+            Assert.Equal(1, UserData.LIVES);
+            Assert.Equal("1", Label("livesLabel"));
+            Assert.Empty(Host.Exceptions);
+            UserData.LIVES = lives;
+        }
+    }
+
+    [Fact]
     public void NoLifeDialogSlidesInBuysLivesAsksFriendsAndHides()
     {
         using (Game game = new Game())

@@ -50,7 +50,7 @@ public class SavedDataTests
     }
 
     [Fact]
-    public void LivesRegenerateOfflineUpToTheCap()
+    public void LivesRegenerateOfflineOnceUpToTheCap()
     {
         using (Game game = new Game())
         {
@@ -59,6 +59,11 @@ public class SavedDataTests
             string[] fields = ReadFields(file);
             fields[1] = "0";
             fields[2] = "0";
+            fields[4] = DateTime.Now.AddMinutes(-75).Ticks.ToString();
+            WriteFields(file, fields);
+            Assert.Contains("livesLabel: 2", game.Run("show", "quit"));
+            Assert.Contains("livesLabel: 2", game.Run("show", "quit"));
+
             fields[4] = DateTime.Now.AddHours(-10).Ticks.ToString();
             WriteFields(file, fields);
             Assert.Contains("livesLabel: 3", game.Run("show", "quit"));
@@ -84,12 +89,13 @@ public class ProfileDataTests
     [Fact]
     public void OfflineLivesLeaveTheNextLifeDueLaterAndAWonMatchAddsOne()
     {
-        UseDataFolder();
+        string file = Path.Combine(UseDataFolder(), "ud.dat");
         UserData.livesCapPurchased = false;
         UserData.LIVES = 0;
-        UserData.timeOfNextLife = 100f;
-        UserData.lastSavingTime = DateTime.Now.AddMinutes(-75);
         DataManager.SaveUserData();
+        string[] fields = SavedDataTests.ReadFields(file);
+        fields[4] = DateTime.Now.AddMinutes(-75).Ticks.ToString();
+        SavedDataTests.WriteFields(file, fields);
         DataManager.LoadUserData();
         Assert.Equal(2, UserData.LIVES);
         float due = UserData.timeOfNextLife - Time.realtimeSinceStartup;
