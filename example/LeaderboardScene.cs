@@ -68,7 +68,7 @@ public static partial class SceneTable
         T item = row.AddComponent<T>();
         foreach (string part in p_parts)
         {
-            Type type = part == "face" ? typeof(UITexture) : part == "label" || part == "score" ? typeof(UILabel) : typeof(UISprite);
+            Type type = part == "face" ? typeof(UITexture) : part == "label" || part == "score" || part == "desc" ? typeof(UILabel) : typeof(UISprite);
             Set(item, part, Child(part, row.transform, type).GetComponent(type));
         }
         return item;

@@ -14,6 +14,8 @@ public class MatchSelectScreen : ScreenBase
 		[SerializeField] Transform twoPlayersContent;
 		
 		[SerializeField] NavigationMenu navigationMenu;
+		
+		[SerializeField] WorldMapScreen worldMapScreen;
 	
 		[SerializeField] GameObject btnIOSRestore;
 		
@@ -78,6 +80,7 @@ public class MatchSelectScreen : ScreenBase
 				// opens. Otherwise the run resumes.
 				if( UserData.tournamentProgression.currentTournament == Tournaments.None || UserData.tournamentProgression.currentTournamentState == -1)
 				{
+					WorldMapScreen.isChoosingTournament = true;
 					ChangeScreen ("WorldMap");
 				}
 				else{
@@ -116,6 +119,12 @@ public class MatchSelectScreen : ScreenBase
 			base.OnStart ();
 			
 			PanelsKeyController.ActivePanel( "MatchScreen", defaultButton, null );
+			
+			// Loaded by the tournament button, the scene opens the world map's tournament choice.
+			if( WorldMapScreen.isChoosingTournament )
+			{
+				worldMapScreen.Show();
+			}
 			
 			GameSessionDataRecord.Init( UserData.playerProfile.exp, UserData.playerProfile.level, UserData.tournamentProgression.highestRank );
 			
