@@ -50,6 +50,9 @@ public static class AvatarScenes
         GameObject country = SceneTable.Button("countryButtonPrefab", null);
         country.AddComponent<UIDragScrollView>();
         SceneTable.Set(select, "countryButtonPrefab", Host.Asset(country));
+        // The name and OK buttons, which the screen links to the country buttons for keys and gamepad.
+        SceneTable.Set(select, "nameUIButton", SceneTable.KeyButton("btnName", ui.transform, ui, "EnterName"));
+        SceneTable.Set(select, "okUIButton", SceneTable.KeyButton("btnOk", ui.transform, ui, "ChangeScreen"));
         Fill(ui);
         // The two avatars are the cards' own, set by the screen once they are loaded.
         UnityEngine.Object.DestroyImmediate(select.maleAvatar.gameObject);

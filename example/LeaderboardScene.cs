@@ -22,9 +22,11 @@ public static partial class SceneTable
             Set(screen, "inboxMessageDialog", ListDialog<InboxMessageDialog>("inboxMessageDialog", root, screen, "tweenMessage", InboxRow()));
             Set(screen, "inviteFriendsDialog", ListDialog<InviteFriendsDialog>("inviteFriendsDialog", root, screen, "tweenInvite", InviteRow()));
             string[] tabs = { "btnLeaderboard", "OnClickLeaderboard", "ui_leaderBoardButton", "btnMailbox", "OnClickMailbox", "ui_messageButton", "btnInviteFriend", "OnClickInviteFriend", "ui_inviteButton" };
+            // The tabs and, at their right, the play button form a row for keys and gamepad.
+            ButtonKeyController[] row = new ButtonKeyController[tabs.Length / 3 + 1];
             for (int i = 0; i < tabs.Length; i += 3)
             {
-                ButtonKeyController tab = KeyButton(tabs[i], root, screen.gameObject, tabs[i + 1]);
+                ButtonKeyController tab = row[i / 3] = KeyButton(tabs[i], root, screen.gameObject, tabs[i + 1]);
                 tab.GetComponentInChildren<UISprite>(true).spriteName = tabs[i].Substring(3);
                 Set(screen, tabs[i], tab.gameObject);
                 Set(screen, tabs[i + 2], tab);
@@ -36,6 +38,8 @@ public static partial class SceneTable
             Set(screen, "statsPanel", Child("statsPanel", place.transform, typeof(StatsPanel)).GetComponent<StatsPanel>());
             ButtonKeyController play = KeyButton("btnPlay", root, screen.gameObject, "StartMatch");
             play.GetComponentInChildren<UISprite>(true).spriteName = "play";
+            row[row.Length - 1] = play;
+            Row(row, false);
             Set(screen, "buttonPlay", play.transform);
         });
     }

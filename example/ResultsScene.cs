@@ -13,6 +13,8 @@ public static partial class SceneTable
     {
         ResultPrefabs();
         GameObject menu = Menu();
+        // The share button takes the place of the blank one the menu was filled with.
+        UnityEngine.Object.DestroyImmediate(menu.GetComponent<NavigationMenu>().btnShareFacebook);
         GameObject share = Button("btnShareFacebook", menu.transform);
         share.AddComponent<ButtonKeyController>();
         share.GetComponent<UIButtonMessage>().functionName = "OnClickShareFacebook";

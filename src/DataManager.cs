@@ -178,6 +178,9 @@ public class DataManager : MonoBehaviour
 
     public static void LoadTutorial()
     {
+        // The first start is the install day; later calls keep it.
+        StorageControl.Instance.SaveInitInstallDay(DateTime.Now);
+
         if (ES2.Exists("tutorialFinished"))
         {
             UserData.isFinishedTutorial = ES2.Load<bool>("tutorialFinished");

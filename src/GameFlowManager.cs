@@ -514,8 +514,8 @@ public class GameFlowManager : ScreenBase
 	}
 
 	/// <summary>
-	/// Hands the result to the results screen, keeps the player's shot placements in the profile's
-	/// play data, and leaves for ResultsScreen.
+	/// Hands the result to the results screen, keeps the player's shot placements and new play
+	/// style in the profile's play data, and its play style record, and leaves for ResultsScreen.
 	/// </summary>
 	protected virtual void EndMatch()
 	{
@@ -533,12 +533,21 @@ public class GameFlowManager : ScreenBase
 		}
 		Debug.Log("Match result: " + UserData.lastMatchResults + " " + UserData.matchInfo.playerScore + "-" + UserData.matchInfo.opponentScore);
 
+		// The match's play style record gives the profile its new play style, kept with the record.
+		if (player.playStyleRecord != null)
+		{
+			player.playStyleRecord.CalculateAllNewParams(UserData.playerProfile.playStyle);
+			UserData.playerProfile.WritePlayStyleRecord(player.playStyleRecord.Save());
+			UserData.playerProfile.playDataChanged = true;
+		}
+
 		TennisHuman l_human = player as TennisHuman;
 		if (l_human != null && l_human.placementInfo != null && l_human.placementInfo.dataChanged)
 		{
 			UserData.playerProfile.playDataChanged = true;
 			UserData.playerProfile.WritePlayData(l_human.placementInfo.SavePlacementInfo());
 		}
+		UserData.playerProfile.WriteAllPlayStyle(UserData.playerProfile.playStyle.Save());
 
 		InputEnabled = false;
 		gameState = GameFlowStates.End;

@@ -167,6 +167,7 @@ public class NavigationMenu : MonoBehaviour
     {
         moneyTween.ResetToBeginning();
         moneyTween.Play(true);
+        moneyLabel.text = UserData.MONEY.ToString("#,0");
     }
 
     /// <summary>

@@ -304,6 +304,7 @@ public partial class PlayerProfile
 	private void OnFullProfileCallBack(ServerResponse rp)
 	{
 		this.loadingCounter--;
+		cachedProfiles.Remove(uid + "_profile_loading");
 		// Errors return without raising OnLoadingDataComplete, so listeners only hear about
 		// successes.
 		if (rp.error || rp.output == null)

@@ -474,6 +474,11 @@ public class TennisPlayer : MonoBehaviour
 		}
 		LaunchBall(ball.transform.position, targetPosition, angle);
 
+		// The testers' read-out, where the scene holds one: launch speed, top spin and angle.
+		LastHit l_lastHit = (LastHit)FindObjectOfType(typeof(LastHit));
+		if (l_lastHit != null)
+			l_lastHit.setLastHit((int)ball.GetComponent<Rigidbody>().velocity.magnitude, (int)spin.y, (int)angle);
+
 		powerShotReady = false;
 		powerShotOffensive = powerShotDefensive = -1;
 		shouldHitBall = false;

@@ -95,14 +95,15 @@ public class MatchPiecesTests
             Assert.Equal(-1f, cam.position.x);
             Assert.Equal(Color.blue, GameObject.Find("colorBox").GetComponent<UISprite>().color);
 
-            GameObject.Find("lastHit").GetComponent<LastHit>().setLastHit(80, 3, 20);
+            // The read-out shows the rally's hits.
+            Assert.True(Host.RunUntil(() => GUI.boxes.Any(b => b.StartsWith("LAST HIT")), 20f));
             GameObject.Find("tiltControl").GetComponent<TestingTiltControl>().SetAccelX(2.9f, 1f, 0f);
             FadeInOutEffect fade = cam.GetComponent<FadeInOutEffect>();
             fade.StartFade(FadeType.FadeOut, 2f);
             run("wait 0.1");
             run("show");
             Assert.Matches(@"gui: [1-9]\d* FPS", shown.ToString());
-            Assert.Contains("gui: LAST HIT Power: 80 - Spin: 3 - Angle: 20", shown.ToString());
+            Assert.Matches(@"gui: LAST HIT Power: [1-9]\d* - Spin: -?\d+ - Angle: \d+", shown.ToString());
             Assert.Contains("txtSpeed: 1.5", shown.ToString());
             Assert.Contains("accelX: X: 2 1 + 0", shown.ToString());
             Material material = (Material)typeof(ImageEffectBase).GetField("m_Material", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fade);

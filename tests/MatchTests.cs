@@ -42,6 +42,7 @@ public class MatchTests
             GameFlowManager flow = StartMatch(game);
             TennisPlayer human = flow.player;
             ScoreData score = flow.Score;
+            string record = UserData.playerProfile.playStyleRecord.Save();
             int[] won = new int[2], last = new int[1];
             int spent = 0;
             List<bool> servers = new List<bool> { flow.serve.serviceNorth };
@@ -69,7 +70,11 @@ public class MatchTests
             for (int i = 1; i < servers.Count; i++)
                 Assert.NotEqual(servers[i - 1], servers[i]);
             Assert.NotNull(UserData.playerProfile.playStyle.data);
-            Assert.True(File.Exists(Path.Combine(game.DataPath, "pd.dat")));
+            // The match's play style record and the play style it gives are kept and read back.
+            Assert.NotEqual(record, UserData.playerProfile.playStyleRecord.Save());
+            PlayerProfile readBack = new PlayerProfile(true, string.Empty);
+            Assert.Equal(UserData.playerProfile.playStyleRecord.Save(), readBack.playStyleRecord.Save());
+            Assert.Equal(UserData.playerProfile.playStyle.Save(), readBack.playStyle.Save());
         }
     }
 

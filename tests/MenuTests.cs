@@ -51,7 +51,10 @@ public class MenuTests
             Assert.Equal("GenderSelect", Scenes(game.Run("send NavigationMenu HelpWindowClickCoach", "wait 1", "show")).Last());
             File.WriteAllText(Path.Combine(game.DataPath, "av.dat"), "");
             File.WriteAllText(Path.Combine(game.DataPath, "tutorialFinished"), "True");
-            File.WriteAllText(Path.Combine(game.DataPath, "initInstallDay"), DateTime.Now.AddDays(-3).Ticks.ToString());
+            // No prompt on the install day, which the game keeps from its first start; three days on, it shows.
+            Assert.DoesNotContain("RateDialog", game.Run("load WorldMap", "show"));
+            string installDay = Path.Combine(game.DataPath, "initInstallDay");
+            File.WriteAllText(installDay, (long.Parse(File.ReadAllText(installDay)) - TimeSpan.FromDays(3).Ticks).ToString());
             string output = game.Run("send NavigationMenu QuitGame", "show", "send NavigationMenu QuitGameDialogNo", "show",
                 "load WorldMap", "show", "send NavigationMenu OnClickRateDialogDontAsk",
                 "send NavigationMenu HelpWindowClickCoach", "wait 1", "show",

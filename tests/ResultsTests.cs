@@ -102,6 +102,7 @@ public class ResultsTests : IDisposable
         Assert.Equal(1, UserData.playerProfile.winsLosses.totalExhibitionWins);
         Assert.Equal(1, UserData.playerProfile.winsLosses.exhibitionWins);
         Assert.Contains("rank: 2", Shown());
+        Assert.Contains("moneyLabel: 130", Shown());
 
         Assert.Equal("ResultsScreen", Tap("SwitchScreen"));
         Assert.True(Find("statsAssignPanel").activeSelf);

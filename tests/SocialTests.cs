@@ -162,17 +162,35 @@ public class SocialTests
     }
 
     [Fact]
-    public void J15_AWonMatchIsPostedAsAFacebookStory()
+    public void J15_AWonFriendMatchIsPostedAsAFacebookStoryFromTheResults()
     {
         using (SocialWorld world = new SocialWorld())
         {
             world.InProcess();
             world.LogIn();
+            PlayerProfile player = UserData.playerProfile, opponent = UserData.opponentProfile;
+            UserData.playerProfile = new PlayerProfile(true, "Me");
+            UserData.playerProfile.LoadDefaultCharacter(Gender.Male);
+            UserData.opponentProfile = new PlayerProfile(false, "Friend Two");
+            UserData.opponentProfile.SetUID("1002");
+            UserData.opponentProfile.isPlayer = true;
+            UserData.matchInfo.Clear();
+            UserData.matchInfo.matchType = MatchType.FriendVS;
+            UserData.matchInfo.playerScore = 2;
+            UserData.lastMatchResults = MatchResults.Win;
             object story = null;
             FacebookWrapper.Instance.OnFacebookCallback += (e, r) => { if (e == FacebookEvent.SEND_STORY) story = r[FacebookResponseParams.STORY_ID]; };
-            ShareStoryController.WinMatch("1002");
-            Host.Run(0.2f);
+            Host.LoadScene("ResultsScreen");
+            Host.Run(1f);
+            StringWriter shown = new StringWriter();
+            foreach (string command in new[] { "send btnShareFacebook OnClick", "wait 0.2", "show" })
+                Program.Execute(command, shown);
             Assert.StartsWith("1001_", (string)story);
+            Assert.Contains("btnShareFacebook: [SharedToFacebook]", shown.ToString());
+            UserData.playerProfile = player;
+            UserData.opponentProfile = opponent;
+            UserData.matchInfo.Clear();
+            UserData.lastMatchResults = MatchResults.NotPlayed;
         }
     }
 
@@ -201,7 +219,7 @@ public class SocialTests
     }
 
     [Fact]
-    public void ASecondLoadOfAProfileAlreadyLoadingDoesNotStayLoading()
+    public void ASecondLoadOfAProfileAlreadyLoadingDoesNotStayLoadingAndAFailedLoadIsAskedAgain()
     {
         using (SocialWorld world = new SocialWorld())
         {
@@ -213,6 +231,16 @@ public class SocialTests
             second.RetrieveFullProfile();
             Assert.False(second.LoadingData);
             Assert.True(Host.RunUntil(() => !first.LoadingData, 5));
+
+            world.Send("updateProfile", "uid", "3002", "prof", "name:Third");
+            PlayerProfile failed = new PlayerProfile(false);
+            failed.SetUID("3002");
+            Host.HostMap.Remove(SocialWorld.ServerHost);
+            failed.RetrieveFullProfile();
+            Assert.True(Host.RunUntil(() => !failed.LoadingData, 5));
+            Host.HostMap[SocialWorld.ServerHost] = world.Server.Address;
+            failed.RetrieveFullProfile();
+            Assert.True(Host.RunUntil(() => failed.name == "Third", 5));
         }
     }
 

@@ -39,6 +39,21 @@ public class TournamentTests
     }
 
     [Fact]
+    public void APlayButtonPressedByGamepadStartsAMatchThatKeysPlay()
+    {
+        using (Game game = new Game())
+        {
+            string[] press = { "axis Joy1 Axis 6 -1", "axis Joy1 Axis 6 0", "key Joystick1Button0", "wait 2" };
+            string[] keys = Enumerable.Repeat(new[] { "key Space", "wait 0.2", "key D", "wait 0.2", "key W", "wait 0.2" }, 400).SelectMany(c => c).ToArray();
+            string output = game.Run(new[] { "pad X", "wait 4" }.Concat(Open).Concat(new[] { "send SanjayCraigSpecial OnClick", "wait 2" })
+                .Concat(press).Concat(press).Concat(new[] { "wait 1" }).Concat(keys).Concat(new[] { "quit" }).ToArray());
+            // Idle, the player would lose without a game.
+            Assert.Matches("Match result: \\w+ [1-9]", output);
+            Assert.DoesNotContain("Exception", output);
+        }
+    }
+
+    [Fact]
     public void LockedTournamentsAreRefusedTicketsAreAskedForAndARunWithoutEmptyPlacesStartsAtTheFirst()
     {
         using (Game game = new Game())
