@@ -68,7 +68,7 @@ public class DataManager : MonoBehaviour
 
     /// <summary>
     /// Field order here must match the indices in LoadUserData. The name is written without
-    /// escaping, so a comma in it would shift every later field.
+    /// escaping, so a comma in it splits it over the leading fields, which LoadUserData joins back.
     /// </summary>
     public static void SaveUserData()
     {
@@ -112,6 +112,14 @@ public class DataManager : MonoBehaviour
             byte[] loadUserData = ES2.LoadRaw("ud.dat");
             Array.Reverse(loadUserData);
             string[] data = Encoding.UTF32.GetString(loadUserData).Split(',');
+            // More than the 15 fields written means commas in the name: its parts are joined back.
+            if (data.Length > 15)
+            {
+                string[] fields = new string[15];
+                fields[0] = string.Join(",", data, 0, data.Length - 14);
+                Array.Copy(data, data.Length - 14, fields, 1, 14);
+                data = fields;
+            }
 
             UserData.playerProfile.SetName(data[0]);
 

@@ -261,6 +261,14 @@ public class InviteFriendsDialog : MonoBehaviour
 						l_itemKC.downController.upController = l_itemKC.upController;
 					}
 					
+					// A removed first or last row hands its place to its neighbour, or to none when it was the only row.
+					if (lastUIItem == l_itemKC) {
+						lastUIItem = (firstUIItem == l_itemKC) ? null : l_itemKC.upController;
+					}
+					if (firstUIItem == l_itemKC) {
+						firstUIItem = (lastUIItem == null) ? null : l_itemKC.downController;
+					}
+					
 					PanelsKeyController.DisableUI(l_inviteFriendItem.btnInvite.GetComponent<BaseUIKeyController>());
 					
 					PanelsKeyController.DisableUI(l_itemKC);

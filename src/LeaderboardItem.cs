@@ -40,8 +40,8 @@ public class LeaderboardItem: TournamentItem
 
 	public void SetScore( int val )
 	{
-		// "#,#" groups thousands, e.g. 12345 shows as "12,345", but zero shows as an empty string.
-		score.text = val.ToString("#,#");
+		// "#,0" groups thousands, e.g. 12345 shows as "12,345", and zero shows as "0".
+		score.text = val.ToString("#,0");
 	}
 	
 	public  void RemoveSocialButtons()

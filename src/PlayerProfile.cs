@@ -269,15 +269,15 @@ public partial class PlayerProfile
 	/// <summary>
 	/// Each call raises loadingCounter. The callback lowers it, and on a cache hit that happens
 	/// synchronously. While an earlier request is still marked as loading, a new call lowers it
-	/// again and returns without contacting the server unless p_force is set.
+	/// again and returns without contacting the server. p_force skips both the cache and that wait.
 	/// </summary>
 	public void RetrieveFullProfile(bool p_force = false)
 	{
 		this.loadingCounter++;
 		this.isPlayer = true;
 		// cachedProfiles is static and keyed by uid, so every instance with the same uid shares
-		// the first cached response.
-		if (cachedProfiles.ContainsKey(uid + "_profile"))
+		// the latest cached response.
+		if (!p_force && cachedProfiles.ContainsKey(uid + "_profile"))
 		{
 			Log ("Load " + uid + " profile from cached");
 			OnFullProfileCallBack(((ServerResponse)cachedProfiles[uid + "_profile"]));
@@ -298,6 +298,8 @@ public partial class PlayerProfile
 		cachedProfiles[uid + "_profile_loading"] = true;
 	}
 	public void UpdateFullProfileFromServer(ServerResponse rp) {
+		// The callback lowers the counter, so it is raised first as a request would.
+		this.loadingCounter++;
 		OnFullProfileCallBack(rp);
 	}
 	
@@ -311,11 +313,8 @@ public partial class PlayerProfile
 		{
 			return;
 		}
-		// Only the first successful response is cached. Later ones update this instance but not
-		// the cache.
-		if (!cachedProfiles.ContainsKey(uid + "_profile")) {
-			cachedProfiles[uid + "_profile"] = rp.Clone();
-		}
+		// Each successful response replaces the cached one.
+		cachedProfiles[uid + "_profile"] = rp.Clone();
 		
 		Hashtable hashTable = (Hashtable)rp.output["prof"];
 		if (hashTable.ContainsKey("uid")) {
@@ -485,8 +484,9 @@ public partial class PlayerProfile
 		}
 		
 		Log ("Sending icon data to server");
-        Encoding ascii = Encoding.ASCII;
-        string icondata = ascii.GetString(icon.EncodeToPNG());
+        // Latin-1 maps each byte to one character and back, so every PNG byte survives.
+        Encoding latin1 = Encoding.GetEncoding("iso-8859-1");
+        string icondata = latin1.GetString(icon.EncodeToPNG());
         icondata = WWW.EscapeURL(icondata);
 		ServerConnection.Instance.UpdateMyAvatarIcon(icondata, p_callback);
 	}
@@ -514,6 +514,8 @@ public partial class PlayerProfile
 		}
 	}
 	public void UpdateAvatarIconFromServer(ServerResponse rp) {
+		// The callback lowers the counter, so it is raised first as a request would.
+		this.loadingCounter++;
 		OnIconCallback (rp);
 	}
 	
@@ -539,8 +541,8 @@ public partial class PlayerProfile
         {
             this.icon = new Texture2D(PlayerProfile.iconWidth, PlayerProfile.iconWidth, TextureFormat.ARGB32, false);
         }
-        Encoding ascii = Encoding.ASCII;
-        this.icon.LoadImage(ascii.GetBytes(icondata));
+        Encoding latin1 = Encoding.GetEncoding("iso-8859-1");
+        this.icon.LoadImage(latin1.GetBytes(icondata));
 		
 		if (!cachedProfiles.ContainsKey(uid + "_icon")) {
 			cachedProfiles[uid + "_icon"] = this.icon;
@@ -565,6 +567,8 @@ public partial class PlayerProfile
 		ServerConnection.Instance.GetMyWinsLoses(OnWinsLosesCallback);
 	}
 	public void UpdateWinsLosesFromServer(ServerResponse rp) {
+		// The callback lowers the counter, so it is raised first as a request would.
+		this.loadingCounter++;
 		OnWinsLosesCallback (rp);
 	}
 	

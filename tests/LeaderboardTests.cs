@@ -80,8 +80,11 @@ public class LeaderboardTests
             world.Send("sendMessages", "suid", "1002", "ruids", "1001", "item", "0", "msg", "beg_1");
             world.Send("sendMessages", "suid", "1003", "ruids", "1001", "item", "0", "msg", "taunt_1");
             string[] mailbox = { "load LeaderboardScreen", "wait 1", "send LeaderboardScreen OnClickMailbox", "wait 1", "show" };
-            string first = Run(game, mailbox.Concat(new[] { "send inboxMessageDialog OnMessageAcceptSelect 1", "send inboxMessageDialog OnMessageAcceptSelect 2" }).ToArray());
-            string[] shows = Run(game, mailbox.Concat(new[] { "send inboxMessageDialog OnMessageCloseSelect 3", "show" }).ToArray()).Split("scene: ");
+            // The D-pad, once a pad is found, then from the tabs up to the list's last row and the coin button, and down to the first row.
+            string[] pad = { "pad X", "wait 4", "axis Joy1 Axis 6 -1", "axis Joy1 Axis 6 0", "axis Joy1 Axis 6 -1", "axis Joy1 Axis 6 0" };
+            string[] upDown = { "axis Joy1 Axis 6 -1", "axis Joy1 Axis 6 0", "axis Joy1 Axis 6 1", "axis Joy1 Axis 6 0", "show" };
+            string first = Run(game, mailbox.Concat(new[] { "send inboxMessageDialog OnMessageAcceptSelect 1", "send inboxMessageDialog OnMessageAcceptSelect 2" }).Concat(pad).Concat(upDown).ToArray());
+            string[] shows = Run(game, mailbox.Concat(new[] { "send inboxMessageDialog OnMessageCloseSelect 3", "show" }).Concat(pad).Concat(new[] { "show" }).ToArray()).Split("scene: ");
 
             Assert.Contains("btnLeaderboard: [Leaderboard_inactive]\n  btnMailbox: [Mailbox]\n  btnInviteFriend: [InviteFriend_inactive]", first);
             Assert.Contains("1: [tickBox_untick]\n  label: Here's a bonus energy drink", first);
@@ -92,6 +95,9 @@ public class LeaderboardTests
             Assert.DoesNotContain("label: Here's a bonus", shows[1]);
             Assert.Contains("3: [tickBox_untick]\n  label: I'm an ", shows[1]);
             Assert.DoesNotContain("superstar", shows[2]);
+            // The accepted first row and the closed only row leave the key navigation to the rows and buttons still there.
+            Assert.Contains("highlight: 3\n", first.Split("scene: ").Last());
+            Assert.Contains("highlight: ui_increaseCoinButton\n", shows[3]);
         }
     }
 
@@ -105,7 +111,8 @@ public class LeaderboardTests
             string[] again = { "load LeaderboardScreen", "wait 2", "send LeaderboardScreen OnClickInviteFriend", "wait 1" };
             string output = Run(game, Open.Concat(new[] { "send LeaderboardScreen OnClickInviteFriend", "wait 1", "show", "send inviteFriendsDialog OnInviteItemSelect i2" })
                 .Concat(again).Concat(new[] { "send inviteFriendsDialog OnInviteItemSelect i1", "send inviteFriendsDialog OnInviteItemSelect i3", "show",
-                "send inviteFriendsDialog OnInviteButtonSelect i3", "wait 1", "show" }).Concat(again).Concat(new[] { "show" }).ToArray());
+                "send inviteFriendsDialog OnInviteButtonSelect i3", "wait 1", "show", "pad X", "wait 4", "axis Joy1 Axis 6 -1", "axis Joy1 Axis 6 0",
+                "axis Joy1 Axis 6 -1", "axis Joy1 Axis 6 0", "show" }).Concat(again).Concat(new[] { "show" }).ToArray());
             string[] shows = output.Split("scene: ");
 
             Assert.Contains("btnInviteFriend: [InviteFriend]", shows[1]);
@@ -115,6 +122,8 @@ public class LeaderboardTests
             Assert.Contains("i2: [tickBox_untick]", shows[2]);
             Assert.Contains("i3: [tickBox_ticked]", shows[2]);
             Assert.Contains("Facebook: app request to i1,i3: ", output);
+            // Up from the tabs reaches the row left, not the removed last row.
+            Assert.Contains("highlight: i2\n", shows[4]);
             foreach (string show in shows.Skip(3))
             {
                 Assert.Contains("i2: [tickBox_untick]\n  label: Anyone", show);

@@ -32,7 +32,7 @@ public class SavedDataTests
             game.Run("quit");
             string file = Path.Combine(game.DataPath, "ud.dat");
             string[] fields = ReadFields(file);
-            fields[0] = "Ann";
+            fields[0] = "Ann, Jr";
             fields[1] = "2";
             fields[3] = "1234";
             fields[5] = "0";
@@ -43,9 +43,10 @@ public class SavedDataTests
             string output = game.Run("show", "quit");
             Assert.Contains("livesLabel: 2", output);
             Assert.Contains("moneyLabel: 1,234", output);
+            // The comma in the name makes it two fields, and every later one comes a field later.
             string[] saved = ReadFields(file);
-            Assert.Equal(new[] { "Ann", "2", "1234", "0", fields[8], fields[12] }, new[] { saved[0], saved[1], saved[3], saved[5], saved[8], saved[12] });
-            Assert.Equal("Ann", ReadFields(Path.Combine(game.DataPath, "md.dat"), '|')[1]);
+            Assert.Equal(new[] { "Ann", " Jr", "2", "1234", "0", fields[8], fields[12] }, new[] { saved[0], saved[1], saved[2], saved[4], saved[6], saved[9], saved[13] });
+            Assert.Equal("Ann, Jr", ReadFields(Path.Combine(game.DataPath, "md.dat"), '|')[1]);
         }
     }
 

@@ -106,7 +106,7 @@ public class SocialTests
             back.RetrieveIconData();
             Assert.True(Host.RunUntil(() => !back.LoadingData, 5));
             Assert.Equal(new object[] { "Ace", 1234L, Gender.Male, 3, 1 }, new object[] { back.name, back.exp, back.gender, back.winsLosses.exhibitionWins, back.winsLosses.tournamentLosses });
-            Assert.NotNull(back.icon);
+            Assert.Equal(8, back.icon.width);
 
             string ranks = null, challengers = null;
             ServerConnection.Instance.GetRankList(r => ranks = r.GetOutputString(ServerConnection.PLAYER_LIST, null));

@@ -296,10 +296,12 @@ namespace com.weldezo.facebook
 			
 			currentUser 		= null;
 			// Collections are replaced with empty ones rather than null, so lookups after logout
-			// still work. currentUser is null until GetMyUserInfo succeeds again.
+			// still work. currentUser is null until GetMyUserInfo succeeds again, and the
+			// invitable friends are asked for again.
 			usersHash			= new Dictionary<string, FacebookUser>();
 			playingFriends		= new List<FacebookUser>();
 			invitableFriends	= new List<FacebookUser>();
+			isInvitableFriendsLoaded = false;
 		}
 		
 		/// <summary>
@@ -629,6 +631,7 @@ namespace com.weldezo.facebook
 				{
 					p_onLoadPictureComplete((p_userId != null && p_userId != string.Empty) ? p_userId : p_photoUrl, false, null);
 				}
+				url.Dispose();
 				yield break;
 			}
 			
@@ -655,6 +658,7 @@ namespace com.weldezo.facebook
 			{
 				p_onLoadPictureComplete((p_userId != null && p_userId != string.Empty) ? p_userId : p_photoUrl, true, url.texture);
 			}
+			url.Dispose();
 		}
 		
 		/// <summary>

@@ -591,6 +591,7 @@ namespace com.weldezo.server
 			byte[] convertedString = System.Text.Encoding.UTF8.GetBytes(appendedString);
 			System.Security.Cryptography.SHA1CryptoServiceProvider sha1 = new System.Security.Cryptography.SHA1CryptoServiceProvider();
 			byte[] hashFromBytes = sha1.ComputeHash(convertedString);
+			sha1.Clear();
 			string hashFromString1 = System.BitConverter.ToString(hashFromBytes);
 			string hashFromString2 = hashFromString1.Replace("-",string.Empty); 
 			return hashFromString2;
