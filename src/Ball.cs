@@ -492,7 +492,7 @@ public class Ball : MonoBehaviour {
 			//visual
 			trail.time = Mathf.Infinity;				//prevent trail from erasing itself
 		}
-		else if (IsPaused) {
+		else if (!pause && IsPaused) {
 			//physics
 			IsPaused = false;
 			myRigidbody.useGravity = true;

@@ -21,9 +21,9 @@ public class HeadTracking : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// 物理処理。
+	/// IK処理。注視の指定はこの中でのみ有効。
 	/// </summary>
-	void FixedUpdate () {
+	void OnAnimatorIK (int layerIndex) {
 		// 注視点がセットされていなかった場合。
 		if (lookAtTarget == null) {
 			// MoveTowardsを使用してゆっくり無効にする。

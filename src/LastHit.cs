@@ -14,10 +14,10 @@ public class LastHit : MonoBehaviour
 	
     void OnGUI ()
     {
-        // Counts down inside OnGUI, which may run several times a frame, so the two seconds can
-        // end sooner than that.
+        // OnGUI may run several times a frame; the count down is taken on the repaint alone.
         if (displayTimer > 0) {
-            displayTimer -= Time.deltaTime;
+            if (Event.current.type == EventType.Repaint)
+                displayTimer -= Time.deltaTime;
             GUI.Box (new Rect (Screen.width * .5f - 100, 0, 250, 50), "LAST HIT\nPower: " + power + " - Spin: " + spin + " - Angle: " + angle);
         }
     }

@@ -22,7 +22,7 @@ public class PlayerPlayingStyle {
 		string str = string.Empty;
 		str += System.Enum.GetName(typeof(PlayTactic), tactic) + ",";
 		str += System.Enum.GetName(typeof(PlayStyle), style) + ",";
-		str += toughness.ToString() + ",";
+		str += toughness.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
 		// A null data still leaves the trailing comma. That gives an empty fourth field, which
 		// Load turns back into null.
 		if (data != null){
@@ -39,7 +39,7 @@ public class PlayerPlayingStyle {
 		string[] arr = p_data.Split(',');
 		tactic = (PlayTactic)System.Enum.Parse( typeof(PlayTactic), arr[0]);
 		style = (PlayStyle)System.Enum.Parse( typeof(PlayStyle), arr[1]);
-		toughness = float.Parse(arr[2]);
+		toughness = float.Parse(arr[2], System.Globalization.CultureInfo.InvariantCulture);
 
 		if( arr[3] == null  || arr[3] == string.Empty)
 			data = null;

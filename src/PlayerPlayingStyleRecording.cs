@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Per-match counters feed the Calculate methods, which nudge the style_ scores in steps of
@@ -343,27 +344,27 @@ public class PlayerPlayingStyleRecording {
 	/// </summary>
 	public string Save(){
 		string str = string.Empty;
-		str += style_toughness + ",";
-		str += style_offend + ",";
-		str += style_defend + ",";
-		str += style_allcourt + ",";
-		str += style_attacknet + ",";
-		str += style_baseline + ",";
-		str += style_counterattack + ",";
-		str += style_junkball;
+		str += style_toughness.ToString(CultureInfo.InvariantCulture) + ",";
+		str += style_offend.ToString(CultureInfo.InvariantCulture) + ",";
+		str += style_defend.ToString(CultureInfo.InvariantCulture) + ",";
+		str += style_allcourt.ToString(CultureInfo.InvariantCulture) + ",";
+		str += style_attacknet.ToString(CultureInfo.InvariantCulture) + ",";
+		str += style_baseline.ToString(CultureInfo.InvariantCulture) + ",";
+		str += style_counterattack.ToString(CultureInfo.InvariantCulture) + ",";
+		str += style_junkball.ToString(CultureInfo.InvariantCulture);
 		return str;
 	}
 
 	public void Load( string p_data ){
 		string[] arr = p_data.Split(',');
-		style_toughness = float.Parse (arr[0]);
-		style_offend = float.Parse (arr[1]);
-		style_defend = float.Parse (arr[2]);
-		style_allcourt = float.Parse (arr[3]);
-		style_attacknet = float.Parse (arr[4]);
-		style_baseline = float.Parse (arr[5]);
-		style_counterattack = float.Parse (arr[6]);
-		style_junkball = float.Parse (arr[7]);
+		style_toughness = float.Parse (arr[0], CultureInfo.InvariantCulture);
+		style_offend = float.Parse (arr[1], CultureInfo.InvariantCulture);
+		style_defend = float.Parse (arr[2], CultureInfo.InvariantCulture);
+		style_allcourt = float.Parse (arr[3], CultureInfo.InvariantCulture);
+		style_attacknet = float.Parse (arr[4], CultureInfo.InvariantCulture);
+		style_baseline = float.Parse (arr[5], CultureInfo.InvariantCulture);
+		style_counterattack = float.Parse (arr[6], CultureInfo.InvariantCulture);
+		style_junkball = float.Parse (arr[7], CultureInfo.InvariantCulture);
 	}
 
 	/// <summary>

@@ -19,7 +19,7 @@ public class Score {
 	
 	public void Reset() {
 		points = games = sets = 0;
-		advantage = false;
+		advantage = isBigLeadingPoint = false;
 	}
 	
 	public void AddScore() {

@@ -171,6 +171,7 @@ public class ScoreData {
 		NewGame(playerWin);
 		
 		playerScore.points = opponentScore.points = 0;
+		playerScore.isBigLeadingPoint = opponentScore.isBigLeadingPoint = false;
 	}
 	
 	private void OnNewSet(bool playerWin) {

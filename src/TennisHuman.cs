@@ -175,7 +175,7 @@ public class TennisHuman : TennisPlayer
 		accel.x = 0;
 		accel.z = -0.7f;
 		
-		if(accel.y > -0.3f || accel.y < 0.1f)
+		if(accel.y > -0.3f && accel.y < 0.1f)
 			accel.y = -0.3f;
 
 		neutralOrientation = ConvertAccelerationToRotation(accel,false);
@@ -258,7 +258,7 @@ public class TennisHuman : TennisPlayer
 					targetDesiredPosition.x = courtBounds.center.x + (joystickControl.moveX * courtBounds.width*0.5f);
 				}
 			}
-			else
+			else if(controlType == ControlScheme.GameController)
 			{
 				if(isSinglePlayer)
 				{
@@ -576,7 +576,7 @@ public class TennisHuman : TennisPlayer
 			
 			// HUD text tracks a point 5 units above the player only while visible. Game viewport
 			// is mapped into HUD camera space, divided by the parent's scale, and z is dropped.
-			if(hudTextTransform.localScale.x > 0f)
+			if(hudTextTransform != null && hudTextTransform.localScale.x > 0f)
 			{
 				hudTextTransform.localPosition = gameCam.WorldToViewportPoint(myTransform.position+Vector3.up*5f);
 		        hudTextTransform.localPosition = hudCam.ViewportToWorldPoint(hudTextTransform.localPosition) / hudCam.transform.parent.lossyScale.x;
@@ -628,10 +628,10 @@ public class TennisHuman : TennisPlayer
 
 			if (targetMat == null)
 			{
-				Init();	
+				targetMat = targetObj.gameObject.GetComponent<MeshRenderer>().sharedMaterial;
 			}
 			
-			if(!GameGlobal.training && targetMat.color != targetColor)
+			if(!GameGlobal.training && targetMat != null && targetMat.color != targetColor)
 				targetMat.color = targetColor;		
 		}
 	}
@@ -647,7 +647,7 @@ public class TennisHuman : TennisPlayer
 				TennisColors.red,
 				v);
 			
-			if(!GameGlobal.training && targetMat.color != targetColor)
+			if(!GameGlobal.training && targetMat != null && targetMat.color != targetColor)
 				targetMat.color = targetColor;
 			
 			// -1 in all three power fields means none is pending; only then does the target size

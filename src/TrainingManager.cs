@@ -151,7 +151,8 @@ public class TrainingManager : MonoBehaviour
 		// unchanged.
 		if (collidedWithLayer == netLayer)
 		{
-			angleFinderMachine.BallHitNet();
+			if (angleFinderMachine != null)
+				angleFinderMachine.BallHitNet();
 			return;
 		}
 		

@@ -6,15 +6,16 @@ using Xunit;
 /// <summary>A match in PlayTennis: serve, rally, points into ScoreData, power shot, forfeit, results.</summary>
 public class MatchTests
 {
-    /// <summary>Boots in this process with the data folder of p_game, then loads PlayTennis with the gamepad scheme.</summary>
-    private static GameFlowManager StartMatch(Game p_game)
+    /// <summary>Boots in this process with the data folder of p_game, then loads PlayTennis with the gamepad scheme (or p_controls); p_human sees the human before it starts.</summary>
+    private static GameFlowManager StartMatch(Game p_game, ControlScheme p_controls = ControlScheme.GameController, System.Action<TennisHuman> p_human = null)
     {
         p_game.Boot();
-        UserData.controls = ControlScheme.GameController;
+        UserData.controls = p_controls;
         UserData.matchMode = MatchMode.QuickMatch;
         UserData.matchInfo.Clear();
         Host.LoadScene("PlayTennis");
         Host.Frame();
+        p_human?.Invoke((TennisHuman)GameFlowManager.gameFlow.player);
         // The serve spin lands on the player, who serves first.
         foreach (SWP_InternalSlotReel reel in ((SWP_SlotMachine)Object.FindObjectOfType(typeof(SWP_SlotMachine))).AllReels)
             reel.FixedReelValue = reel.ReelItems.FindIndex(i => i.ReelItemName == "Player");
@@ -143,6 +144,28 @@ public class MatchTests
             At(flow, -1f, -12f, 11); At(flow, 2f, 3f, 8); At(flow, 2f, 9f, 8);
             Assert.Equal(new[] { 2, 2 }, new[] { score.playerScore.points, score.opponentScore.points });
             Assert.Empty(Host.Exceptions);
+
+            // Pausing a paused ball keeps it frozen.
+            Ball ball = Object.FindObjectOfType<Ball>();
+            ball.PauseMovement(true);
+            ball.PauseMovement(true);
+            Assert.True(ball.IsPaused);
+        }
+    }
+
+    [Fact]
+    public void ATouchPlayerWithoutHudTextOrTargetMaterialServesByItselfAndPlaysOn()
+    {
+        using (Game game = new Game())
+        {
+            GameFlowManager flow = StartMatch(game, ControlScheme.TouchPos, p =>
+            {
+                p.hudText = null;
+                p.targetObj.GetComponent<MeshRenderer>().sharedMaterial = null;
+            });
+            Assert.True(Host.RunUntil(() => flow.gameState != GameFlowStates.Service, 4f));
+            Host.Run(3f);
+            Assert.Empty(Host.Exceptions);
         }
     }
 }
@@ -156,6 +179,12 @@ public class MatchSlipTests
         info.AddPlacementInfo(new Vector3(0f, 0f, 10f), new Vector3(0f, 0f, 10f), new Vector3(1f, 0f, 5f), Vector2.zero, true, false);
         info.AddPlacementInfo(new Vector3(0f, 0f, 10f), new Vector3(0f, 0f, 10f), new Vector3(1f, 0f, 5f), Vector2.zero, true, true);
         Assert.Contains(";002050", info.SavePlacementInfo());
+
+        // Where the player always powershots, so does the computer.
+        BallPlacement.BallPlacementInfo always = new BallPlacement.BallPlacementInfo();
+        always.AddPlacementInfo(new Vector3(0f, 0f, 10f), new Vector3(0f, 0f, 10f), new Vector3(1f, 0f, 5f), Vector2.zero, true, true);
+        for (int i = 0; i < 10; i++)
+            Assert.True(always.CanDoPowershot(new Vector3(0f, 0f, 10f), new Vector3(0f, 0f, 10f), new Vector3(1f, 0f, 5f)));
     }
 
     [Fact]
@@ -165,5 +194,14 @@ public class MatchSlipTests
         Vector3 rotation = human.ConvertAccelerationToRotation(new Vector3(0.5f, -0.5f, -0.7f), false);
         Assert.Equal(Mathf.Atan2(-0.7f, 0.5f) * Mathf.Rad2Deg, rotation.x, 3);
         Assert.Equal(-45f, human.ConvertAccelerationToRotation(new Vector3(0.5f, -0.5f, -0.1f), false).x, 3);
+
+        // Tilt calibration keeps a device held well tilted, and lifts one held near flat to -0.3.
+        human.controlType = ControlScheme.Tilt;
+        Host.SetAcceleration(new Vector3(0.2f, -0.8f, -0.6f));
+        human.Calibrate();
+        Assert.Equal(human.ConvertAccelerationToRotation(new Vector3(0f, -0.8f, -0.7f), false), TennisHuman.neutralOrientation);
+        Host.SetAcceleration(new Vector3(0.2f, 0f, -0.6f));
+        human.Calibrate();
+        Assert.Equal(human.ConvertAccelerationToRotation(new Vector3(0f, -0.3f, -0.7f), false), TennisHuman.neutralOrientation);
     }
 }

@@ -177,6 +177,15 @@ public class MenuRuleTests
         Host.SetJoystickNames("Gamepad");
         ControllerInput.UpdateControllers();
         Assert.False(ControllerInput.GetButton(ControllerButton.A, ControllerButtonState.Press, (ControllerPlayerIndex)0));
+        // More names than players (stale ones of unplugged pads) fill the players' slots without a fault.
+        System.Reflection.FieldInfo lastCheck = typeof(ControllerInput).GetField("lastPlugCheckTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+        Host.SetJoystickNames(Enumerable.Repeat("Gamepad", 9).ToArray());
+        lastCheck.SetValue(null, -1f);
+        ControllerInput.UpdateControllers();
+        Assert.Equal(ControllerInput.PLAYERS_MAX, ControllerInput.controllerCount);
+        Host.SetJoystickNames();
+        lastCheck.SetValue(null, -1f);
+        ControllerInput.UpdateControllers();
         UIScrollView view = new GameObject("view").AddComponent<UIScrollView>();
         ScrollButtonKeyController item = new GameObject("item").AddComponent<ScrollButtonKeyController>();
         item.transform.parent = view.transform;

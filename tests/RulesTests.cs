@@ -40,6 +40,16 @@ public class RulesTests
         Assert.Equal(new[] { "game False", "game False", "game False", "match False" }, events);
         Assert.True(score.matchCompleted);
         Assert.False(score.DidPlayerWin());
+
+        // 40-0 is a big leading point for that game alone, and a reset clears it.
+        score.Reset();
+        Play(score, "PPP");
+        Assert.True(score.playerScore.isBigLeadingPoint);
+        Play(score, "P");
+        Assert.False(score.playerScore.isBigLeadingPoint);
+        Play(score, "OOO");
+        score.Reset();
+        Assert.False(score.opponentScore.isBigLeadingPoint);
     }
 
     [Fact]

@@ -140,6 +140,26 @@ public class ProfileDataTests
         Assert.Equal(PlayTactic.AttackNet, read.playStyle.tactic);
         Assert.Equal(Color.red, read.icon.GetPixel(1, 1));
         Assert.True(File.Exists(Path.Combine(path, "pd.dat")));
+
+        // On a device whose numbers take a decimal comma, the play style and its record read back whole.
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            profile.playStyle.toughness = 0.5f;
+            profile.playStyle.data = new[] { "a", "b" };
+            profile.ForceWriteAllData();
+            profile.playStyleRecord.style_offend = 0.3f;
+            profile.WritePlayStyleRecord(profile.playStyleRecord.Save());
+            read = new PlayerProfile(true, string.Empty);
+            Assert.Equal(0.5f, read.playStyle.toughness);
+            Assert.Equal(new[] { "a", "b" }, read.playStyle.data);
+            Assert.Equal(0.3f, read.playStyleRecord.style_offend);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -154,6 +154,10 @@ public class TrainingTests
             manager.BallBounced(new Vector3(0f, 1f, 8f), 11);
             Assert.Equal(BallPlayerCollision.NorthPlayer, Bounce(manager).playerCollision);
             Assert.Equal(BallCollisionTarget.Player, Bounce(manager).collision);
+            // A machine without the angle finder takes net balls too.
+            SceneTable.Set(manager, "angleFinderMachine", null);
+            manager.BallBounced(new Vector3(0f, 1f, 0f), 10);
+            Assert.Equal(BallCollisionTarget.Player, Bounce(manager).collision);
         }
     }
 }

@@ -182,7 +182,7 @@ namespace BallPlacement
             {
                 if (this[p][o].powershotChance == 0)
                     return false;
-                return Random.value > this[p][o].powershotChance;
+                return Random.value < this[p][o].powershotChance;
             }
             else
                 return Random.value > .25f;

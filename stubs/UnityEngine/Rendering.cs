@@ -127,4 +127,12 @@ namespace UnityEngine
         public static readonly List<string> boxes = new List<string>();
         public static void Box(Rect position, string text) { boxes.Add(text); }
     }
+
+    // OnGUI runs once a frame here, as its repaint
+    public enum EventType { Repaint }
+    public class Event
+    {
+        public static Event current { get; } = new Event();
+        public EventType type { get { return EventType.Repaint; } }
+    }
 }

@@ -123,10 +123,11 @@ namespace com.braravan.gamecontroller {
 
                 if( controllerNames != null ) {
 
-                    // Slots 0 to controllerCount - 1 follow the order of the names Unity reports.
+                    // Slots 0 to controllerCount - 1 follow the order of the names Unity reports;
+                    // names past PLAYERS_MAX get no slot.
                     // A pad's slot, and therefore its player, can shift when another pad is
                     // plugged in or removed.
-                    controllerCount = controllerNames.Length;
+                    controllerCount = Mathf.Min( controllerNames.Length, PLAYERS_MAX );
 
                     for( int i = 0; i < controllerCount; i++ ) {
 
