@@ -478,6 +478,10 @@ public class BaseUIKeyController : MonoBehaviour {
 			if (time == 1)
 			{
 				isComplete = true;
+				if (onComplete != null)
+				{
+					onComplete();
+				}
 			}
 
 			return value;

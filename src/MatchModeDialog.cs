@@ -68,8 +68,8 @@ public class MatchModeDialog : MonoBehaviour {
 	}
 	
 	public void Show(float p_delay = 0f) {
-		// Showing slides in after a quarter-second pause, while hiding starts at once.
-		tweenPosition.delay = 0.25f;
+		// Showing slides in after the given pause, while hiding starts at once.
+		tweenPosition.delay = p_delay;
 		tweenPosition.duration = 0.25f;
 		
 		tweenPosition.Play(true);

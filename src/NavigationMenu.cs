@@ -566,14 +566,14 @@ public class NavigationMenu : MonoBehaviour
     }
 
     /// <summary>
-    /// Reads only the first character after "iPhone OS ", so "10.3" yields 1. Returns -1 if that
-    /// character is not a digit.
+    /// Reads the major version after "iPhone OS ", so "10.3" yields 10. Returns 0 if it is not a
+    /// number, as TryParse leaves it.
     /// </summary>
     float iOSVersion()
     {
         float _iOSVersion = -1;
         string strSysVersion = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-        float.TryParse(strSysVersion.Substring(0, 1), out _iOSVersion);
+        float.TryParse(strSysVersion.Split('.')[0], out _iOSVersion);
         return _iOSVersion;
     }
 
@@ -807,9 +807,11 @@ public class NavigationMenu : MonoBehaviour
             DateTime now = DateTime.Now;
             day = now.Day;
         }
+        // The day range follows the current month, so a day past the chosen month's end, such as
+        // 2/30, counts as that month's last day.
+        day = Math.Min(day, DateTime.DaysInMonth(year, month));
 		
-		// Built as month/day/year to match the en-US parse. A date that does not exist, such as
-		// 2/30, makes Parse throw a FormatException.
+		// Built as month/day/year to match the en-US parse.
 		string birthday = month + "/" + day + "/"+ year;
 
         var culture = new CultureInfo("en-US", true);

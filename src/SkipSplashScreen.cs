@@ -362,11 +362,13 @@ public class SkipSplashScreen : MonoBehaviour
 
             if (www.error != null) {
                 log ("wwww error " + www.error);
+                lblMessage.text = "Data corrupted!";
             } else {
                 // Stored without PlayerPrefs.Save, so the flag relies on Unity saving at quit.
                 PlayerPrefs.SetInt ("DownloadedOBB", 1);
                 dataLoaded = true;
             }
+            www.Dispose ();
         }
     }
 

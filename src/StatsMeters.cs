@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Three meters whose fills glide toward targets at 0.015 per frame.
@@ -75,11 +76,12 @@ public class StatsMeters : MonoBehaviour
 
     /// <summary>
     /// Gives the three fills shifted by one into 1 to 2, then eight random values: the first and
-    /// last four in 1 to 2, the three between in 0 to 1, so each call differs.
+    /// last four in 1 to 2, the three between in 0 to 1, so each call differs. Written with a dot
+    /// whatever the device's language, so the list splits into its eleven values.
     /// </summary>
     public string GetValues()
     {
-        return (meterPower.fillAmount + 1) + "," + (meterSpeed.fillAmount + 1) + "," + (meterSass.fillAmount + 1) + "," + Random.Range(1f, 2f) + "," + Random.Range(0f, 1f) + "," + Random.Range(0f, 1f) + "," + Random.Range(0f, 1f) +
-             "," + Random.Range(1f, 2f) + "," + Random.Range(1f, 2f) + "," + Random.Range(1f, 2f) + "," + Random.Range(1f, 2f);
+        return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5},{6},{7},{8},{9},{10}", meterPower.fillAmount + 1, meterSpeed.fillAmount + 1, meterSass.fillAmount + 1, Random.Range(1f, 2f), Random.Range(0f, 1f), Random.Range(0f, 1f), Random.Range(0f, 1f),
+             Random.Range(1f, 2f), Random.Range(1f, 2f), Random.Range(1f, 2f), Random.Range(1f, 2f));
     }
 }

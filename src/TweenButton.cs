@@ -45,9 +45,8 @@ public class TweenButton : MonoBehaviour
         releaseTween.tweenTarget = gameObject;
         releaseTween.tweenGroup = 1;
         releaseTween.trigger = AnimationOrTween.Trigger.OnPressFalse;
-        // Plays the release scale in reverse, so it must be authored from SCALE_MIN to SCALE_MAX
-        // like the press one.
-        releaseTween.playDirection = AnimationOrTween.Direction.Reverse;
+        // Plays the release scale forward, from SCALE_MIN back to SCALE_MAX as authored below.
+        releaseTween.playDirection = AnimationOrTween.Direction.Forward;
         releaseTween.resetOnPlay = true;
         releaseTween.ifDisabledOnPlay = AnimationOrTween.EnableCondition.DoNothing;
         releaseTween.disableWhenFinished = AnimationOrTween.DisableCondition.DoNotDisable;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -95,6 +96,15 @@ public class MatchPiecesTests
             Assert.Equal(-1f, cam.position.x);
             Assert.Equal(Color.blue, GameObject.Find("colorBox").GetComponent<UISprite>().color);
 
+            // The power-shot button shrinks while pressed and is full size again once released.
+            Transform power = GameObject.Find("btnPowerShot").transform;
+            run("press btnPowerShot 640 100");
+            run("wait 0.3");
+            Assert.Equal(0.85f, power.localScale.x, 3);
+            run("release btnPowerShot");
+            run("wait 0.3");
+            Assert.Equal(Vector3.one, power.localScale);
+
             // The read-out shows the rally's hits.
             Assert.True(Host.RunUntil(() => GUI.boxes.Any(b => b.StartsWith("LAST HIT")), 20f));
             GameObject.Find("tiltControl").GetComponent<TestingTiltControl>().SetAccelX(2.9f, 1f, 0f);
@@ -149,5 +159,26 @@ public class MatchPiecesSlipTests
             }
         }
         Assert.True(losses > 50);
+    }
+
+    /// <summary>The meters' list is written with dots on a device whose language writes a decimal comma.</summary>
+    [Fact]
+    public void StatsMetersListSplitsIntoElevenValuesInAnyLanguage()
+    {
+        Host.Reset();
+        StatsMeters meters = new GameObject("meters").AddComponent<StatsMeters>();
+        SceneTable.Fill(meters, 0);
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            string[] values = meters.GetValues().Split(',');
+            Assert.Equal(11, values.Length);
+            Assert.All(values, v => Assert.InRange(float.Parse(v, CultureInfo.InvariantCulture), 0f, 2f));
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

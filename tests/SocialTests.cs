@@ -146,8 +146,9 @@ public class SocialTests
             string lastWeek = (DateTimeOffset.UtcNow.ToUnixTimeMilliseconds() / 86400000 / 7 - 1).ToString();
             world.Send("submitTotalWL", "uid", "1001", "wk", lastWeek, "ew", "4");
             world.Send("submitTotalWL", "uid", "1002", "wk", lastWeek, "ew", "2");
+            // The day wheel follows the current month, so it may offer February the 31st: that passes as February's last day.
             string output = game.Run("send NavigationMenu ShowFacebookConnectDialog", "send NavigationMenu OnClickAgeGateDialog", "show",
-                "send NavigationMenu OnClickCloseAgeGateResultDialog", SocialWorld.Connect[0], SocialWorld.Connect[1], SocialWorld.Connect[2], "show",
+                "send NavigationMenu OnClickCloseAgeGateResultDialog", SocialWorld.Connect[0], SocialWorld.Connect[1], "pick dayPicker 31", "pick monthPicker 2", SocialWorld.Connect[2], "show",
                 SocialWorld.Connect[3], "wait 2", "show", SocialWorld.Connect[3], "wait 2", "show", SocialWorld.Connect[3], "wait 3", "show");
             string[] shows = output.Split("scene: ");
             Assert.Contains("ageGateResultDialog: Sorry, you must be 13 or older", shows[1]);
