@@ -182,6 +182,10 @@ public class AvatarPartRenderer : MonoBehaviour
 		SkinnedMeshRenderer newRenderer = null;
 		
 		Transform[] children = rendererHolder.transform.GetComponentsInChildren<Transform> (true);
+		SkinnedMeshRenderer[] oldRenderers = rendererHolder.GetComponentsInChildren<SkinnedMeshRenderer> (true);
+		for (int j = 0; j < oldRenderers.Length; j++) {
+			DestroyImmediate (oldRenderers [j].material);
+		}
 		for (int j = children.Length-1; j>=0; j--) {
 			if (children [j] != rendererHolder.transform) {
 				DestroyImmediate (children [j].gameObject);
@@ -209,23 +213,23 @@ public class AvatarPartRenderer : MonoBehaviour
 			if (components[i].replacementTexture != null) {
 				tex = components[i].replacementTexture;
 			} else {
-				if (newRenderer.material.mainTexture == null) {
+				if (newRenderer.sharedMaterial.mainTexture == null) {
 					tex = defaultTexture;
 				} else {
-					tex = newRenderer.material.mainTexture;
+					tex = newRenderer.sharedMaterial.mainTexture;
 				}
 			}
 			
 			if (components[i].replacementShader != null) {
 				newRenderer.material = new Material (components[i].replacementShader);
 			} else {
-				newRenderer.material = new Material (!components [i].transparent ? diffuseShader : transparentShader);
+				newRenderer.material = new Material (!components [i].transparent ? (burnt ? diffuseBurntShader : diffuseShader) : (burnt ? transparentBurntShader : transparentShader));
 			}
 			
-			// Only the first material with a given name is tracked, so later duplicates miss burnt
-			// updates.
-			if (!partMats.ContainsKey(newRenderer.name) && (components[i].replacementShader == null)) {
-				partMats.Add(newRenderer.name, newRenderer.material);
+			// The latest material with a given name is tracked, so a reapplied part replaces the
+			// material of the renderer it replaced.
+			if (components[i].replacementShader == null) {
+				partMats[newRenderer.name] = newRenderer.material;
 			}
 			
 			// colourSets must hold at least one entry. A null first entry falls back to the

@@ -221,8 +221,8 @@ public class CharacterSelectionScreen : ScreenBase
 	{
 		isShowPlayerSelect = false;
 		playerSelectDialog.enabled = true;
-		playerSelectDialog.from = playerSelectDialog.gameObject.transform.position;
-		playerSelectDialog.to = new Vector3(3000, playerSelectDialog.gameObject.transform.position.y, playerSelectDialog.gameObject.transform.position.z);
+		playerSelectDialog.from = playerSelectDialog.gameObject.transform.localPosition;
+		playerSelectDialog.to = new Vector3(3000, playerSelectDialog.gameObject.transform.localPosition.y, playerSelectDialog.gameObject.transform.localPosition.z);
 		playerSelectDialog.ResetToBeginning();
 		playerSelectDialog.Play ();
 	}
@@ -366,12 +366,13 @@ public class CharacterSelectionScreen : ScreenBase
 	#endregion
 	#region save avatar
 	/// <summary>
-	/// Does nothing when the chosen gender already matches the profile; otherwise writes the
-	/// avatar, bumps the profile index and retakes the head icon.
+	/// Does nothing when no owned character is chosen or the chosen gender already matches the
+	/// profile; otherwise writes the avatar, bumps the profile index and retakes the head icon.
 	/// </summary>
 	private void SaveAvatarData()
 	{
-		if(UserData.playerProfile.avatarData.gender == currentSelectPlayableCharacter.avatarData.gender)
+		if(currentSelectPlayableCharacter == null || (UserData.playerProfile.avatarData != null &&
+			UserData.playerProfile.avatarData.gender == currentSelectPlayableCharacter.avatarData.gender))
 		{
 			return;
 		}

@@ -102,8 +102,10 @@ public class CreateAvatarIcon : MonoBehaviour
         // Reads the centred square of height by height pixels; e.g. 1920x1080 starts at x = 960 -
         // 540 = 420.
         screenShot.ReadPixels(new Rect((Screen.width *0.5f) - (Screen.height *0.5f), 0, Screen.height, Screen.height), 0, 0);
-        // Scaling makes a new texture; the full-size one is simply replaced.
+        // Scaling makes a new texture; the full-size one is destroyed once replaced.
+        Texture2D fullSize = screenShot;
         screenShot = screenShot.ScaleTexture(p_iconSize, p_iconSize); 
+        Destroy(fullSize);
 
         // Runs on the scaled texture, so bilinear blends near edges are not pure white and stay
         // opaque.
@@ -113,9 +115,11 @@ public class CreateAvatarIcon : MonoBehaviour
         // screen.
         RenderTexture.active = null;	
         cam.targetTexture = null;
-        // This texture is overwritten on the next line; the caller always receives the scaled
-        // screenshot.
+        Destroy(rt);
+        // This texture is destroyed and overwritten on the next lines; the caller always receives
+        // the scaled screenshot.
         image = new Texture2D(p_iconSize, p_iconSize, TextureFormat.ARGB32, false);
+        Destroy(image);
         image = screenShot;
     }
 

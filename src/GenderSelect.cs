@@ -121,8 +121,8 @@ public class GenderSelect : MonoBehaviour
         isShowPlayerSelect = false;
 
         playerSelectDialog.enabled = true;
-        playerSelectDialog.from = playerSelectDialog.gameObject.transform.position;
-        playerSelectDialog.to = new Vector3(3000, playerSelectDialog.gameObject.transform.position.y, playerSelectDialog.gameObject.transform.position.z);
+        playerSelectDialog.from = playerSelectDialog.gameObject.transform.localPosition;
+        playerSelectDialog.to = new Vector3(3000, playerSelectDialog.gameObject.transform.localPosition.y, playerSelectDialog.gameObject.transform.localPosition.z);
         playerSelectDialog.ResetToBeginning();
         playerSelectDialog.Play(true);
     }

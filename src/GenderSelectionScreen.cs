@@ -147,7 +147,8 @@ public class GenderSelectionScreen : ScreenBase
 
 		isAllCharactersLoaded = true;
         _genderSelect.SetAllCharactersLoaded();
-        NavigationMenu.current.ShowTransitionScreenLoading(false);
+        if (NavigationMenu.current != null)
+            NavigationMenu.current.ShowTransitionScreenLoading(false);
     }
 
     protected override void Update()

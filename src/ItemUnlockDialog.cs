@@ -21,11 +21,12 @@ public class ItemUnlockDialog : MonoBehaviour
         itemDescription.text = p_description;
         itemIcon.spriteName = p_id;
 
+        // Back to the icon's own size first, so a racket shown before on the same dialog instance
+        // does not make this one larger.
+        itemIcon.transform.localScale = Vector3.one;
         //Upscale rackets
         if(p_id.Contains("Racket") || p_id.Contains("racket"))
         {
-            // The scale is multiplied, not set, so each racket shown on the same dialog instance
-            // grows by another 1.5x and is never reset here.
             itemIcon.transform.localScale *= 1.5f;
         }
 
@@ -36,6 +37,7 @@ public class ItemUnlockDialog : MonoBehaviour
     public void SetUnlockCharacter(string p_id, string p_title, string p_description)
     {
         itemIcon.atlas = characterIconAtlas;
+        itemIcon.transform.localScale = Vector3.one;
         itemName.text = p_title.ToUpper();
         itemDescription.text = p_description;
         itemIcon.spriteName = p_id;

@@ -49,9 +49,9 @@ public class ItemUnlockModel : MonoBehaviour
 		items.Add (new ItemUnlockVO(999, Gender.NickSandy, "character_NickSandy", GenderUtils.GenderToName(Gender.NickSandy), AvatarParts.Body, "Unlock new character!"));
 
 		var txtAsset = (TextAsset)Resources.Load("UnlockItemList", typeof(TextAsset));
-		// Normalises Windows line endings to a lone carriage return before splitting, so a file
-		// saved with only "\n" endings yields a single line.
-		var lines = txtAsset.text.Replace("\r\n", "\r").Split('\r');
+		// Normalises Windows line endings to a lone carriage return before splitting on either
+		// ending, so a file saved with "\r\n", "\r" or "\n" endings yields one entry a line.
+		var lines = txtAsset.text.Replace("\r\n", "\r").Split('\r', '\n');
 		for (int i = 0; i < lines.Length; i++)
 		{
 			// Blank lines and lines starting with "//" are skipped; a "//" later in the line is

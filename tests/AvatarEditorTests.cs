@@ -62,6 +62,19 @@ public class AvatarEditorTests
     }
 
     [Fact]
+    public void TheShopListsThePiecesOfEachCostumeOnce()
+    {
+        AvatarPartTracking.Initialise();
+        string[] krabs = AvatarPartTracking.GetShoppingAvatarParts(Gender.NickKrabs).Select(p_info => p_info.name).ToArray();
+        string[] sandy = AvatarPartTracking.GetShoppingAvatarParts(Gender.NickSandy).Select(p_info => p_info.name).ToArray();
+
+        Assert.Equal(krabs.Distinct(), krabs);
+        Assert.Equal(sandy.Distinct(), sandy);
+        Assert.Contains("SandyCostume3Part3", sandy);
+        Assert.Contains("SandyCostume4Part3", sandy);
+    }
+
+    [Fact]
     public void ACostumeBoughtWithoutAHairListDressesSanjayTooFewCoinsAreRefusedAndLeavingSendsThePurchases()
     {
         using (SocialWorld world = new SocialWorld())

@@ -115,6 +115,38 @@ public class CharacterTests
         }
     }
 
+    [Fact]
+    public void CharacterSelectionWithNoProfileYetStillGoesOnToTheMatchSelect()
+    {
+        using (Game game = new Game())
+        {
+            string output = game.Run("load CharacterSelection", "wait 4", "send CharacterSelectionUI StartMatch", "wait 2", "show", "quit");
+
+            Assert.Equal("WorldMap", Scene(output, 0));
+            Assert.DoesNotContain("Exception", output);
+        }
+    }
+
+    [Fact]
+    public void ThePlayerSelectDialogSlidesOutFromWhereItStandsInTheScaledUI()
+    {
+        using (Game game = new Game())
+        {
+            game.Boot();
+            Host.LoadScene("GenderSelect");
+            // As under NGUI's root, which scales the UI to the screen, the dialog slides in to a
+            // place of its own.
+            Transform ui = GameObject.Find("GenderSelectUI").transform;
+            ui.localScale = Vector3.one * (2f / 720);
+            TweenPosition dialog = ui.Find("playerSelectDialog").GetComponent<TweenPosition>();
+            dialog.from = new Vector3(-3000, 200, 0);
+            dialog.to = new Vector3(0, 200, 0);
+            Host.Run(6);
+
+            Assert.Equal(new Vector3(3000, 200, 0), dialog.transform.localPosition);
+        }
+    }
+
     private static Texture2D Icon(Game p_game)
     {
         byte[] bytes = File.ReadAllBytes(Path.Combine(p_game.DataPath, "ic.dat"));
@@ -160,6 +192,27 @@ public class AvatarTests
         avatar.AddHeadCamera().TakeScreenshot(out icon);
         Assert.Equal(128, icon.width);
         Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void APartPutOnAgainBurnsWithTheCharacter()
+    {
+        Avatar avatar = Selection(Gender.Male);
+        AvatarPartRenderer renderer = avatar.GetComponent<AvatarPartRenderer>();
+        Shader burnt = new Shader();
+        SceneTable.Set(renderer, "diffuseShader", new Shader());
+        SceneTable.Set(renderer, "diffuseBurntShader", burnt);
+        SkinnedMeshRenderer mesh = new GameObject("shirt", typeof(SkinnedMeshRenderer)).GetComponent<SkinnedMeshRenderer>();
+        mesh.sharedMaterial = new Material((Shader)null);
+        AvatarPart shirt = Part<AvatarPart>(AvatarParts.Shirts, 0, "");
+        shirt.components.Add(new AvatarPartComponent { skinnedMeshRenderer = Host.Asset(mesh) });
+
+        avatar.AddPart(shirt);
+        avatar.RemovePart(AvatarParts.Shirts);
+        avatar.AddPart(shirt);
+        renderer.Burnt = true;
+
+        Assert.Same(burnt, renderer.rendererHolders[(int)AvatarParts.Shirts].GetComponentInChildren<SkinnedMeshRenderer>().sharedMaterial.shader);
     }
 
     [Fact]
