@@ -116,10 +116,9 @@ public class CreateAvatarIcon : MonoBehaviour
         RenderTexture.active = null;	
         cam.targetTexture = null;
         Destroy(rt);
-        // This texture is destroyed and overwritten on the next lines; the caller always receives
-        // the scaled screenshot.
+        // This texture is overwritten on the next line; the caller always receives the scaled
+        // screenshot.
         image = new Texture2D(p_iconSize, p_iconSize, TextureFormat.ARGB32, false);
-        Destroy(image);
         image = screenShot;
     }
 
