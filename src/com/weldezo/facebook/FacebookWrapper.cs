@@ -619,46 +619,46 @@ namespace com.weldezo.facebook
 				picUrl = p_photoUrl;
 			}
 			
-			WWW url = new WWW(picUrl);
-			yield return url;
+			WWW www = new WWW(picUrl);
+			yield return www;
             
 			// On failure nothing is cached, so the next request downloads again. The callback key
 			// is the id, or the URL when the id is empty.
-			if ((url.error != null && url.error != string.Empty) || url.texture == null)
+			if ((www.error != null && www.error != string.Empty) || www.texture == null)
 			{
-				Log("Error loading user picture: " + picUrl + "\n" + url.error);
+				Log("Error loading user picture: " + picUrl + "\n" + www.error);
 				if (p_onLoadPictureComplete != null)
 				{
 					p_onLoadPictureComplete((p_userId != null && p_userId != string.Empty) ? p_userId : p_photoUrl, false, null);
 				}
-				url.Dispose();
+				www.Dispose();
 				yield break;
 			}
 			
 			if (p_userId != null && p_userId != string.Empty)
 			{
-				usersPicture[p_userId] = url.texture;
+				usersPicture[p_userId] = www.texture;
 			}
 			
 			if (p_photoUrl != null && p_photoUrl != string.Empty)
 			{
-				usersPicture[p_photoUrl] = url.texture;
+				usersPicture[p_photoUrl] = www.texture;
 			}
 			
 			if (currentUser != null && currentUser.id == p_userId)
 			{
-				currentUser.picture = url.texture;
+				currentUser.picture = www.texture;
 			}
 			else if (usersHash != null && usersHash.ContainsKey(p_userId) && usersHash[p_userId] != null)
 			{
-                usersHash[p_userId].picture = url.texture;
+                usersHash[p_userId].picture = www.texture;
 			}
 			
 			if (p_onLoadPictureComplete != null)
 			{
-				p_onLoadPictureComplete((p_userId != null && p_userId != string.Empty) ? p_userId : p_photoUrl, true, url.texture);
+				p_onLoadPictureComplete((p_userId != null && p_userId != string.Empty) ? p_userId : p_photoUrl, true, www.texture);
 			}
-			url.Dispose();
+			www.Dispose();
 		}
 		
 		/// <summary>
@@ -707,8 +707,7 @@ namespace com.weldezo.facebook
 				lastName = string.Empty;
 			}
 			
-			FacebookUser user = new FacebookUser(userId, firstName, lastName, photoUrl, gender, new string[0], -1);
-			return user;
+			return new FacebookUser(userId, firstName, lastName, photoUrl, gender, new string[0], -1);
 		}
 
 		/// <summary>
@@ -871,7 +870,7 @@ namespace com.weldezo.facebook
 			}
 			else
 			{
-				Hashtable results = (Hashtable)JsonSerializer.Decode<Hashtable>(p_result.Text);
+				Hashtable results = JsonSerializer.Decode<Hashtable>(p_result.Text);
 				currentUser = ParseUserGraph(results);
 				
 				if (currentUser == null)
@@ -907,7 +906,7 @@ namespace com.weldezo.facebook
 			}
 			else
 			{
-				Hashtable results = (Hashtable)JsonSerializer.Decode<Hashtable>(p_result.Text);
+				Hashtable results = JsonSerializer.Decode<Hashtable>(p_result.Text);
 				
 				// Friends
 				ArrayList friends = (ArrayList)results["data"];
@@ -948,7 +947,7 @@ namespace com.weldezo.facebook
 			}
 			else
 			{
-				Hashtable results = (Hashtable)JsonSerializer.Decode<Hashtable>(p_result.Text);
+				Hashtable results = JsonSerializer.Decode<Hashtable>(p_result.Text);
 				
 				// Friends
 				ArrayList friends = (ArrayList)results["data"];
@@ -990,7 +989,7 @@ namespace com.weldezo.facebook
 			{
 				Log("Send Request Respone: " + p_result.Text);
 				
-				Hashtable results = (Hashtable)JsonSerializer.Decode<Hashtable>(p_result.Text);
+				Hashtable results = JsonSerializer.Decode<Hashtable>(p_result.Text);
 				// A completed dialog returns a "request" key. Its absence is treated as the player
 				// cancelling.
 				if (results.ContainsKey("request"))
@@ -1027,7 +1026,7 @@ namespace com.weldezo.facebook
 			{
 				Log("Send Story Success:" + p_result.Text);
 
-				Hashtable results = (Hashtable)JsonSerializer.Decode<Hashtable>(p_result.Text);
+				Hashtable results = JsonSerializer.Decode<Hashtable>(p_result.Text);
 				// The id of the created story is passed on under STORY_ID.
 				response[FacebookResponseParams.STORY_ID] = results["id"];
 			}

@@ -89,8 +89,7 @@ namespace com.weldezo.server
 		
 		public int GetServerToday()
 		{
-			int today = (int)(GetCurrentServerTimeMS() / (1000 * 60 * 60 * 24));
-			return today;
+			return (int)(GetCurrentServerTimeMS() / (1000 * 60 * 60 * 24));
 		}
 		
 		public long GetServerTodayInMS()
@@ -100,8 +99,7 @@ namespace com.weldezo.server
 		
 		public int GetServerWeek()
 		{
-			int week = GetServerToday() / 7;
-			return week;
+			return GetServerToday() / 7;
 		}
 		
 		public int GetServerMonth()
@@ -588,13 +586,11 @@ namespace com.weldezo.server
 				p_userId = currentUserId;
 			long timestamp = (GetCurrentTimeMS() + clientTimeOffset) / ServerWrapper.roundMinutes * ServerWrapper.roundMinutes;
 			string appendedString = p_userId + gameId + timestamp.ToString();
-			byte[] convertedString = System.Text.Encoding.UTF8.GetBytes(appendedString);
+			byte[] appendedBytes = System.Text.Encoding.UTF8.GetBytes(appendedString);
 			System.Security.Cryptography.SHA1CryptoServiceProvider sha1 = new System.Security.Cryptography.SHA1CryptoServiceProvider();
-			byte[] hashFromBytes = sha1.ComputeHash(convertedString);
+			byte[] hashFromBytes = sha1.ComputeHash(appendedBytes);
 			sha1.Clear();
-			string hashFromString1 = System.BitConverter.ToString(hashFromBytes);
-			string hashFromString2 = hashFromString1.Replace("-",string.Empty); 
-			return hashFromString2;
+			return System.BitConverter.ToString(hashFromBytes).Replace("-",string.Empty);
 		}
 		
 		protected virtual void ProcessRequestQueue()
@@ -629,11 +625,11 @@ namespace com.weldezo.server
 			
 			if (www.error != null)
 			{
-				ServerResponse serverResponse1 = new ServerResponse(true, www.error);
-				serverResponse1.wwwError = true;
-				serverResponse1.request = p_request;
-				Log("WWW Error: " + serverResponse1.errorMessage + "\nLink: " + p_request.ToString()); 
-				DispatchResponse(serverResponse1, p_callback);
+				ServerResponse wwwErrorResponse = new ServerResponse(true, www.error);
+				wwwErrorResponse.wwwError = true;
+				wwwErrorResponse.request = p_request;
+				Log("WWW Error: " + wwwErrorResponse.errorMessage + "\nLink: " + p_request.ToString()); 
+				DispatchResponse(wwwErrorResponse, p_callback);
 			}
 			else
 			{
@@ -646,24 +642,24 @@ namespace com.weldezo.server
 		{
 			if (p_data == null || p_data.Length == 0)
 			{
-				ServerResponse serverResponse2 = new ServerResponse(true, "Error: JSON response from server is empty.\nLink: " + p_request.ToString());
-				serverResponse2.action = p_request.action;
-				serverResponse2.request = p_request;
-				Log(serverResponse2.errorMessage);	
-				DispatchResponse(serverResponse2, p_callback);	
+				ServerResponse errorResponse = new ServerResponse(true, "Error: JSON response from server is empty.\nLink: " + p_request.ToString());
+				errorResponse.action = p_request.action;
+				errorResponse.request = p_request;
+				Log(errorResponse.errorMessage);	
+				DispatchResponse(errorResponse, p_callback);	
 				return;
 			}
 			
 			Log("ProcessServerResponse: \n\t" + p_data);
-			Hashtable decodedJson = (Hashtable) JsonSerializer.Decode<Hashtable>(p_data);
+			Hashtable decodedJson = JsonSerializer.Decode<Hashtable>(p_data);
 			
 			if (decodedJson == null || decodedJson.Count < 1)
 			{
-				ServerResponse serverResponse2 = new ServerResponse(true, "Error: JSON response from server cannot be parsed.\nLink: " + p_request.ToString());
-				serverResponse2.action = p_request.action;
-				serverResponse2.request = p_request;
-				Log(serverResponse2.errorMessage);
-				DispatchResponse(serverResponse2, p_callback);
+				ServerResponse errorResponse = new ServerResponse(true, "Error: JSON response from server cannot be parsed.\nLink: " + p_request.ToString());
+				errorResponse.action = p_request.action;
+				errorResponse.request = p_request;
+				Log(errorResponse.errorMessage);
+				DispatchResponse(errorResponse, p_callback);
 				return;
 			}
 			
@@ -672,20 +668,20 @@ namespace com.weldezo.server
 			
 			if (missingField != null)
 			{
-				ServerResponse serverResponse2 = new ServerResponse(true, "Error: JSON response from server missing '" + missingField + "'.\nLink: " + p_request.ToString());
-				serverResponse2.action = p_request.action;
-				serverResponse2.request = p_request;
-				Log(serverResponse2.errorMessage);
-				DispatchResponse(serverResponse2, p_callback);
+				ServerResponse errorResponse = new ServerResponse(true, "Error: JSON response from server missing '" + missingField + "'.\nLink: " + p_request.ToString());
+				errorResponse.action = p_request.action;
+				errorResponse.request = p_request;
+				Log(errorResponse.errorMessage);
+				DispatchResponse(errorResponse, p_callback);
 				return;
 			}
 			
-			ServerResponse serverResponse3 = new ServerResponse(decodedJson);
-			serverResponse3.action = p_request.action;
-			serverResponse3.request = p_request;
+			ServerResponse serverResponse = new ServerResponse(decodedJson);
+			serverResponse.action = p_request.action;
+			serverResponse.request = p_request;
 			
-			ProcessServerResponseValid(serverResponse3);
-			DispatchResponse(serverResponse3, p_callback);
+			ProcessServerResponseValid(serverResponse);
+			DispatchResponse(serverResponse, p_callback);
 		}
 		
 		protected virtual void ProcessServerResponseValid(ServerResponse p_serverResponse)
@@ -693,9 +689,9 @@ namespace com.weldezo.server
 			string action = p_serverResponse.action;
 			if (action == "getTime")
 			{
-				long ctMin = long.Parse((string)p_serverResponse.input["ct"]);
-				long stMin = long.Parse((string)p_serverResponse.output["st"]);
-				this.clientTimeOffset = stMin - ctMin;
+				long clientTimeMS = long.Parse((string)p_serverResponse.input["ct"]);
+				long serverTimeMS = long.Parse((string)p_serverResponse.output["st"]);
+				this.clientTimeOffset = serverTimeMS - clientTimeMS;
 				this.connected = true;
 				this.isTimeSet = true;
 				_isRequestingServerTime = false;
