@@ -325,7 +325,7 @@ public class DataManager : MonoBehaviour
 
         var msgs = msgsRaw.Split(new char[] { ',' });
         InboxMessageVO msg;
-        com.weldezo.facebook.FacebookUser p_fbUser;
+        com.weldezo.facebook.FacebookUser fbUser;
         List<string> ids = new List<string>();
 
         for (int i = 0; i < msgs.Length; i++)
@@ -339,10 +339,10 @@ public class DataManager : MonoBehaviour
                     AddGiftEnergy();
                     break;
                 case "beg":
-                    p_fbUser = com.weldezo.facebook.FacebookWrapper.Instance.FindUserById(msg.fromId);
+                    fbUser = com.weldezo.facebook.FacebookWrapper.Instance.FindUserById(msg.fromId);
                     // A beg gets an automatic gift only from users not gifted today or not found;
                     // each sender is added once per batch.
-                    if (p_fbUser == null || (p_fbUser != null && p_fbUser.lastGiftedDay < SocialController.today))
+                    if (fbUser == null || (fbUser != null && fbUser.lastGiftedDay < SocialController.today))
                     {
                         if (!ids.Contains(msg.fromId))
                             ids.Add(msg.fromId);
@@ -371,16 +371,16 @@ public class DataManager : MonoBehaviour
 
     private string EncodeByte(string p_data)
     {
-        byte[] temp = Encoding.Unicode.GetBytes(p_data);
-        Array.Reverse(temp);
-        return Encoding.Unicode.GetString(temp);
+        byte[] bytes = Encoding.Unicode.GetBytes(p_data);
+        Array.Reverse(bytes);
+        return Encoding.Unicode.GetString(bytes);
     }
 
     private string DecodeByte(string p_data)
     {
-        byte[] temp = Encoding.Unicode.GetBytes(p_data);
-        Array.Reverse(temp);
-        return Encoding.Unicode.GetString(temp);
+        byte[] bytes = Encoding.Unicode.GetBytes(p_data);
+        Array.Reverse(bytes);
+        return Encoding.Unicode.GetString(bytes);
     }
 
     private bool CheckGameDataValid(Hashtable p_data)
@@ -444,11 +444,11 @@ public class DataManager : MonoBehaviour
         }
 
         serverGameDataVersion = p_result.GetOutputInt("ver", -2);
-        int locaDataVersion = StorageControl.gameDataVersion;
+        int localDataVersion = StorageControl.gameDataVersion;
 
         // A failed version read gives -2, which is never newer than the local version, so nothing
         // is downloaded.
-        if (serverGameDataVersion <= locaDataVersion)
+        if (serverGameDataVersion <= localDataVersion)
         {
             loadedGameConfigFromServer = true;
             return;

@@ -204,9 +204,7 @@ public class InboxMessageDialog : MonoBehaviour
 	
 	public void OnMessageItemSelect(Object sender)
 	{
-		var senderButtonMessage = sender as UIButtonMessage;
-		
-		string l_id = senderButtonMessage.passedValue;
+		string l_id = (sender as UIButtonMessage).passedValue;
 		// passedValue must be a current key of itemIds. The dictionary indexer throws otherwise.
 		InboxMessageItem l_item = itemIds[l_id];
 		
@@ -215,9 +213,7 @@ public class InboxMessageDialog : MonoBehaviour
 	
 	public void OnMessageAcceptSelect(Object sender)
 	{
-		var senderButtonMessage = sender as UIButtonMessage;
-		
-		string l_id = senderButtonMessage.passedValue;
+		string l_id = (sender as UIButtonMessage).passedValue;
 		InboxMessageItem l_item = itemIds[l_id];
 		
 		// Accept on an unselected row selects it first, so it acts on that row plus every row
@@ -230,17 +226,17 @@ public class InboxMessageDialog : MonoBehaviour
 			return;
 		}
 		
-		List<string> l_gifFriendIds = new List<string>();
+		List<string> l_giftFriendIds = new List<string>();
 		
 		InboxMessageVO l_message;
 		BaseUIKeyController l_itemKC;
 		
-		foreach (string _id in selectedIds) {
-			if (_id == null || !itemIds.ContainsKey(_id)) {
+		foreach (string l_selectedId in selectedIds) {
+			if (l_selectedId == null || !itemIds.ContainsKey(l_selectedId)) {
 				continue;
 			}
 			
-			l_item = itemIds[_id];
+			l_item = itemIds[l_selectedId];
 			
 			if (l_item == null) {
 				continue;
@@ -261,8 +257,8 @@ public class InboxMessageDialog : MonoBehaviour
 						// A beg is answered only for senders not found or not gifted today. Each
 						// sender is added once, so one gift message is sent per friend.
 						if (l_friend == null || (l_friend != null && l_friend.lastGiftedDay < SocialController.today)) {
-							if (!l_gifFriendIds.Contains(l_message.fromId)) {
-								l_gifFriendIds.Add(l_message.fromId);
+							if (!l_giftFriendIds.Contains(l_message.fromId)) {
+								l_giftFriendIds.Add(l_message.fromId);
 							}
 						}
 					} else {
@@ -308,7 +304,7 @@ public class InboxMessageDialog : MonoBehaviour
 			
 			// Removing here is allowed because the loop iterates selectedIds, not itemIds or
 			// messages.
-			itemIds.Remove(_id);
+			itemIds.Remove(l_selectedId);
 			
 			messages.Remove(l_message);
 			
@@ -319,8 +315,8 @@ public class InboxMessageDialog : MonoBehaviour
 		
 		selectedIds.Clear();
 		
-		if (l_gifFriendIds.Count > 0) {
-			SocialController.Instance.SendGiftMessage(l_gifFriendIds.ToArray());
+		if (l_giftFriendIds.Count > 0) {
+			SocialController.Instance.SendGiftMessage(l_giftFriendIds.ToArray());
 		}
 		
 		// The remaining rows are moved up to close the gaps.
@@ -329,9 +325,7 @@ public class InboxMessageDialog : MonoBehaviour
 	
 	public void OnMessageCloseSelect(Object sender)
 	{
-		var senderButtonMessage = sender as UIButtonMessage;
-		
-		string l_id = senderButtonMessage.passedValue;
+		string l_id = (sender as UIButtonMessage).passedValue;
 		InboxMessageItem l_item = itemIds[l_id];
 		
 		if (l_item == null) {
@@ -421,19 +415,19 @@ public class InboxMessageDialog : MonoBehaviour
 		
 		// msgs is a comma-separated list. Each entry is parsed by InboxMessageVO as pipe-separated
 		// fields.
-		string n = (string)p_result.output["msgs"];
-		if (n == null || n == string.Empty) {
+		string l_messagesRaw = (string)p_result.output["msgs"];
+		if (l_messagesRaw == null || l_messagesRaw == string.Empty) {
 			return;
 		}
 		
-		l_messages = n.Split(new char[]{','});
+		l_messages = l_messagesRaw.Split(new char[]{','});
 		
 		List<string> l_deleteIds = new List<string>();
 		
 		InboxMessageVO l_message;
 		
-		foreach (string _m in l_messages) {
-			l_message = new InboxMessageVO(_m);
+		foreach (string l_entry in l_messages) {
+			l_message = new InboxMessageVO(l_entry);
 			// Every received id goes to AcceptMesssages, including ones already shown.
 			l_deleteIds.Add(l_message.id);
 			

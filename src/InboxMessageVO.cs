@@ -41,8 +41,8 @@ public class InboxMessageVO
 		}  else if (type == "mresult") {
 			// An mresult id needs at least one '_'. The part after the first '_' being "1" selects
 			// the true variant.
-			string m_id = messageId.Split(new char[]{'_'})[1];
-			message = MessageConfig.GetMatchResultMessage(item, m_id == "1");
+			string l_result = messageId.Split(new char[]{'_'})[1];
+			message = MessageConfig.GetMatchResultMessage(item, l_result == "1");
 		} else {
 			message = MessageConfig.GetFullMessage(messageId);
 		}
@@ -52,9 +52,7 @@ public class InboxMessageVO
 	{
 		// Load expects exactly this order and at least four fields. A '|' inside any field shifts
 		// every later field.
-		string l_dataString = id+"|"+fromId+"|"+item+"|"+messageId;
-		
-		return l_dataString;
+		return id+"|"+fromId+"|"+item+"|"+messageId;
 	}
 	
 	public void Load(string p_data)

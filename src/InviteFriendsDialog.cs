@@ -167,9 +167,7 @@ public class InviteFriendsDialog : MonoBehaviour
 	
 	public void OnInviteItemSelect(Object sender)
 	{
-		var senderButtonMessage = sender as UIButtonMessage;
-		
-		string l_id = senderButtonMessage.passedValue;
+		string l_id = (sender as UIButtonMessage).passedValue;
 		InviteFriendItem l_item = itemIds[l_id];
 		
 		InviteItemSelect(l_item);
@@ -181,9 +179,7 @@ public class InviteFriendsDialog : MonoBehaviour
 			return;
 		}
 		
-		var senderButtonMessage = sender as UIButtonMessage;
-		
-		string l_id = senderButtonMessage.passedValue;
+		string l_id = (sender as UIButtonMessage).passedValue;
 		
 		InviteFriendItem l_item = itemIds[l_id];
 		
@@ -243,12 +239,12 @@ public class InviteFriendsDialog : MonoBehaviour
 			InviteFriendItem l_inviteFriendItem;
 			BaseUIKeyController l_itemKC;
 			
-			foreach (string _id in selectedIds) {
-				if (!itemIds.ContainsKey(_id)) {
+			foreach (string l_selectedId in selectedIds) {
+				if (!itemIds.ContainsKey(l_selectedId)) {
 					continue;
 				}
 				
-				l_inviteFriendItem = itemIds[_id];
+				l_inviteFriendItem = itemIds[l_selectedId];
 				
 				l_itemKC = l_inviteFriendItem.GetComponent<BaseUIKeyController>();
 				
@@ -278,7 +274,7 @@ public class InviteFriendsDialog : MonoBehaviour
 					Destroy(l_inviteFriendItem.gameObject);
 				}
 				
-				itemIds.Remove(_id);
+				itemIds.Remove(l_selectedId);
 			}
 			
 			selectedIds.Clear();

@@ -38,10 +38,10 @@ public class LeaderboardItem: TournamentItem
 		btnBeg.GetComponent<BoxCollider>().enabled = false;
 	}
 
-	public void SetScore( int val )
+	public void SetScore( int p_score )
 	{
 		// "#,0" groups thousands, e.g. 12345 shows as "12,345", and zero shows as "0".
-		score.text = val.ToString("#,0");
+		score.text = p_score.ToString("#,0");
 	}
 	
 	public  void RemoveSocialButtons()
@@ -49,11 +49,11 @@ public class LeaderboardItem: TournamentItem
 		tauntTick.transform.parent.parent.gameObject.SetActive(false);
 	}
 
-	public override void SetRank( int num )
+	public override void SetRank( int p_rank )
 	{
-		if(num < 4)
+		if(p_rank < 4)
 		{
-			rank.spriteName = "LeaderboardTrophy"+num;		
+			rank.spriteName = "LeaderboardTrophy"+p_rank;		
 		}
 		else
 		{

@@ -113,9 +113,9 @@ public class LeaderboardScreen : ScreenBase {
 		string[] uids = uidList.Split(',');
 		string[] uid_point;
 		string uid;
-		foreach (string us in uids) {
-			if (us == string.Empty) continue;
-			uid_point = us.Split(':');
+		foreach (string entry in uids) {
+			if (entry == string.Empty) continue;
+			uid_point = entry.Split(':');
 			
 			uid = uid_point[0];
 			listUid.Add(uid);
@@ -192,9 +192,9 @@ public class LeaderboardScreen : ScreenBase {
 		string[] uid_rank;
 		string newUid;
 		float newPoint;
-		foreach (string us in userRanks) {
-			if (us == string.Empty) continue;
-			uid_rank = us.Split(':');
+		foreach (string entry in userRanks) {
+			if (entry == string.Empty) continue;
+			uid_rank = entry.Split(':');
 			// Entries that do not split into exactly a uid and points are skipped.
 			if (uid_rank.Length != 2) continue;
 			
@@ -370,20 +370,20 @@ public class LeaderboardScreen : ScreenBase {
 		
 		// Each new row links up to the previous last row, and that row links down to it, which
 		// builds the vertical navigation chain. firstUIItem is set only once.
-		ScrollButtonKeyController upItem = item.GetComponent<ScrollButtonKeyController>();
-		upItem.GetEventFromUIButtonMessage(null);
-		upItem.dragPanel = draggablePanel;
-		upItem.upController = lastUIItem;
+		ScrollButtonKeyController listItemKC = item.GetComponent<ScrollButtonKeyController>();
+		listItemKC.GetEventFromUIButtonMessage(null);
+		listItemKC.dragPanel = draggablePanel;
+		listItemKC.upController = lastUIItem;
 		
 		if (firstUIItem == null) {
-			firstUIItem = upItem;
+			firstUIItem = listItemKC;
 		}
 		
 		if (lastUIItem != null) {
-			lastUIItem.downController = upItem;
+			lastUIItem.downController = listItemKC;
 		}
 		
-		lastUIItem = upItem;
+		lastUIItem = listItemKC;
 		
 		return item;
 	}
@@ -430,7 +430,7 @@ public class LeaderboardScreen : ScreenBase {
 		if (p_type == "FullProfile") {
 			if (!itemIds.ContainsKey(p_profile.uid)) return;
 			
-			LeaderboardItem item = itemIds[p_profile.uid] as LeaderboardItem;
+			LeaderboardItem item = itemIds[p_profile.uid];
 			if (item == null) return;
 			
 			item.SetText(p_profile.name);
@@ -475,7 +475,7 @@ public class LeaderboardScreen : ScreenBase {
 		if (!p_success) return;
 		if (!itemIds.ContainsKey(p_userId)) return;
 		
-		LeaderboardItem item = itemIds[p_userId] as LeaderboardItem;
+		LeaderboardItem item = itemIds[p_userId];
 		if (item == null) return;
 		
 		item.SetFaceImage(p_picture);
@@ -673,43 +673,43 @@ public class LeaderboardScreen : ScreenBase {
 	}
 	
 	public void OnLeaderboardSelectGift(Object sender) {
-		string p_id = (sender as UIButtonMessage).passedValue;
+		string uid = (sender as UIButtonMessage).passedValue;
 		// Only ranked rows carry a uid here; the player's row and premade rows are ignored.
-		if (p_id == "Premade" || p_id == "Player" || !itemIds.ContainsKey(p_id)) return;
+		if (uid == "Premade" || uid == "Player" || !itemIds.ContainsKey(uid)) return;
 		
-		LeaderboardItem item = itemIds[p_id] as LeaderboardItem;
+		LeaderboardItem item = itemIds[uid];
 		if (item == null) return;
 		
 		item.Gifted();
 		
-		SocialController.Instance.MarkGiftedFriend(p_id);
-		SocialController.Instance.SendGiftMessage(new string[] { p_id });
+		SocialController.Instance.MarkGiftedFriend(uid);
+		SocialController.Instance.SendGiftMessage(new string[] { uid });
 	}
 	
 	public void OnLeaderboardSelectBeg(Object sender) {
-		string p_id = (sender as UIButtonMessage).passedValue;
-		if (p_id == "Premade" || p_id == "Player" || !itemIds.ContainsKey(p_id)) return;
+		string uid = (sender as UIButtonMessage).passedValue;
+		if (uid == "Premade" || uid == "Player" || !itemIds.ContainsKey(uid)) return;
 		
-		LeaderboardItem item = itemIds[p_id] as LeaderboardItem;
+		LeaderboardItem item = itemIds[uid];
 		if (item == null) return;
 		
 		item.Begged();
 		
-		SocialController.Instance.MarkBeggedFriend(p_id);
-		SocialController.Instance.SendBegMessage(new string[] { p_id });
+		SocialController.Instance.MarkBeggedFriend(uid);
+		SocialController.Instance.SendBegMessage(new string[] { uid });
 	}
 	
 	public void OnLeaderboardSelectTaunt(Object sender) {
-		string p_id = (sender as UIButtonMessage).passedValue;
-		if (p_id == "Premade" || p_id == "Player" || !itemIds.ContainsKey(p_id)) return;
+		string uid = (sender as UIButtonMessage).passedValue;
+		if (uid == "Premade" || uid == "Player" || !itemIds.ContainsKey(uid)) return;
 		
-		LeaderboardItem item = itemIds[p_id] as LeaderboardItem;
+		LeaderboardItem item = itemIds[uid];
 		if (item == null) return;
 		
 		item.Taunted();
 		
-		SocialController.Instance.MarkTauntedFriend(p_id);
-		SocialController.Instance.SendTauntMessage(new string[] { p_id });
+		SocialController.Instance.MarkTauntedFriend(uid);
+		SocialController.Instance.SendTauntMessage(new string[] { uid });
 	}
 	
 	public void OnClickInviteFriend(Object sender) {
@@ -766,21 +766,21 @@ public class LeaderboardScreen : ScreenBase {
 	private void SetTabButtonActive(bool p_leaderboard, bool p_mailbox, bool p_invite) {
 		UISprite buttonItem;
 		
-		BoxCollider leaderboardCollider = btnLeaderboard.GetComponent<BoxCollider>() as BoxCollider;
-		buttonItem = btnLeaderboard.GetComponentInChildren<UISprite>() as UISprite;
+		BoxCollider leaderboardCollider = btnLeaderboard.GetComponent<BoxCollider>();
+		buttonItem = btnLeaderboard.GetComponentInChildren<UISprite>();
 		leaderboardCollider.enabled = p_leaderboard;
 		// The arguments mean "clickable". The open tab loses its collider and keeps the base
 		// sprite, while the other tabs get the "_inactive" suffix. The base name is the text
 		// before the first '_', so it must not contain one.
 		buttonItem.spriteName = buttonItem.spriteName.Split('_')[0] + ((!p_leaderboard) ? string.Empty : "_inactive");
 		
-		BoxCollider mailboxCollider = btnMailbox.GetComponent<BoxCollider>() as BoxCollider;
-		buttonItem = btnMailbox.GetComponentInChildren<UISprite>() as UISprite;
+		BoxCollider mailboxCollider = btnMailbox.GetComponent<BoxCollider>();
+		buttonItem = btnMailbox.GetComponentInChildren<UISprite>();
 		mailboxCollider.enabled = p_mailbox;
 		buttonItem.spriteName = buttonItem.spriteName.Split('_')[0] + ((!p_mailbox) ? string.Empty : "_inactive");
 		
-		BoxCollider inviteCollider = btnInviteFriend.GetComponent<BoxCollider>() as BoxCollider;
-		buttonItem = btnInviteFriend.GetComponentInChildren<UISprite>() as UISprite;
+		BoxCollider inviteCollider = btnInviteFriend.GetComponent<BoxCollider>();
+		buttonItem = btnInviteFriend.GetComponentInChildren<UISprite>();
 		inviteCollider.enabled = p_invite;
 		buttonItem.spriteName = buttonItem.spriteName.Split('_')[0] + ((!p_invite) ? string.Empty : "_inactive");
 	}

@@ -196,14 +196,13 @@ public partial class PlayerProfile
 		if (p_gender == Gender.None) p_gender = Gender.Male;
 		string pathName = "_" + p_gender.ToString () + "DefaultCharacter";
 		string path = "PreMadeAvatars/Premades/" + pathName;
-		PreMadeAvatar pm = (PreMadeAvatar)Resources.Load<PreMadeAvatar>(path);
+		PreMadeAvatar pm = Resources.Load<PreMadeAvatar>(path);
 		if (pm == null)
 		{
 			Debug.LogError ("Didnt found premade avatar: " + path);
 			return GenerateDefaultAvatarByGender(Gender.Male, p_setCountry);
 		}
-		string[] data = pm.data;
-		AvatarData ava = new AvatarData (data);
+		AvatarData ava = new AvatarData (pm.data);
 		ava.SetCountry (p_setCountry.ToString ());
 		return ava;
 	}
@@ -259,8 +258,7 @@ public partial class PlayerProfile
 	public float GetRankingPoint()
 	{
 		// Wins count 2 points and losses count -1. Example: 5 wins and 3 losses give 7.
-		float point = (winsLosses.exhibitionWins + winsLosses.tournamentWins)*2 - (winsLosses.exhibitionLosses + winsLosses.tournamentLosses)*1;
-		return point;
+		return (winsLosses.exhibitionWins + winsLosses.tournamentWins)*2 - (winsLosses.exhibitionLosses + winsLosses.tournamentLosses)*1;
 	}
 	#endregion
 	#endregion
@@ -316,21 +314,21 @@ public partial class PlayerProfile
 		// Each successful response replaces the cached one.
 		cachedProfiles[uid + "_profile"] = rp.Clone();
 		
-		Hashtable hashTable = (Hashtable)rp.output["prof"];
-		if (hashTable.ContainsKey("uid")) {
-			this.uid = (string)hashTable["uid"];
+		Hashtable profileData = (Hashtable)rp.output["prof"];
+		if (profileData.ContainsKey("uid")) {
+			this.uid = (string)profileData["uid"];
 		}
-		if (hashTable.ContainsKey("name")) {
-			this.name = (string)hashTable["name"];
+		if (profileData.ContainsKey("name")) {
+			this.name = (string)profileData["name"];
 		}
-		if (hashTable.ContainsKey("exp")) {
-			this.ParseExperience((string)hashTable["exp"]);
+		if (profileData.ContainsKey("exp")) {
+			this.ParseExperience((string)profileData["exp"]);
 		}
 		// The "country" key carries the rank position here, and the country itself comes from
 		// "country_zzz". An empty value keeps the previous rank. Any rank below 1, including the
 		// default -1, becomes 101.
-		if (hashTable.ContainsKey("country")) {
-			string position = (string)hashTable["country"];
+		if (profileData.ContainsKey("country")) {
+			string position = (string)profileData["country"];
 			if (position != null && position != string.Empty) {
 				this.rank = int.Parse(position);
 			}
@@ -342,25 +340,25 @@ public partial class PlayerProfile
 				UserData.tournamentProgression.highestRank = rank;
 			}
 		}
-		if (hashTable.ContainsKey("gender")) {
-			this.gender = GenderUtils.EnumGender((string)hashTable["gender"]);
+		if (profileData.ContainsKey("gender")) {
+			this.gender = GenderUtils.EnumGender((string)profileData["gender"]);
 		}
-		if (hashTable.ContainsKey("country_zzz")) {
-			this.ParseCountry((string)hashTable["country_zzz"], true);
+		if (profileData.ContainsKey("country_zzz")) {
+			this.ParseCountry((string)profileData["country_zzz"], true);
 		}
 		// Parsed after country_zzz. A character list replaces avatarData and resets gender and
 		// country from the current character.
-		if (hashTable.ContainsKey("av")) {
-			this.ParseFullCharactersData((string)hashTable["av"]);
+		if (profileData.ContainsKey("av")) {
+			this.ParseFullCharactersData((string)profileData["av"]);
 		}
-		if (hashTable.ContainsKey("ad")) {
-			this.ParseAssignAttributeData((string)hashTable["ad"]);
+		if (profileData.ContainsKey("ad")) {
+			this.ParseAssignAttributeData((string)profileData["ad"]);
 		}
-		if (hashTable.ContainsKey("pc")) {
-			this.ParsePurchaseData((string)hashTable["pc"]);
+		if (profileData.ContainsKey("pc")) {
+			this.ParsePurchaseData((string)profileData["pc"]);
 		}
-		if (hashTable.ContainsKey("pt")) {
-			this.ParsePlayStyle((string)hashTable["pt"]);
+		if (profileData.ContainsKey("pt")) {
+			this.ParsePlayStyle((string)profileData["pt"]);
 		}
 		if (loadingDataComplete != null) {
 			this.loadingDataComplete (this, "FullProfile");
@@ -1114,13 +1112,13 @@ public static class LevelHelpers {
         xpTable = new long[101];
         xpTable[0] = -1;
         xpTable[1] = 0;
-        int a = 1;
+        int multiplier = 1;
         for (int i = 2; i < 101; i++) {
-            if (i <= 15) a = 1;
-            else if (i <= 40) a = 2;
-            else if (i <= 70) a = 3;
-            else a = 4;
-            xpTable[i] = XpPerLevel(i-1)*a + xpTable[i-1];
+            if (i <= 15) multiplier = 1;
+            else if (i <= 40) multiplier = 2;
+            else if (i <= 70) multiplier = 3;
+            else multiplier = 4;
+            xpTable[i] = XpPerLevel(i-1)*multiplier + xpTable[i-1];
         }
     }
     

@@ -195,8 +195,7 @@ public class ServerConnection : ServerWrapper
 
     public bool UpdateMyAvatarData(string p_data)
     {
-        string msg = PROFILE_AVATAR_DATA + ":" + p_data;
-        return UpdateMyProfile(msg);
+        return UpdateMyProfile(PROFILE_AVATAR_DATA + ":" + p_data);
     }
 
     public bool UpdateAvatarPurchaseAttribute(bool p_updateAvatar, string p_avatarData, bool p_updatePurchase, string p_purchaseData, bool p_updateAttribute, string p_attributeData)
@@ -224,20 +223,17 @@ public class ServerConnection : ServerWrapper
     
     public bool UpdateMyAttributeData(string p_data)
     {
-        string msg = PROFILE_ATTRIBUTE_DATA + ":" + p_data;
-        return UpdateMyProfile(msg);
+        return UpdateMyProfile(PROFILE_ATTRIBUTE_DATA + ":" + p_data);
     }            
     
     public bool UpdateMyPurchaseData(string p_data)
     {
-        string msg = PROFILE_PURCHASE_DATA + ":" + p_data;
-        return UpdateMyProfile(msg);
+        return UpdateMyProfile(PROFILE_PURCHASE_DATA + ":" + p_data);
     }
 
     public bool UpdateMyPlayStyle(string p_data)
     {
-        string msg = PROFILE_PLAY_STYLE + ":" + p_data;
-        return UpdateMyProfile(msg);
+        return UpdateMyProfile(PROFILE_PLAY_STYLE + ":" + p_data);
     }
 
     public bool UpdateMyExpAndPlayStyle(string p_exp, string p_playStyle)

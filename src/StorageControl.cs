@@ -290,9 +290,8 @@ public class StorageControl
     {
         if (!ES2.Exists ("lastTimeShowingRateDialog"))
             return DateTime.MinValue;
-        long l_time = ES2.Load<long> ("lastTimeShowingRateDialog");
         // Ticks are restored as a DateTime with Unspecified kind, whatever kind was saved.
-        return new DateTime (l_time);
+        return new DateTime (ES2.Load<long> ("lastTimeShowingRateDialog"));
     }
 
     #endregion
@@ -309,8 +308,7 @@ public class StorageControl
     {
         if (!ES2.Exists ("initInstallDay"))
             return DateTime.MinValue;
-        long l_time = ES2.Load<long> ("initInstallDay");
-        return new DateTime (l_time);
+        return new DateTime (ES2.Load<long> ("initInstallDay"));
     }
     #endregion
 
