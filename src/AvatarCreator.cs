@@ -321,17 +321,17 @@ public class AvatarCreator : ScreenBase
             avatar = null;
         }
 
-		Gender p_gender = UserData.playerProfile.gender;
+		Gender gender = UserData.playerProfile.gender;
 		
 		// Check if we already have this avatar in the scene
-		if (avatars.ContainsKey(p_gender.ToString()) && avatars[p_gender.ToString()]!=null)
+		if (avatars.ContainsKey(gender.ToString()) && avatars[gender.ToString()]!=null)
 		{
-			avatar = avatars[p_gender.ToString()];
+			avatar = avatars[gender.ToString()];
 		}
 		else // create a new one
 		{
 			//create the avatar character and place it on screen
-			avatar = AvatarLoader.CreateAvatarPrefab_Selection(p_gender);
+			avatar = AvatarLoader.CreateAvatarPrefab_Selection(gender);
             avatar.transform.position = new Vector3(0, 0, 0);
             avatar.transform.localScale = new Vector3(1.3f, 1.3f, 1.3f);
 
@@ -339,7 +339,7 @@ public class AvatarCreator : ScreenBase
             avatar.AddHeadCamera();
 
 			//save this avatar
-			avatars[p_gender.ToString()] = avatar;
+			avatars[gender.ToString()] = avatar;
 		}
 		
 		// Set the avatar stats
@@ -422,17 +422,17 @@ public class AvatarCreator : ScreenBase
     //Switch between males and females
     protected void SwitchGender(Object sender)
     {
-        const int genderCount = 13;
-        int num = (int)UserData.playerProfile.gender + 1;
+        const int genderCount = (int)Gender.Max;
+        int genderIndex = (int)UserData.playerProfile.gender + 1;
         // The gender index wraps to 0 after 12.
-        if(num >= genderCount)
+        if(genderIndex >= genderCount)
         {
-            num = 0;
+            genderIndex = 0;
         }
-        UserData.playerProfile.gender = (Gender)num;
+        UserData.playerProfile.gender = (Gender)genderIndex;
 
         // Do the same for the opponent
-        if ((int)UserData.playerProfile.gender == 0)
+        if (UserData.playerProfile.gender == Gender.Male)
         {
             UserData.opponentProfile.LoadAllPremadeData("Radekk Stepan");
         }
@@ -511,19 +511,19 @@ public class AvatarCreator : ScreenBase
     {
 		
 		//Check the gender to get the correct shit!
-        bool isMaleGender = (int)avatar.gender == 0 || avatar.gender == Gender.Female;
+        bool isMaleOrFemale = avatar.gender == Gender.Male || avatar.gender == Gender.Female;
         List<string> menu = new List<string>();
-        // The Face entry appears only in the locker, and only for gender 0 or Female.
+        // The Face entry appears only in the locker, and only for Male or Female.
         if(!shopping)
         {
-            if (isMaleGender)
+            if (isMaleOrFemale)
             {
                 menu.Add(AvatarParts.Face.ToString());
             }
         }
         if (shopping || avatar.GetCurrentCostume == null)
         {
-            if ((int)avatar.gender == 0 || avatar.gender == Gender.Female)
+            if (avatar.gender == Gender.Male || avatar.gender == Gender.Female)
             {
                 menu.Add(AvatarParts.Hair.ToString());
                 menu.Add(AvatarParts.HeadAccessory.ToString());
@@ -539,7 +539,7 @@ public class AvatarCreator : ScreenBase
         }
         else
         {
-            if ((int)avatar.gender == 0 || avatar.gender == Gender.Female)
+            if (avatar.gender == Gender.Male || avatar.gender == Gender.Female)
             {
                 // In the locker, wearing a costume that removes hair hides the Hair entry.
                 if(!avatar.GetCurrentCostume.removeHair)
@@ -658,9 +658,9 @@ public class AvatarCreator : ScreenBase
     private void AssignPart()
     {
         CloseAlertBuyNewColourShop();
-        // Category -1 has no parts list, so there is nothing to assign; the selection and colour
+        // The Face category has no parts list, so there is nothing to assign; the selection and colour
         // buttons are cleared.
-        if (selectedCategory == -1)
+        if (selectedCategory == (int)AvatarParts.Face)
         {
             selectedPart = null;
             RemoveColourButtons();
@@ -703,8 +703,7 @@ public class AvatarCreator : ScreenBase
                     {
                         // Taking an item off in the shop shows the worn item's stats with the sign
                         // flipped, so the panel shows what would be lost.
-                        AttributeVO savedStats = shopInfo.stats.Clone().SwitchNegative();
-                        statsPanel.SetStats(stats.assign, stats.gear, savedStats);
+                        statsPanel.SetStats(stats.assign, stats.gear, shopInfo.stats.Clone().SwitchNegative());
                     }
                 }
                 else
@@ -799,9 +798,9 @@ public class AvatarCreator : ScreenBase
         // the fourth colour set.
         int colour = int.Parse(((sender as MonoBehaviour).name));
         AudioController.Play("ui_colour_choice_scroll");
-        // With category -1 the list is Skin/Eyes, as built for the Face menu: item 0 is skin,
+        // With the Face category the list is Skin/Eyes, as built for the Face menu: item 0 is skin,
         // anything else is eyes. Changing the eyes also removes the face accessory.
-        if (selectedCategory == -1)
+        if (selectedCategory == (int)AvatarParts.Face)
         {
             if (selectedItem == 0)
             {
@@ -814,7 +813,7 @@ public class AvatarCreator : ScreenBase
             }
             return;
         }
-        if (selectedCategory == -1 || selectedPart == null)
+        if (selectedCategory == (int)AvatarParts.Face || selectedPart == null)
         {
             RemoveColourButtons();
             return;
@@ -973,11 +972,11 @@ public class AvatarCreator : ScreenBase
         {
             currentMenuSprite.color = TennisColors.skyBlue;
         }
-        // A Next while already picking a part pushes the phase to 3 or more; it is stepped back by
+        // A Next while already picking a part pushes the phase to Max or beyond; it is stepped back by
         // one so the player can keep picking parts in the same list.
-        if (shiftDir == directionNext && menuPhase == MenuPhase.SelectPart || (int)menuPhase >= 3)
+        if (shiftDir == directionNext && menuPhase == MenuPhase.SelectPart || menuPhase >= MenuPhase.Max)
         {
-            if ((int)menuPhase >= 3)
+            if (menuPhase >= MenuPhase.Max)
             {
                 menuPhase -= 1;
             }
@@ -1000,7 +999,7 @@ public class AvatarCreator : ScreenBase
                 bool isShowColorUI = true;
 
                 // The Skin/Eyes menu always shows the colour bar.
-                if (selectedCategory == -1)
+                if (selectedCategory == (int)AvatarParts.Face)
                 {
                     manualEnableDisable = true;
                 }
@@ -1045,7 +1044,7 @@ public class AvatarCreator : ScreenBase
         }
         else
         {
-            if ((int)menuPhase <= -1)
+            if (menuPhase <= MenuPhase.None)
             {
                 menuPhase += 1;
             }
@@ -1053,7 +1052,7 @@ public class AvatarCreator : ScreenBase
             {
                 // A Back from the first phase falls below zero even after the +1 above, so it is
                 // pinned to the body-part phase and nothing is rebuilt.
-                if ((int)menuPhase <= -1)
+                if (menuPhase <= MenuPhase.None)
                 {
                     menuPhase = MenuPhase.SelectBodyPart;
                     return;
@@ -1122,7 +1121,7 @@ public class AvatarCreator : ScreenBase
         ColourButton btn = null;
         int colourButtonCount = -1;
         RemoveColourButtons();
-        if (selectedCategory == -1)
+        if (selectedCategory == (int)AvatarParts.Face)
         {
             if (selectedItem == 0)
             {
@@ -1171,7 +1170,7 @@ public class AvatarCreator : ScreenBase
             if(lastColourButton != null) lastColourButton.rightController = currentColourButton;
             lastColourButton = currentColourButton;
 
-            if (selectedCategory == -1)
+            if (selectedCategory == (int)AvatarParts.Face)
             {
                 if (selectedItem == 0)
                 {
@@ -1452,8 +1451,7 @@ public class AvatarCreator : ScreenBase
         avatar.CalculateStats(ref stats);
         // The shop difference is previewed gear minus the last saved gear. For example, a baseline
         // of 10 and a preview of 12 shows +2.
-        AttributeVO savedStats = stats.gear.Clone().Subtract(avatarGearStats);
-        statsPanel.SetStats(stats.assign, stats.gear, savedStats);
+        statsPanel.SetStats(stats.assign, stats.gear, stats.gear.Clone().Subtract(avatarGearStats));
         statsAssignPanel.SetStats(stats.assign, stats.gear);
         SetPurchasable();
     }

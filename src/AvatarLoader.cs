@@ -74,7 +74,7 @@ public class AvatarLoader : MonoBehaviour {
 
 			if (index < 0) {
 				aiGender = Gender.Male;
-			} else if (index >= 13) {
+			} else if (index >= (int)Gender.Max) {
 				aiGender = Gender.Male;
 			} else {
 				aiGender = (Gender)index;
@@ -141,7 +141,7 @@ public class AvatarLoader : MonoBehaviour {
 		tennisPlayer.slidingCurve = slidingCurve;
 
 		if (playerShadow != null) {
-			GameObject shadow = Instantiate(playerShadow) as GameObject;
+			GameObject shadow = Instantiate(playerShadow);
 			shadow.transform.parent = tennisPlayer.transform;
 			// This sets the world position, not the local one.
 			shadow.transform.position = new Vector3(0, 0.01f, 0);
@@ -342,7 +342,7 @@ public class AvatarLoader : MonoBehaviour {
 			return null;
 		}
 
-		GameObject clone = Object.Instantiate(prefab) as GameObject;
+		GameObject clone = Object.Instantiate(prefab);
 		return clone.GetComponent<Avatar>();
 	}
 }

@@ -196,7 +196,7 @@ public class AvatarPartRenderer : MonoBehaviour
 		int index;
 		for (int i = 0; i < components.Count; i++) {
 			
-			newRenderer = Instantiate (components [i].skinnedMeshRenderer) as SkinnedMeshRenderer;
+			newRenderer = Instantiate (components [i].skinnedMeshRenderer);
 			// Strips the suffix Instantiate adds, e.g. "shirt(Clone)" becomes "shirt". The cover
 			// methods and partMats match on this name.
 			newRenderer.name =  newRenderer.name.Substring(0, newRenderer.name.IndexOf('('));
@@ -330,7 +330,7 @@ public class AvatarPartRenderer : MonoBehaviour
 		if (p_effect == null)
 			return;
 			
-		AddPartEffect(Instantiate(p_effect) as GameObject, p_part);
+		AddPartEffect(Instantiate(p_effect), p_part);
 	}
 	
 	protected void AddPartEffect(GameObject p_effect, AvatarParts p_part)
@@ -338,8 +338,8 @@ public class AvatarPartRenderer : MonoBehaviour
 		if (p_effect == null)
 			return;
 		
-		AvatarPartEffect apgs = p_effect.GetComponent<AvatarPartEffect>();
-		if (apgs == null)
+		AvatarPartEffect partEffect = p_effect.GetComponent<AvatarPartEffect>();
+		if (partEffect == null)
 		{
 			Destroy(p_effect);
 			return;
@@ -353,15 +353,15 @@ public class AvatarPartRenderer : MonoBehaviour
 		}
 		
 		// If the effect's parent bone is not found, it attaches to this transform.
-		Transform newBone = FindBone(apgs.parentBone);
-		apgs.Init(newBone != null ? newBone : transform);
+		Transform parentBone = FindBone(partEffect.parentBone);
+		partEffect.Init(parentBone != null ? parentBone : transform);
 		
-		if (!apgs.autoStart)
+		if (!partEffect.autoStart)
 		{
-			apgs.Hide();
+			partEffect.Hide();
 		}
 		
-		partEffectHolders[(int)p_part] = apgs;
+		partEffectHolders[(int)p_part] = partEffect;
 	}
 	
 	public void ShowPartEffect (AvatarParts p_part, bool p_show = true)
@@ -388,12 +388,12 @@ public class AvatarPartRenderer : MonoBehaviour
 		if (bone.parent == null) {
 			return null;
 		}
-		int newBoneIndex = FindBoneIndex(bone.parent.name);
-		if (newBoneIndex < 0) {
+		int parentBoneIndex = FindBoneIndex(bone.parent.name);
+		if (parentBoneIndex < 0) {
 			return AddNewBone(bone.parent);
 		}
 		
-		Transform parentBone = avatarBones[newBoneIndex];
+		Transform parentBone = avatarBones[parentBoneIndex];
 		
 		GameObject result = new GameObject();	
 		result.transform.parent = parentBone;

@@ -62,10 +62,10 @@ public static class AvatarPartTracking {
 			if(!info.IsGenderCompatibility(p_gender))
 				continue;
 			
-			// Parts whose AvatarParts value is 10 or more as an int are left out of the shop list,
+			// Parts from AvatarParts.Body on are left out of the shop list,
 			// with FacialHair as the one exception. The test uses the enum's numeric order, so
 			// reordering or inserting AvatarParts members changes which categories reach the shop.
-			if((int) info.part >= 10 && info.part != AvatarParts.FacialHair)
+			if(info.part >= AvatarParts.Body && info.part != AvatarParts.FacialHair)
 				continue;
 			
 			returnList.Add(info);

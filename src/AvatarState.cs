@@ -9,8 +9,8 @@ public class AvatarState
     {
         // Both arrays hold one slot per part index, 0 to 12; a part whose index is 13 or more
         // makes AddPart and GetPart throw.
-        parts = new AvatarPart[13];
-        colourSets = new int[13];
+        parts = new AvatarPart[(int)AvatarParts.MAX];
+        colourSets = new int[(int)AvatarParts.MAX];
     }
 
     public void AddCostume(AvatarCostume c)

@@ -85,7 +85,7 @@ public class CharacterSelectionItem : MonoBehaviour
 	{
 		// With no prefab for the gender the item stays empty and is renamed, so avatar stays null
 		// and SetInitAnimation would throw.
-		avatar = AvatarLoader.CreateAvatarPrefab_Selection((Gender)avatarData.gender);
+		avatar = AvatarLoader.CreateAvatarPrefab_Selection(avatarData.gender);
 		if(avatar == null)
 		{
 			name = "Error_" + avatarData.gender;

@@ -73,9 +73,9 @@ public class CharacterSelectionScreen : ScreenBase
 		Gender gender;
 		bool owned = false;
 
-		for(int questCount = 0; questCount < GenderUtils.sortedGenders.Length; ++questCount)
+		for(int i = 0; i < GenderUtils.sortedGenders.Length; ++i)
 		{
-			gender = GenderUtils.sortedGenders[questCount];
+			gender = GenderUtils.sortedGenders[i];
 
 			if(GameConfig.IsCharacterAvaiable(gender) == false)
 			{
@@ -99,7 +99,7 @@ public class CharacterSelectionScreen : ScreenBase
 				owned = true;
 			}
 
-			GameObject itemGo = Instantiate(itemPrefab) as GameObject;
+			GameObject itemGo = Instantiate(itemPrefab);
 			CharacterSelectionItem item = itemGo.GetComponent<CharacterSelectionItem>();
 			item.transform.parent = grid.transform;
 			item.transform.localScale = Vector3.one;

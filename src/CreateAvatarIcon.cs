@@ -84,7 +84,7 @@ public class CreateAvatarIcon : MonoBehaviour
 
     public void TakeScreenshot (out Texture2D image)
     {
-        TakeScreenshot(out image, 128);
+        TakeScreenshot(out image, PlayerProfile.iconWidth);
     }
 
 	public void TakeScreenshot (out Texture2D image, int p_iconSize)

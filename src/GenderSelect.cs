@@ -19,7 +19,7 @@ public class GenderSelect : MonoBehaviour
     private string country = "Australia";
     [SerializeField]
     private TweenPosition playerSelectDialog;
-    private Animator a;
+    private Animator chosenAnimator;
     /// <summary>
     /// Zero means idle; any positive value marks the exit as started, blocks input handlers, and is
     /// advanced by Update until it passes one second.
@@ -173,7 +173,7 @@ public class GenderSelect : MonoBehaviour
             UserData.playerProfile.UnlockCharacter(maleAvatar.SaveAvatar(), false);
             UserData.playerProfile.UnlockCharacter(femaleAvatar.SaveAvatar(), false);
 
-            a = maleAvatar.GetComponent<Animator>();
+            chosenAnimator = maleAvatar.GetComponent<Animator>();
             maleParticles.Emit(30);
 
             // Shifts the details window to the side opposite the chosen avatar, 300 units left for
@@ -186,7 +186,7 @@ public class GenderSelect : MonoBehaviour
             UserData.playerProfile.UnlockCharacter(femaleAvatar.SaveAvatar(), false);
             UserData.playerProfile.UnlockCharacter(maleAvatar.SaveAvatar(), false);
 
-            a = femaleAvatar.GetComponent<Animator>();
+            chosenAnimator = femaleAvatar.GetComponent<Animator>();
             femaleParticles.Emit(30);
 
             windowOffset.localPosition = Vector3.right * 300;
@@ -197,9 +197,9 @@ public class GenderSelect : MonoBehaviour
         AudioController.Play("ui_positive");
 
         // Random.Range with ints excludes the upper bound, so ActionIndex is 0 or 1.
-        a.SetInteger("ActionIndex", Random.Range(0, 2));
-        a.SetBool("DoAction", true);
-        currentAnimator = a;
+        chosenAnimator.SetInteger("ActionIndex", Random.Range(0, 2));
+        chosenAnimator.SetBool("DoAction", true);
+        currentAnimator = chosenAnimator;
     
         // DoAction is cleared after 0.1 s so the action plays once instead of repeating.
         Invoke("StopCharacterAnimation", 0.1f);
@@ -317,20 +317,20 @@ public class GenderSelect : MonoBehaviour
         string countryName;
         UIButtonMessage ub;
 
-        ScrollButtonKeyController p_panelKeycontroller = null;
-        ScrollButtonKeyController p_leftKeyController = null;
+        ScrollButtonKeyController keyController = null;
+        ScrollButtonKeyController leftKeyController = null;
 
-        Country p_defaultCountry = Country.Australia;
-        GameObject p_defaultCountryItem = null;
+        Country defaultCountry = Country.Australia;
+        GameObject defaultCountryItem = null;
          
-        for (int i = 0; i < 43; i++)
+        for (int i = 0; i < (int)Country.Max; i++)
         {
             // The check hits at 40, so the loop stops there rather than skipping single entries.
-            if (i == 42 || i == 40 || i == 41) break; //skip the last 3 countries
+            if (i == (int)Country.Sewer || i == (int)Country.BikiniBottom || i == (int)Country.TrailerPark) break; //skip the last 3 countries
 
             countryName = System.Enum.GetName((typeof(Country)), (Country)i);
 
-            ub = (Instantiate(countryButtonPrefab) as GameObject).GetComponent<UIButtonMessage>();
+            ub = Instantiate(countryButtonPrefab).GetComponent<UIButtonMessage>();
             ub.transform.parent = countryGrid.transform;
             ub.transform.localPosition = Vector3.right * countryGrid.cellWidth * i;
             ub.transform.localScale = Vector3.one;
@@ -344,38 +344,38 @@ public class GenderSelect : MonoBehaviour
             countryPanel.transform.localPosition = Vector3.zero;
             countryPanel.ResetPosition();
 
-            p_panelKeycontroller = ub.gameObject.AddComponent<ScrollButtonKeyController>();
-            p_panelKeycontroller.dragHorizontal = true;
-            p_panelKeycontroller.dragPanel = countryPanel;
-            p_panelKeycontroller.upController = nameUIButton;
-            p_panelKeycontroller.downController = okUIButton;
+            keyController = ub.gameObject.AddComponent<ScrollButtonKeyController>();
+            keyController.dragHorizontal = true;
+            keyController.dragPanel = countryPanel;
+            keyController.upController = nameUIButton;
+            keyController.downController = okUIButton;
 
-            p_panelKeycontroller.eventHandler = gameObject;
-            p_panelKeycontroller.activeMethod = ub.functionName;
-            p_panelKeycontroller.activeParam = countryName;
+            keyController.eventHandler = gameObject;
+            keyController.activeMethod = ub.functionName;
+            keyController.activeParam = countryName;
 
-            if (p_leftKeyController != null)
+            if (leftKeyController != null)
             {
-                p_leftKeyController.rightController = p_panelKeycontroller;
-                p_panelKeycontroller.leftController = p_leftKeyController;
+                leftKeyController.rightController = keyController;
+                keyController.leftController = leftKeyController;
             }
 
-            p_leftKeyController = p_panelKeycontroller;
+            leftKeyController = keyController;
 
-            if (i == (int)p_defaultCountry)
+            if (i == (int)defaultCountry)
             {
-                p_defaultCountryItem = ub.gameObject;
+                defaultCountryItem = ub.gameObject;
             }
         }
 
         // Up and down from the name and OK buttons lead to the last country button created.
-        nameUIButton.downController = p_leftKeyController;
-        okUIButton.upController = p_leftKeyController;
+        nameUIButton.downController = leftKeyController;
+        okUIButton.upController = leftKeyController;
 
         countryPanel.RestrictWithinBounds(true);
 
         //show australia as the default slot
-        StartCoroutine(CenterDefaultCountry(p_defaultCountryItem));
+        StartCoroutine(CenterDefaultCountry(defaultCountryItem));
     }
 
     /// <summary>
@@ -398,9 +398,9 @@ public class GenderSelect : MonoBehaviour
     void CenterItemPos(GameObject p_item)
     {
         Vector3 abs = p_item.transform.localPosition;
-        Vector3 p_parent = countryPanel.transform.localPosition;
+        Vector3 panelPosition = countryPanel.transform.localPosition;
 
-        abs += p_parent;
+        abs += panelPosition;
         abs.z = 0;
         abs.y = 0;
 

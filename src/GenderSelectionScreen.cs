@@ -71,7 +71,7 @@ public class GenderSelectionScreen : ScreenBase
 			else if(avatarData.gender == Gender.NickSanjay || avatarData.gender == Gender.NickMegan)
 				owned = true;
 
-            GenderSelectItem item = ((GameObject)GameObject.Instantiate(itemPrefab)).GetComponent<GenderSelectItem>();
+            GenderSelectItem item = GameObject.Instantiate(itemPrefab).GetComponent<GenderSelectItem>();
             item.transform.parent = grid.transform;
             item.transform.localScale = Vector3.one;
             // Position comes from items.Count, not i, so genders that are filtered out leave no

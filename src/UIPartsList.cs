@@ -51,23 +51,22 @@ public class UIPartsList : MonoBehaviour
         // add or turn on
         for (int i = 0; i < names.Length; i++) {
         
-            AvatarEditorItem comp;
+            AvatarEditorItem item;
             ScrollButtonKeyController item_controller;
             if (i < items.Count) {
-                comp = items[i];
-                item_controller = comp.GetComponent<ScrollButtonKeyController>();
+                item = items[i];
+                item_controller = item.GetComponent<ScrollButtonKeyController>();
             } else {
             
                 // A new item sends its messages to messageTarget and drags the shared scroll view.
                 // A reused item keeps the wiring it got when it was created.
-                GameObject temp = NGUITools.AddChild(gameObject, itemPrefab.gameObject);
-                comp = temp.GetComponent<AvatarEditorItem>();
-                comp.GetComponent<UIButtonMessage>().target = messageTarget;
-                comp.GetComponent<UIDragScrollView>().scrollView = draggablePanel;
+                item = NGUITools.AddChild(gameObject, itemPrefab.gameObject).GetComponent<AvatarEditorItem>();
+                item.GetComponent<UIButtonMessage>().target = messageTarget;
+                item.GetComponent<UIDragScrollView>().scrollView = draggablePanel;
 
-                items.Add(comp);
+                items.Add(item);
 
-                item_controller = comp.gameObject.AddComponent<ScrollButtonKeyController>();
+                item_controller = item.gameObject.AddComponent<ScrollButtonKeyController>();
 
                 item_controller.dragVertical = true;
                 item_controller.dragPanel = draggablePanel;
@@ -88,14 +87,14 @@ public class UIPartsList : MonoBehaviour
             lastItemUI = item_controller;
 
             if (nameAsIndex) {
-                comp.name = i.ToString();
+                item.name = i.ToString();
             } else {
-                comp.name = names[i];
+                item.name = names[i];
             }
 
-            comp.icon.atlas = atlas;//change avatar part
-            comp.border.atlas = atlas;
-            comp.padlock.atlas = atlas;
+            item.icon.atlas = atlas;//change avatar part
+            item.border.atlas = atlas;
+            item.padlock.atlas = atlas;
             if (names != null && atlas.GetSprite(names[i]) != null) {
                 string spriteName = names[i];
                 // For some atlases the generic "Costume" sprite is swapped for its "_F" or "_M"
@@ -110,28 +109,28 @@ public class UIPartsList : MonoBehaviour
                 // Both branches set scale, rotation and size, because a reused item may still
                 // carry the tilted 1.2x racket layout from an earlier list.
                 if (spriteName.Contains("Racket")) {
-                    comp.icon.transform.localScale = Vector3.one * 1.2f;
-                    comp.icon.transform.rotation = Quaternion.Euler(0, 0,-35);
-                    comp.icon.SetDimensions(200, 200);
+                    item.icon.transform.localScale = Vector3.one * 1.2f;
+                    item.icon.transform.rotation = Quaternion.Euler(0, 0,-35);
+                    item.icon.SetDimensions(200, 200);
                 } else {
-                    comp.icon.transform.localScale = Vector3.one;
-                    comp.icon.transform.rotation = Quaternion.Euler(0, 0, 0);
-                    comp.icon.SetDimensions(200, 200);
+                    item.icon.transform.localScale = Vector3.one;
+                    item.icon.transform.rotation = Quaternion.Euler(0, 0, 0);
+                    item.icon.SetDimensions(200, 200);
                 }
-                comp.icon.spriteName = spriteName;
+                item.icon.spriteName = spriteName;
             } else {
-                comp.icon.spriteName = "Default";
+                item.icon.spriteName = "Default";
             }
             // Both states are written every time, because a reused item keeps the padlock from its
             // last use. A negative level shows no padlock.
             if (padlockLevel == null || padlockLevel[i] < 0) {
 
-                comp.padlock.enabled = false;
-                comp.text.enabled = false;
+                item.padlock.enabled = false;
+                item.text.enabled = false;
             } else {         
-                comp.padlock.enabled = true;
-                comp.text.enabled = true;
-                comp.SetLevel(padlockLevel[i]);
+                item.padlock.enabled = true;
+                item.text.enabled = true;
+                item.SetLevel(padlockLevel[i]);
 
             }
             
@@ -161,18 +160,18 @@ public class UIPartsList : MonoBehaviour
     /// items without a controller are skipped.
     /// </summary>
     public void SetRightController(BaseUIKeyController p_rightController) {
-        BaseUIKeyController temp;
-        foreach (AvatarEditorItem n in items) {
-            if (n == null) {
+        BaseUIKeyController keyController;
+        foreach (AvatarEditorItem item in items) {
+            if (item == null) {
                 continue;
             }
             
-            temp = n.GetComponent<BaseUIKeyController>();
-            if (temp == null) {
+            keyController = item.GetComponent<BaseUIKeyController>();
+            if (keyController == null) {
                 continue;
             }
             
-            temp.rightController = p_rightController;
+            keyController.rightController = p_rightController;
         }
     }
     #endregion
