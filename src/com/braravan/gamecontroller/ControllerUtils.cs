@@ -30,61 +30,59 @@ namespace com.braravan.gamecontroller
             // stored in upper case. A null name throws here, so callers must pass a non-null
             // string.
             p_controllerName = p_controllerName.ToUpper();
-            ControllerPlatform platform = p_platform;
-            if (platform == ControllerPlatform.Android)
+            if (p_platform == ControllerPlatform.Android)
             {
-                string key = p_controllerName;
-                if (key != null)
+                if (p_controllerName != null)
                 {
-                    int num;
+                    int groupCode;
                     if (androidControllerMap == null)
                     {
                         // Dictionary.Add throws on a duplicate key, so a name entered twice in one
                         // table makes the first lookup on that platform throw. The capacity equals
                         // the entry count (22).
-                        Dictionary<string, int> dictionary = new Dictionary<string, int>(0x16);
+                        Dictionary<string, int> androidMap = new Dictionary<string, int>(22);
                         // This generic name does not identify the pad. The Bluetooth device
                         // reported by ControllerInput decides the map instead.
-                        dictionary.Add("BT HID", 0);
-                        dictionary.Add("AMAZON FIRE TV REMOTE", 1);
-                        dictionary.Add("AMAZON FIRE GAME CONTROLLER", 2);
-                        dictionary.Add("BROADCOM BLUETOOTH HID", 3);
-                        dictionary.Add("MOGA PRO HID", 4);
-                        dictionary.Add("OUYA GAME CONTROLLER", 5);
+                        androidMap.Add("BT HID", 0);
+                        androidMap.Add("AMAZON FIRE TV REMOTE", 1);
+                        androidMap.Add("AMAZON FIRE GAME CONTROLLER", 2);
+                        androidMap.Add("BROADCOM BLUETOOTH HID", 3);
+                        androidMap.Add("MOGA PRO HID", 4);
+                        androidMap.Add("OUYA GAME CONTROLLER", 5);
                         // Several names share one group code, so all of them get the same map
                         // type. The switch below must have a case for every code used here.
-                        dictionary.Add("GAMESTICK CONTROLLER 1", 6);
-                        dictionary.Add("GAMESTICK CONTROLLER 2", 6);
-                        dictionary.Add("GAMESTICK CONTROLLER 3", 6);
-                        dictionary.Add("GAMESTICK CONTROLLER 4", 6);
-                        dictionary.Add("BERWAY TECH LTD GAMESTICK CONTROLLER", 6);
-                        dictionary.Add("SONY PLAYSTATION(R)3 CONTROLLER", 7);
-                        dictionary.Add("PLAYSTATION(R)3 CONTROLLER", 7);
-                        dictionary.Add("XBOX 360 WIRELESS RECEIVER", 8);
-                        dictionary.Add("CONTROLLER (XBOX 360 WIRELESS RECEIVER FOR WINDOWS)", 8);
-                        dictionary.Add("MICROSOFT WIRELESS 360 CONTROLLER", 8);
-                        dictionary.Add("CONTROLLER (AFTERGLOW GAMEPAD FOR XBOX 360)", 9);
-                        dictionary.Add("CONTROLLER (ROCK CANDY GAMEPAD FOR XBOX 360)", 9);
-                        dictionary.Add("MICROSOFT X-BOX 360 PAD", 9);
-                        dictionary.Add("CONTROLLER (XBOX 360 FOR WINDOWS)", 9);
-                        dictionary.Add("CONTROLLER (XBOX360 GAMEPAD)", 9);
-                        dictionary.Add("XBOX 360 FOR WINDOWS (CONTROLLER)", 9);
-                        androidControllerMap = dictionary;
+                        androidMap.Add("GAMESTICK CONTROLLER 1", 6);
+                        androidMap.Add("GAMESTICK CONTROLLER 2", 6);
+                        androidMap.Add("GAMESTICK CONTROLLER 3", 6);
+                        androidMap.Add("GAMESTICK CONTROLLER 4", 6);
+                        androidMap.Add("BERWAY TECH LTD GAMESTICK CONTROLLER", 6);
+                        androidMap.Add("SONY PLAYSTATION(R)3 CONTROLLER", 7);
+                        androidMap.Add("PLAYSTATION(R)3 CONTROLLER", 7);
+                        androidMap.Add("XBOX 360 WIRELESS RECEIVER", 8);
+                        androidMap.Add("CONTROLLER (XBOX 360 WIRELESS RECEIVER FOR WINDOWS)", 8);
+                        androidMap.Add("MICROSOFT WIRELESS 360 CONTROLLER", 8);
+                        androidMap.Add("CONTROLLER (AFTERGLOW GAMEPAD FOR XBOX 360)", 9);
+                        androidMap.Add("CONTROLLER (ROCK CANDY GAMEPAD FOR XBOX 360)", 9);
+                        androidMap.Add("MICROSOFT X-BOX 360 PAD", 9);
+                        androidMap.Add("CONTROLLER (XBOX 360 FOR WINDOWS)", 9);
+                        androidMap.Add("CONTROLLER (XBOX360 GAMEPAD)", 9);
+                        androidMap.Add("XBOX 360 FOR WINDOWS (CONTROLLER)", 9);
+                        androidControllerMap = androidMap;
                     }
-                    if (androidControllerMap.TryGetValue(key, out num))
+                    if (androidControllerMap.TryGetValue(p_controllerName, out groupCode))
                     {
-                        switch (num)
+                        switch (groupCode)
                         {
                             case 0:
                             {
-                                AndroidBluetoothDevice bT_HID_Device = ControllerInput.BT_HID_Device;
+                                AndroidBluetoothDevice bluetoothDevice = ControllerInput.BT_HID_Device;
                                 // Only a MogaPro gets its own map. An Ouya or any other reported
                                 // device falls back to the generic Android layout.
-                                if (bT_HID_Device == AndroidBluetoothDevice.MogaPro)
+                                if (bluetoothDevice == AndroidBluetoothDevice.MogaPro)
                                 {
                                     return ControllerMapType.MogaPro_ANDROID;
                                 }
-                                if (bT_HID_Device == AndroidBluetoothDevice.Ouya)
+                                if (bluetoothDevice == AndroidBluetoothDevice.Ouya)
                                 {
                                     return ControllerMapType.Generic_ANDROID;
                                 }
@@ -123,36 +121,35 @@ namespace com.braravan.gamecontroller
                 // MapController.
                 return ControllerMapType.Unknown;
             }
-            if (platform == ControllerPlatform.Windows)
+            if (p_platform == ControllerPlatform.Windows)
             {
-                string key = p_controllerName;
-                if (key != null)
+                if (p_controllerName != null)
                 {
-                    int num;
+                    int groupCode;
                     if (windowsControllerMap == null)
                     {
                         // The capacity equals the entry count (14). The same duplicate-key rule
                         // applies.
-                        Dictionary<string, int> dictionary2 = new Dictionary<string, int>(14);
-                        dictionary2.Add("OUYA GAME CONTROLLER", 0);
-                        dictionary2.Add("MOTIONINJOY VIRTUAL GAME CONTROLLER", 1);
-                        dictionary2.Add("SONY PLAYSTATION(R)3 CONTROLLER", 2);
-                        dictionary2.Add("PLAYSTATION(R)3 CONTROLLER", 2);
-                        dictionary2.Add("MICROSOFT WIRELESS 360 CONTROLLER", 3);
-                        dictionary2.Add("XBOX 360 WIRELESS RECEIVER", 3);
-                        dictionary2.Add("CONTROLLER (AFTERGLOW GAMEPAD FOR XBOX 360)", 3);
-                        dictionary2.Add("CONTROLLER (ROCK CANDY GAMEPAD FOR XBOX 360)", 3);
-                        dictionary2.Add("CONTROLLER (XBOX 360 WIRELESS RECEIVER FOR WINDOWS)", 3);
-                        dictionary2.Add("MICROSOFT X-BOX 360 PAD", 3);
-                        dictionary2.Add("CONTROLLER (XBOX 360 FOR WINDOWS)", 3);
-                        dictionary2.Add("CONTROLLER (XBOX360 GAMEPAD)", 3);
-                        dictionary2.Add("XBOX 360 FOR WINDOWS (CONTROLLER)", 3);
-                        dictionary2.Add("BERWAY TECH LTD GAMESTICK CONTROLLER", 4);
-                        windowsControllerMap = dictionary2;
+                        Dictionary<string, int> windowsMap = new Dictionary<string, int>(14);
+                        windowsMap.Add("OUYA GAME CONTROLLER", 0);
+                        windowsMap.Add("MOTIONINJOY VIRTUAL GAME CONTROLLER", 1);
+                        windowsMap.Add("SONY PLAYSTATION(R)3 CONTROLLER", 2);
+                        windowsMap.Add("PLAYSTATION(R)3 CONTROLLER", 2);
+                        windowsMap.Add("MICROSOFT WIRELESS 360 CONTROLLER", 3);
+                        windowsMap.Add("XBOX 360 WIRELESS RECEIVER", 3);
+                        windowsMap.Add("CONTROLLER (AFTERGLOW GAMEPAD FOR XBOX 360)", 3);
+                        windowsMap.Add("CONTROLLER (ROCK CANDY GAMEPAD FOR XBOX 360)", 3);
+                        windowsMap.Add("CONTROLLER (XBOX 360 WIRELESS RECEIVER FOR WINDOWS)", 3);
+                        windowsMap.Add("MICROSOFT X-BOX 360 PAD", 3);
+                        windowsMap.Add("CONTROLLER (XBOX 360 FOR WINDOWS)", 3);
+                        windowsMap.Add("CONTROLLER (XBOX360 GAMEPAD)", 3);
+                        windowsMap.Add("XBOX 360 FOR WINDOWS (CONTROLLER)", 3);
+                        windowsMap.Add("BERWAY TECH LTD GAMESTICK CONTROLLER", 4);
+                        windowsControllerMap = windowsMap;
                     }
-                    if (windowsControllerMap.TryGetValue(key, out num))
+                    if (windowsControllerMap.TryGetValue(p_controllerName, out groupCode))
                     {
-                        switch (num)
+                        switch (groupCode)
                         {
                             case 0:
                                 return ControllerMapType.Ouya_WIN;
@@ -173,38 +170,37 @@ namespace com.braravan.gamecontroller
                 }
                 return ControllerMapType.Unknown;
             }
-            if (platform != ControllerPlatform.MacOS)
+            if (p_platform != ControllerPlatform.MacOS)
             {
                 // No name table exists for iOS, so every iOS controller is Unknown. Any platform
                 // not handled here also ends as Unknown.
-                if (platform == ControllerPlatform.iOS)
+                if (p_platform == ControllerPlatform.iOS)
                 {
                     return ControllerMapType.Unknown;
                 }
             }
             else
             {
-                string key = p_controllerName;
-                if (key != null)
+                if (p_controllerName != null)
                 {
-                    int num;
+                    int groupCode;
                     if (macControllerMap == null)
                     {
                         // The capacity equals the entry count (7). The same duplicate-key rule
                         // applies.
-                        Dictionary<string, int> dictionary3 = new Dictionary<string, int>(7);
-                        dictionary3.Add(string.Empty, 0);
-                        dictionary3.Add("PERFORMANCE DESIGNED PRODUCTS AFTERGLOW GAMEPAD FOR XBOX 360", 0);
-                        dictionary3.Add("MICROSOFT WIRELESS 360 CONTROLLER", 0);
-                        dictionary3.Add("SONY PLAYSTATION(R)3 CONTROLLER", 1);
-                        dictionary3.Add("PLAYSTATION(R)3 CONTROLLER", 1);
-                        dictionary3.Add("AFTERGLOW WIRED USB XBOX360 CONTROLLER", 2);
-                        dictionary3.Add("BERWAY TECH LTD GAMESTICK CONTROLLER", 2);
-                        macControllerMap = dictionary3;
+                        Dictionary<string, int> macMap = new Dictionary<string, int>(7);
+                        macMap.Add(string.Empty, 0);
+                        macMap.Add("PERFORMANCE DESIGNED PRODUCTS AFTERGLOW GAMEPAD FOR XBOX 360", 0);
+                        macMap.Add("MICROSOFT WIRELESS 360 CONTROLLER", 0);
+                        macMap.Add("SONY PLAYSTATION(R)3 CONTROLLER", 1);
+                        macMap.Add("PLAYSTATION(R)3 CONTROLLER", 1);
+                        macMap.Add("AFTERGLOW WIRED USB XBOX360 CONTROLLER", 2);
+                        macMap.Add("BERWAY TECH LTD GAMESTICK CONTROLLER", 2);
+                        macControllerMap = macMap;
                     }
-                    if (macControllerMap.TryGetValue(key, out num))
+                    if (macControllerMap.TryGetValue(p_controllerName, out groupCode))
                     {
-                        switch (num)
+                        switch (groupCode)
                         {
                             case 0:
                                 return ControllerMapType.TattieBogle_OSX;
@@ -231,20 +227,19 @@ namespace com.braravan.gamecontroller
             p_playerController.ResetControllerCache();
             // The player enum value becomes the joystick number in Unity input axis names. For
             // example, player value 2 gives "Joy2 Axis 5".
-            int num = (int) p_playerController.player;
-            ControllerMapType mapType = p_playerController.mapType;
-            switch (mapType)
+            int joystickNumber = (int) p_playerController.player;
+            switch (p_playerController.mapType)
             {
                 case ControllerMapType.Amazon_REMOTE:
                     // On this remote the stick and the d-pad read the same two axes. It has no
                     // right stick and no triggers, so those maps are null.
-                    p_playerController.map_LX = $"Joy{num} Axis 5";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 6";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_DX = $"Joy{num} Axis 5";
+                    p_playerController.map_DX = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_DX = false;
-                    p_playerController.map_DY = $"Joy{num} Axis 6";
+                    p_playerController.map_DY = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_DY = true;
                     p_playerController.map_RX = null;
                     p_playerController.invert_RX = false;
@@ -260,37 +255,37 @@ namespace com.braravan.gamecontroller
                     break;
 
                 case ControllerMapType.Amazon_CONSOLE:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 3";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 4";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_DX = $"Joy{num} Axis 5";
+                    p_playerController.map_DX = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_DX = false;
-                    p_playerController.map_DY = $"Joy{num} Axis 6";
+                    p_playerController.map_DY = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_DY = true;
-                    p_playerController.map_LT = $"Joy{num} Axis 13";
+                    p_playerController.map_LT = $"Joy{joystickNumber} Axis 13";
                     p_playerController.invert_LT = false;
-                    p_playerController.map_RT = $"Joy{num} Axis 12";
+                    p_playerController.map_RT = $"Joy{joystickNumber} Axis 12";
                     p_playerController.invert_RT = false;
                     p_playerController.SetMapButtons(0, 1, 2, 3, 4, 5, 8, 9, -1, -1, -1, -1, -1, -1, -2, -2, -2);
                     break;
 
                 case ControllerMapType.Ouya_CONSOLE:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 3";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 4";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_DX = $"Joy{num} Axis 5";
+                    p_playerController.map_DX = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_DX = false;
-                    p_playerController.map_DY = $"Joy{num} Axis 6";
+                    p_playerController.map_DY = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_DY = true;
                     // On Amazon hardware this layout has no trigger axes. Elsewhere the triggers
                     // are read from axes 7 and 8.
@@ -303,9 +298,9 @@ namespace com.braravan.gamecontroller
                     }
                     else
                     {
-                        p_playerController.map_LT = $"Joy{num} Axis 7";
+                        p_playerController.map_LT = $"Joy{joystickNumber} Axis 7";
                         p_playerController.invert_LT = false;
-                        p_playerController.map_RT = $"Joy{num} Axis 8";
+                        p_playerController.map_RT = $"Joy{joystickNumber} Axis 8";
                         p_playerController.invert_RT = false;
                     }
                     p_playerController.SetMapButtons(0, 1, 2, 3, 4, 5, 8, 9, 6, 7, -1, -1, -1, -1, -2, -2, -2);
@@ -315,17 +310,17 @@ namespace com.braravan.gamecontroller
                 // LT is 6 and RT is 3 here. There are no d-pad axes; the d-pad comes from buttons
                 // 8 to 11.
                 case ControllerMapType.Generic_ANDROID:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 4";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 5";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_LT = $"Joy{num} Axis 6";
+                    p_playerController.map_LT = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_LT = false;
-                    p_playerController.map_RT = $"Joy{num} Axis 3";
+                    p_playerController.map_RT = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RT = false;
                     p_playerController.map_DX = null;
                     p_playerController.invert_DX = false;
@@ -335,17 +330,17 @@ namespace com.braravan.gamecontroller
                     break;
 
                 case ControllerMapType.Broadcom_ANDROID:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 4";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 5";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_LT = $"Joy{num} Axis 3";
+                    p_playerController.map_LT = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_LT = false;
-                    p_playerController.map_RT = $"Joy{num} Axis 6";
+                    p_playerController.map_RT = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_RT = false;
                     p_playerController.map_DX = null;
                     p_playerController.invert_DX = false;
@@ -355,100 +350,100 @@ namespace com.braravan.gamecontroller
                     break;
 
                 case ControllerMapType.MogaPro_ANDROID:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 3";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 4";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 4";
                     // Unlike the other layouts, RY and DY are not inverted for this pad.
                     p_playerController.invert_RY = false;
-                    p_playerController.map_LT = $"Joy{num} Axis 8";
+                    p_playerController.map_LT = $"Joy{joystickNumber} Axis 8";
                     p_playerController.invert_LT = false;
-                    p_playerController.map_RT = $"Joy{num} Axis 7";
+                    p_playerController.map_RT = $"Joy{joystickNumber} Axis 7";
                     p_playerController.invert_RT = false;
-                    p_playerController.map_DX = $"Joy{num} Axis 5";
+                    p_playerController.map_DX = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_DX = false;
-                    p_playerController.map_DY = $"Joy{num} Axis 6";
+                    p_playerController.map_DY = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_DY = false;
                     p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -1, -1, -1, -1, -1, -1, -2, -2, -2);
                     break;
 
                 case ControllerMapType.GameStick_CONSOLE:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 3";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 4";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_DX = $"Joy{num} Axis 5";
+                    p_playerController.map_DX = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_DX = false;
-                    p_playerController.map_DY = $"Joy{num} Axis 6";
+                    p_playerController.map_DY = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_DY = true;
                     p_playerController.map_LT = null;
                     p_playerController.invert_LT = false;
                     p_playerController.map_RT = null;
                     p_playerController.invert_RT = false;
-                    p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -2, -2, -1, -1, -1, -1, 11, 0x1b, -2);
+                    p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -2, -2, -1, -1, -1, -1, 11, (int)KeyCode.Escape, -2);
                     break;
 
                 // There are no d-pad axes; all 17 button slots except the last are given button
                 // numbers.
                 case ControllerMapType.PS3_ANDROID:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 3";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 4";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_LT = $"Joy{num} Axis 5";
+                    p_playerController.map_LT = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_LT = false;
-                    p_playerController.map_RT = $"Joy{num} Axis 6";
+                    p_playerController.map_RT = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_RT = false;
                     p_playerController.map_DX = null;
                     p_playerController.invert_DX = false;
                     p_playerController.map_DY = null;
                     p_playerController.invert_DY = false;
-                    p_playerController.SetMapButtons(14, 15, 12, 13, 10, 11, 1, 2, 8, 9, 4, 6, 7, 5, 3, 0x1b, -2);
+                    p_playerController.SetMapButtons(14, 15, 12, 13, 10, 11, 1, 2, 8, 9, 4, 6, 7, 5, 3, (int)KeyCode.Escape, -2);
                     break;
 
                 case ControllerMapType.XBOX360_ANDROID:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 3";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 4";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_LT = $"Joy{num} Axis 7";
+                    p_playerController.map_LT = $"Joy{joystickNumber} Axis 7";
                     p_playerController.invert_LT = false;
-                    p_playerController.map_RT = $"Joy{num} Axis 8";
+                    p_playerController.map_RT = $"Joy{joystickNumber} Axis 8";
                     p_playerController.invert_RT = false;
-                    p_playerController.map_DX = $"Joy{num} Axis 5";
+                    p_playerController.map_DX = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_DX = false;
-                    p_playerController.map_DY = $"Joy{num} Axis 6";
+                    p_playerController.map_DY = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_DY = true;
-                    p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -1, -1, -1, -1, -1, -1, 11, 0x1b, -2);
+                    p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -1, -1, -1, -1, -1, -1, 11, (int)KeyCode.Escape, -2);
                     break;
 
                 case ControllerMapType.XBOX360_ANDROID_wireless:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 3";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 4";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_LT = $"Joy{num} Axis 5";
+                    p_playerController.map_LT = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_LT = false;
-                    p_playerController.map_RT = $"Joy{num} Axis 6";
+                    p_playerController.map_RT = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_RT = false;
                     p_playerController.map_DX = null;
                     p_playerController.invert_DX = false;
@@ -458,32 +453,32 @@ namespace com.braravan.gamecontroller
                     // 1. Otherwise they get the -2 marker.
                     if (ControllerInput.XBOX360W_ANDROID_DPAD)
                     {
-                        p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -1, -1, 2, 3, 0, 1, 11, 0x1b, -2);
+                        p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -1, -1, 2, 3, 0, 1, 11, (int)KeyCode.Escape, -2);
                     }
                     else
                     {
-                        p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -1, -1, -2, -2, -2, -2, 11, 0x1b, -2);
+                        p_playerController.SetMapButtons(0, 3, 4, 1, 6, 7, 13, 14, -1, -1, -2, -2, -2, -2, 11, (int)KeyCode.Escape, -2);
                     }
                     break;
 
                 // This is the fallback for names not in any table: axes 1 to 8 in order, with both
                 // Y axes inverted.
                 case ControllerMapType.Unknown:
-                    p_playerController.map_LX = $"Joy{num} Axis 1";
+                    p_playerController.map_LX = $"Joy{joystickNumber} Axis 1";
                     p_playerController.invert_LX = false;
-                    p_playerController.map_LY = $"Joy{num} Axis 2";
+                    p_playerController.map_LY = $"Joy{joystickNumber} Axis 2";
                     p_playerController.invert_LY = true;
-                    p_playerController.map_RX = $"Joy{num} Axis 3";
+                    p_playerController.map_RX = $"Joy{joystickNumber} Axis 3";
                     p_playerController.invert_RX = false;
-                    p_playerController.map_RY = $"Joy{num} Axis 4";
+                    p_playerController.map_RY = $"Joy{joystickNumber} Axis 4";
                     p_playerController.invert_RY = true;
-                    p_playerController.map_DX = $"Joy{num} Axis 5";
+                    p_playerController.map_DX = $"Joy{joystickNumber} Axis 5";
                     p_playerController.invert_DX = false;
-                    p_playerController.map_DY = $"Joy{num} Axis 6";
+                    p_playerController.map_DY = $"Joy{joystickNumber} Axis 6";
                     p_playerController.invert_DY = true;
-                    p_playerController.map_LT = $"Joy{num} Axis 7";
+                    p_playerController.map_LT = $"Joy{joystickNumber} Axis 7";
                     p_playerController.invert_LT = false;
-                    p_playerController.map_RT = $"Joy{num} Axis 8";
+                    p_playerController.map_RT = $"Joy{joystickNumber} Axis 8";
                     p_playerController.invert_RT = false;
                     p_playerController.SetMapButtons(0, 1, 2, 3, 4, 5, 8, 9, -1, -1, -1, -1, -1, -1, -2, -2, -2);
                     break;
@@ -529,8 +524,8 @@ namespace com.braravan.gamecontroller
         /// </summary>
         public static Vector2 CheckDeadzoneRescaled(float p_xAxis, float p_yAxis, float p_deadRadius)
         {
-            Vector2 vector = new Vector2(p_xAxis, p_yAxis);
-            float magnitude = vector.magnitude;
+            Vector2 joystickInput = new Vector2(p_xAxis, p_yAxis);
+            float magnitude = joystickInput.magnitude;
             if (magnitude < p_deadRadius)
             {
                 return Vector2.zero;
@@ -538,8 +533,7 @@ namespace com.braravan.gamecontroller
             // With radius 0.2 and (0.6, 0), the scale is (0.6 - 0.2) / (0.8 * 0.6) ≈ 0.833, which
             // gives (0.5, 0). Length 1 stays 1. Lengths above 1 come out above 1, since nothing
             // clamps them.
-            vector = vector * ((magnitude - p_deadRadius) / ((1f - p_deadRadius) * magnitude));
-            return vector;
+            return joystickInput * ((magnitude - p_deadRadius) / ((1f - p_deadRadius) * magnitude));
         }
 
         /// <summary>

@@ -10,10 +10,10 @@ namespace com.braravan.gamecontroller {
     public class PlayerController {
 
         /// <summary>Unity's KeyCode.Joystick1Button0; each joystick has 20 button codes.</summary>
-        private const int JOYSTICK1_BUTTON0 = 350;
+        private const int JOYSTICK1_BUTTON0 = (int)KeyCode.Joystick1Button0;
         private const int BUTTONS_PER_JOYSTICK = 20;
         /// <summary>KeyCode.Escape, which some maps use for a button (the Android back key).</summary>
-        private const int KEY_ESCAPE = 27;
+        private const int KEY_ESCAPE = (int)KeyCode.Escape;
 
         public ControllerPlayerIndex player;
         public ControllerMapType mapType;
