@@ -81,7 +81,7 @@ public static class AssetManager
 		}
 		
 		// Instantiate so the scene gets its own copy and the Resources prefab is left unchanged.
-		l_stadium = GameObject.Instantiate(l_stadium) as GameObject;
+		l_stadium = GameObject.Instantiate(l_stadium);
 		l_stadium.transform.position = Vector3.zero;
 		l_stadium.SetActive(true);
 		
@@ -279,9 +279,7 @@ public static class AssetManager
 		{
 			// The level is sent as an int scaled by 100; for example 150 becomes "1.5" and is
 			// written to p_data[4].
-			float l_value = (int)(data[indexLevel])/100f;
-			
-			p_data[4] = l_value.ToString();
+			p_data[4] = ((int)(data[indexLevel])/100f).ToString();
 			
 			// Server entries from index 1 onward are written 4 slots later, so data[1] goes to
 			// p_data[5]; anything past the end of p_data is dropped.

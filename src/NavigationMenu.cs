@@ -571,10 +571,10 @@ public class NavigationMenu : MonoBehaviour
     /// </summary>
     float iOSVersion()
     {
-        float _iOSVersion = -1;
+        float version = -1;
         string strSysVersion = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
-        float.TryParse(strSysVersion.Split('.')[0], out _iOSVersion);
-        return _iOSVersion;
+        float.TryParse(strSysVersion.Split('.')[0], out version);
+        return version;
     }
 
     public void ShowFacebookConnectDialog() {
@@ -621,9 +621,9 @@ public class NavigationMenu : MonoBehaviour
     {
         if (p_success)
         {
-			UTNotifications.Manager sa = UTNotifications.Manager.Instance;
-			bool ret = sa.Initialize(false);
-			Debug.Log (">> UTNotifications Initialize: " + ret + " / enable: " + sa.NotificationsEnabled());
+			UTNotifications.Manager notificationManager = UTNotifications.Manager.Instance;
+			bool initialized = notificationManager.Initialize(false);
+			Debug.Log (">> UTNotifications Initialize: " + initialized + " / enable: " + notificationManager.NotificationsEnabled());
             AnalyticsWrapper.Log_ConnectSocialSuccess(p_success, "facebook");
             // The notification friends list is saved after the reward flow starts, so it holds the
             // friends known at connect time.
@@ -667,7 +667,7 @@ public class NavigationMenu : MonoBehaviour
 		facebookRewardDialog.allowClickClose = true;
         facebookRewardDialog.actionWhenClose = p_onClickClose;
 
-        ReadyAddMoney(500);
+        ReadyAddMoney(GameConfig.BONUS_CONNECT_SOCIAL_COIN);
 
         PanelsKeyController.ActivePanel("RewardFBDialog");
         AudioController.Play(SoundConfig.GetSoundByUmpire(SoundConfig.CROWD_MATCH_INTRO, UmpireType.Default));
@@ -690,9 +690,9 @@ public class NavigationMenu : MonoBehaviour
 
         // Rank 1 pays 500, rank 2 pays 300, rank 3 pays 100. Other ranks get no coins, but the
         // dialog is still shown.
-        if (lastWeekRanking == 1) ReadyAddMoney(500);
-        else if (lastWeekRanking == 2) ReadyAddMoney(300);
-        else if (lastWeekRanking == 3) ReadyAddMoney(100);
+        if (lastWeekRanking == 1) ReadyAddMoney(GameConfig.WEEKLY_REWARD_RANK_1);
+        else if (lastWeekRanking == 2) ReadyAddMoney(GameConfig.WEEKLY_REWARD_RANK_2);
+        else if (lastWeekRanking == 3) ReadyAddMoney(GameConfig.WEEKLY_REWARD_RANK_3);
 
         weeklyLeaderboardRewardDialog.Show(lastWeekRanking);
 		weeklyLeaderboardRewardDialog.actionWhenClose = p_onClickClose;
@@ -804,8 +804,7 @@ public class NavigationMenu : MonoBehaviour
 
         // A day value of 0 is replaced with today's day.
         if (day == 0) {
-            DateTime now = DateTime.Now;
-            day = now.Day;
+            day = DateTime.Now.Day;
         }
         // The day range follows the current month, so a day past the chosen month's end, such as
         // 2/30, counts as that month's last day.

@@ -195,9 +195,9 @@ public class ResultsScreen : ScreenBase
         // original scale over timerTextScale (0.1 s) in UpdateScreen.
         targetTextScale = yourScore.transform.localScale.x;
         currentTextScale = targetTextScale * 5f;
-        Vector3 tempV3 = new Vector3(currentTextScale, currentTextScale, currentTextScale);
-        yourScore.transform.localScale = tempV3;
-        opponentScore.transform.localScale = tempV3;
+        Vector3 startScale = new Vector3(currentTextScale, currentTextScale, currentTextScale);
+        yourScore.transform.localScale = startScale;
+        opponentScore.transform.localScale = startScale;
         yourScore.alpha = 0f;
         opponentScore.alpha = 0f;
         timeTextScale = 0f;
@@ -432,10 +432,10 @@ public class ResultsScreen : ScreenBase
         UserData.MONEY += earnMoney;
 
         // A single flag, even if GainExperience crosses several levels.
-        int levelBeginExp = UserData.playerProfile.level;
+        int levelBefore = UserData.playerProfile.level;
         UserData.playerProfile.GainExperience(UserData.matchInfo.xpGained);
-        int levelEndExp = UserData.playerProfile.level;
-        isLevelUp = levelEndExp > levelBeginExp;
+        int levelAfter = UserData.playerProfile.level;
+        isLevelUp = levelAfter > levelBefore;
 
         // update money label
         NavigationMenu nav = (NavigationMenu)FindObjectOfType(typeof(NavigationMenu));
@@ -828,7 +828,7 @@ public class ResultsScreen : ScreenBase
         TweenPosition statsTween = statsAssignPanel.GetComponent<TweenPosition>();
         TweenPosition itemTween = itemUnlockDialog.GetComponent<TweenPosition>();
 
-        int unlockTournamentId = (int)UserData.tournamentProgression.currentTournament;
+        int currentTournamentId = (int)UserData.tournamentProgression.currentTournament;
 
         // Show new tournament which be unlocked
         if (IsUnlockNewTournament())
@@ -841,7 +841,7 @@ public class ResultsScreen : ScreenBase
 
             itemUnlockDialog.gameObject.SetActive(true);
             // The unlocked tournament is the one after the current one.
-            itemUnlockDialog.SetUnlockTournament(unlockTournamentId + 1);
+            itemUnlockDialog.SetUnlockTournament(currentTournamentId + 1);
             itemTween.delay = 0.25f;
             itemTween.duration = 0.25f;
             itemTween.Play(true);
@@ -943,11 +943,11 @@ public class ResultsScreen : ScreenBase
 
     private bool IsUnlockNewTournament()
     {
-        int unlockTournamentId = (int)UserData.tournamentProgression.currentTournament;
+        int currentTournamentId = (int)UserData.tournamentProgression.currentTournament;
         // A win at local rank 3 (state 6 before advancing) unlocks the next tournament, except
         // in the last one (8), which has no next.
         if (UserData.matchInfo.DidPlayerWin()
-            && newLocalRank == 3 && unlockTournamentId < 8)
+            && newLocalRank == TournamentProgression.BEST_RANK_TO_UNLOCK_NEXT_TOURNAMENT && currentTournamentId < 8)
         {
             return true;
         }
@@ -1023,8 +1023,7 @@ public class ResultsScreen : ScreenBase
         }
         else if (shareWinTournament)
         {
-            TournamentInfo currentTournamentInfo = TournamentProgression.tournaments[(int)currentTournament];
-            ShareStoryController.WinTournament(currentTournamentInfo.unlockName.Replace("\n", " "));
+            ShareStoryController.WinTournament(TournamentProgression.tournaments[(int)currentTournament].unlockName.Replace("\n", " "));
         }
         else if (shareReachLevel)
         {

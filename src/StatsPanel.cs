@@ -56,9 +56,9 @@ public class StatsPanel : MonoBehaviour {
         xp.fillAmount = (experience - lXP) / (nXP - lXP);
     }
     public void SetStats(AttributeVO p_mainStat, AttributeVO p_gearStat) {        
-        // Base and gear are summed, then StrictValue(0, 100) is applied before any label is set.
+        // Base and gear are summed, then StrictValue(0, MAX_ASSIGN_POINT) is applied before any label is set.
         // Value labels always end up neutral; only the markers carry gain or loss colour.
-        AttributeVO final = p_mainStat.Clone().Add(p_gearStat); final.StrictValue(0, 100);
+        AttributeVO final = p_mainStat.Clone().Add(p_gearStat); final.StrictValue(0, PlayerAttributes.MAX_ASSIGN_POINT);
         power.text = final.power.ToString();
         speed.text = final.speed.ToString();
         stamina.text = final.stamina.ToString();
@@ -77,7 +77,7 @@ public class StatsPanel : MonoBehaviour {
     }
 
     public void SetStats(AttributeVO p_mainStat, AttributeVO p_gearStat, AttributeVO difStats) {
-        AttributeVO final = p_mainStat.Clone().Add(p_gearStat); final.StrictValue(0, 100);
+        AttributeVO final = p_mainStat.Clone().Add(p_gearStat); final.StrictValue(0, PlayerAttributes.MAX_ASSIGN_POINT);
         power.text = final.power.ToString();
         speed.text = final.speed.ToString();
         stamina.text = final.stamina.ToString();

@@ -55,17 +55,17 @@ public class TournamentItem : MonoBehaviour
 		label.text = labelText;
 	}
 	
-	public virtual void SetRank( int num )
+	public virtual void SetRank( int p_rank )
 	{
-		if(num < 4)
+		if(p_rank < 4)
 		{
-			rank.spriteName = "LeaderboardTrophy"+num;		
+			rank.spriteName = "LeaderboardTrophy"+p_rank;		
 		}
 		else
 		{
-			rank.spriteName = "TournamentNumbers"+num;
+			rank.spriteName = "TournamentNumbers"+p_rank;
 			// Two-digit ranks get a wider badge, 131 rather than 103, with the same height of 135.
-			if(num >= 10)
+			if(p_rank >= 10)
 			{
 				rank.width = 131;			
 				rank.height = 135;	

@@ -149,8 +149,7 @@ true)};																						//forceIndoorCourt
             return -1;
         }
 
-		TournamentInfo tournamentInfo = tournaments[(int)p_tournament];
-		string[] opponents = tournamentInfo.opponents;
+		string[] opponents = tournaments[(int)p_tournament].opponents;
 		int count = 0;
 		
 		for(int i = 0; i < opponents.Length; i++)
@@ -186,8 +185,7 @@ true)};																						//forceIndoorCourt
             return Gender.None;
         }
 
-        TournamentInfo tournamentInfo = tournaments[(int)currentTournament];
-        return tournamentInfo.unlockCharacter;
+        return tournaments[(int)currentTournament].unlockCharacter;
 	}
 
 	public void Reset()
@@ -195,9 +193,9 @@ true)};																						//forceIndoorCourt
 		// Sizes are fixed at ten opponents and nine tournaments. The save and load loops rely on
 		// these counts, so adding a tournament means changing them here too.
 		opponentIDs = new string[10];
-		bestRank = new int[9];
+		bestRank = new int[(int)Tournaments.MAX];
 		
-		for(int i=0; i < 9; i++)
+		for(int i=0; i < (int)Tournaments.MAX; i++)
 		{
 			// Every tournament starts with a best rank of 11.
 			bestRank[i] = 11;

@@ -14,9 +14,9 @@ public class Trophy : MonoBehaviour
     /// <summary>
     /// 1 selects gold, 2 silver and 3 bronze textures. Other values leave the materials unchanged.
     /// </summary>
-    public void SetTextures(int val)
+    public void SetTextures(int p_rank)
     {
-        if (val < 1 || val > 3)
+        if (p_rank < 1 || p_rank > 3)
         {
             return;
         }
@@ -27,7 +27,7 @@ public class Trophy : MonoBehaviour
 
         for (int cnt = 0; cnt < materials.Length; cnt++)
         {
-            switch (val)
+            switch (p_rank)
             {
                 default:
                     break;
