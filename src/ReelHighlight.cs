@@ -24,8 +24,7 @@ public class ReelHighlight : MonoBehaviour {
 		// Visibility flips every pulseSpeed seconds, and odd steps hide the object by zero scale.
 		// With 0.25 s and a count of 6, it blinks off three times and deactivates after about 1.6
 		// s.
-		float timeSinceLevelLoad = Time.time;
-		float timeSinceStarted = timeSinceLevelLoad - startPulseTime;
+		float timeSinceStarted = Time.time - startPulseTime;
 		int scaleCheck = Mathf.RoundToInt(timeSinceStarted / pulseSpeed);
 		
 		if(scaleCheck % 2 == 1)

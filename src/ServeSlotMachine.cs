@@ -177,8 +177,8 @@ public class ServeSlotMachine : MonoBehaviour
                 // Prize spins win half the time. Integer Random.Range excludes the maximum, so
                 // only values 3 to 6 (Power, Costume, FreeSpin, Coin) are drawn and Bomb is never
                 // a target.
-                bool isFinished = Random.value < 0.5f;
-				if (isFinished)
+                bool isWin = Random.value < 0.5f;
+				if (isWin)
 				{
 					//WIN
 					int random = UnityEngine.Random.Range(3, 7);

@@ -142,7 +142,7 @@ public class TennisAI : TennisPlayer
 		spin = l_spin;
 		targetScale = Mathf.Clamp(maxAccuracy / Stats.accuracy, minAccuracy, maxAccuracy);
 
-		if (powerMeter >= 50 && placementInfo.CanDoPowershot(l_me, l_opponent, targetActualPosition))
+		if (powerMeter >= powerShotCost && placementInfo.CanDoPowershot(l_me, l_opponent, targetActualPosition))
 			DoPowerShot();
 	}
 }

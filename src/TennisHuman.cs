@@ -170,8 +170,7 @@ public class TennisHuman : TennisPlayer
 	
 	protected void CalibrateTilt ()
 	{
-		Vector3 tmp = Input.acceleration;
-		Vector3 accel = new Vector3(tmp.x,Input.acceleration.y,Input.acceleration.z);
+		Vector3 accel = new Vector3(Input.acceleration.x,Input.acceleration.y,Input.acceleration.z);
 		accel.x = 0;
 		accel.z = -0.7f;
 		
@@ -275,8 +274,8 @@ public class TennisHuman : TennisPlayer
 			}
 		}
 		
-		bool tmp;
-		float val;
+		bool rightSpin;
+		float spinStep;
 		
 		if(allowInputShot)
 		{
@@ -363,19 +362,19 @@ public class TennisHuman : TennisPlayer
 								}
 						        else
 						        {
-						        	tmp = false;
+						        	rightSpin = false;
 									// The side test flips with the court half, so aiming to the
 									// player's own left gives right spin on either end.
 									if(northSide)
 									{
-										tmp = targetDesiredPosition.x < 0;
+										rightSpin = targetDesiredPosition.x < 0;
 									}
 									else
 									{
-										tmp = targetDesiredPosition.x > 0;
+										rightSpin = targetDesiredPosition.x > 0;
 									}
 									
-									if(tmp)
+									if(rightSpin)
 									{
 										spin = maxRightSpin;
 									}
@@ -475,8 +474,8 @@ public class TennisHuman : TennisPlayer
 			        {
 			            // Spin grows per frame from the swipe beyond the 20 px dead zone. Example:
 			            // d.y=120 px at deltaTime 0.016 adds (120-20)*0.01*0.016 = 0.016.
-			            val = (d.y - minSwipeDistance)*0.01f*Time.deltaTime;
-			            spin.y += val;
+			            spinStep = (d.y - minSwipeDistance)*0.01f*Time.deltaTime;
+			            spin.y += spinStep;
 			            // Stored as a fraction of screen height, e.g. 270 px on a 1080 px screen
 			            // gives 0.25.
 			            swipeHitDistance.y = d.y / Screen.currentResolution.height;
@@ -484,9 +483,9 @@ public class TennisHuman : TennisPlayer
 			
 			        if (Mathf.Abs(d.x) > minSwipeDistance)
 			        {
-			            val = (d.x - minSwipeDistance) * 0.01f * Time.deltaTime;
+			            spinStep = (d.x - minSwipeDistance) * 0.01f * Time.deltaTime;
 			            // Subtracted, so a rightward swipe makes spin.x negative.
-			            spin.x -= val;
+			            spin.x -= spinStep;
 			            swipeHitDistance.x = d.x / Screen.currentResolution.width;
 			        }
 				}		
@@ -716,7 +715,7 @@ public class TennisHuman : TennisPlayer
 			else
 			{
 				placementInfo.AddPlacementInfo(myTransform.position,opponentTransform.position,targetPosition,spin,
-					(powerMeter >= 50),
+					(powerMeter >= powerShotCost),
 					powerShotOffensivePerformed || powerShotDefensivePerformed);
 			}
 		}
@@ -812,7 +811,7 @@ public class TennisHuman : TennisPlayer
 			// powerMeter runs 0–100; the meter object takes 0–1.
 			powerMeterObject.SetDesiredPower(powerMeter/100f);
 			
-			if(powerMeter >= 50f)
+			if(powerMeter >= powerShotCost)
 			{
 				if(powerButton != null)
 				{
@@ -869,30 +868,30 @@ public class TennisHuman : TennisPlayer
 	/// </summary>
 	private void AlterStats ()
 	{
-		int choice = 1;
+		int statGain = 1;
 
 		// Accuracy rises by 1 per hit only while under 80; other stats have no cap here.
 		if (Stats.inPlay.accuracy < 80)
 		{
-			Stats.inPlay.accuracy += choice;
+			Stats.inPlay.accuracy += statGain;
 		}
 
 		// Only one of these stats rises per hit, checked in this order.
 		if (powerShotOffensivePerformed || powerShotDefensivePerformed)
 		{
-			Stats.inPlay.trickShotSkill += choice;
+			Stats.inPlay.trickShotSkill += statGain;
 		}
 		else if (gameFlow.gameState == GameFlowStates.Service)
 		{
-			Stats.inPlay.serve += choice;
+			Stats.inPlay.serve += statGain;
 		}
 		else if (smashing)
 		{
-			Stats.inPlay.smash += choice;
+			Stats.inPlay.smash += statGain;
 		}
 		else if (currentAnimationState == TennisAnimationState.Diving || currentAnimationState == TennisAnimationState.Sliding)
 		{
-			Stats.inPlay.defence += choice;
+			Stats.inPlay.defence += statGain;
 		}
 					
 		// Side spin takes precedence; top or back spin counts only with spin.x exactly 0.
@@ -900,17 +899,17 @@ public class TennisHuman : TennisPlayer
 		{
 			if (spin.x != 0)
 			{
-				Stats.inPlay.sideSpin += choice;
+				Stats.inPlay.sideSpin += statGain;
 			}
 			else
 			{
 				if (spin.y > 0)
 				{
-					Stats.inPlay.topSpin += choice;
+					Stats.inPlay.topSpin += statGain;
 				}
 				else if (spin.y < 0)
 				{
-					Stats.inPlay.backSpin += choice;
+					Stats.inPlay.backSpin += statGain;
 				}
 			}
 		}

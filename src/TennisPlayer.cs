@@ -17,7 +17,7 @@ public class TennisPlayer : MonoBehaviour
 	/// <summary>
 	/// Meter points a power shot costs, out of 100.
 	/// </summary>
-	private const int powerShotCost = 50;
+	protected const int powerShotCost = 50;
 
 	#region Scene references
 	[HideInInspector] public Avatar avatar;

@@ -5,7 +5,7 @@ public class Umpire : MonoBehaviour
     [SerializeField]
     private Transform drink;
     
-    private Animator a;
+    private Animator animator;
     private AnimatorStateInfo state;
     private int animHash;
     private int drinkNameHash = Animator.StringToHash("Sip Drink");
@@ -33,11 +33,11 @@ public class Umpire : MonoBehaviour
 
 	void Update()
     {
-        if (a == null)
+        if (animator == null)
 		{
-            a = GetComponent<Animator>();
+            animator = GetComponent<Animator>();
 			animHash = Animator.StringToHash("Animation");
-			if (a == null)
+			if (animator == null)
 				return;
 		}
 
@@ -52,7 +52,7 @@ public class Umpire : MonoBehaviour
                 doingSomething = false;
                 // After an action the next one waits 10 to 30 seconds.
                 doSomethingTimer = Random.Range(10f, 30f);
-				a.SetInteger(animHash, 0);
+				animator.SetInteger(animHash, (int)UmpireAnimations.Nothing);
 				return;
            	}
 			else
@@ -60,8 +60,8 @@ public class Umpire : MonoBehaviour
                 doingSomething = true;
 
                 // Upper bound is exclusive for ints: with maxValue 3 the pick is 1 or 2.
-                int x = Random.Range(1, maxValue);
-				a.SetInteger(animHash, x);
+                int idleAnimation = Random.Range(1, maxValue);
+				animator.SetInteger(animHash, idleAnimation);
 
 				if (allowAnimationSound) {
 					// Sound is tried 80% of the time; the extra idle sound then plays with a
@@ -69,11 +69,11 @@ public class Umpire : MonoBehaviour
 					if (Random.value < 0.8f)
 					{
 						if (currentUmpire == UmpireType.Default){
-							if (x == 2)
+							if (idleAnimation == (int)UmpireAnimations.SipDrink)
 							{
                                 animationSound = AudioController.Play(SoundConfig.GetSoundByUmpire(SoundConfig.UMPIRE_DRINK_SODA, currentUmpire));
 							}
-							else if (x == 1)
+							else if (idleAnimation == (int)UmpireAnimations.EatPopcorn)
 							{
                                 animationSound = AudioController.Play(SoundConfig.GetSoundByUmpire(SoundConfig.UMPIRE_EAT_POPCORN, currentUmpire));
 							}
@@ -90,15 +90,15 @@ public class Umpire : MonoBehaviour
 
         // The drink's scale follows an animator float, so the curve must stay in range or the prop
         // grows or vanishes.
-        drink.localScale = Vector3.one * a.GetFloat(drinkNameHash);
+        drink.localScale = Vector3.one * animator.GetFloat(drinkNameHash);
 	}
 
 	public void CommandUmpire(UmpireAnimations ua)
     {
-        if (a == null)
+        if (animator == null)
             return;
         
-        a.SetInteger(animHash, (int)ua); ;
+        animator.SetInteger(animHash, (int)ua); ;
         // A short timer makes the commanded animation reset to 0 almost at once, after which a new
         // idle wait starts.
         doSomethingTimer = 0.2f;

@@ -109,7 +109,7 @@ namespace BallPlacement
         /// Starts from a random slot and returns the first filled slot found wrapping around, or
         /// false if all 8 are empty.
         /// </summary>
-        internal bool GetRandomShot(ref int a)
+        internal bool GetRandomShot(ref int slot)
         {
             var r = UnityEngine.Random.Range(0,8);
 
@@ -117,7 +117,7 @@ namespace BallPlacement
             {
                 if(this[(i+r)%8]!=null)
                 {
-                    a = (i+r)%8;
+                    slot = (i+r)%8;
                     return true;
                 }
             }

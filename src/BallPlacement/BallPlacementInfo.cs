@@ -265,25 +265,25 @@ namespace BallPlacement
                 }
                 info += ";";
             }
-            int o;
-            int s;
-            for (o = 0; o < 15; o++)
+            int playerRegion;
+            int opponentRegion;
+            for (playerRegion = 0; playerRegion < 15; playerRegion++)
             {
-                for (s = 0; s < 15; s++)
+                for (opponentRegion = 0; opponentRegion < 15; opponentRegion++)
                 {
-                    if (this[o] != null && this[o][s] != null)
+                    if (this[playerRegion] != null && this[playerRegion][opponentRegion] != null)
                     {
                         // Clamped so every value keeps exactly 3 characters for SplitIntoThree.
-                        info += Mathf.Clamp(this[o][s].powershots, 0, 999).ToString("000");
-                        info += Mathf.Clamp((int)(this[o][s].powershotChance * 100), 0, 999).ToString("000");
+                        info += Mathf.Clamp(this[playerRegion][opponentRegion].powershots, 0, 999).ToString("000");
+                        info += Mathf.Clamp((int)(this[playerRegion][opponentRegion].powershotChance * 100), 0, 999).ToString("000");
                         for (i = 0; i < 8; i++)
                         {
-                            if (this[o][s][i] != null)
+                            if (this[playerRegion][opponentRegion][i] != null)
                             {
-                                info += ((this[o][s][i].position.x * 0.5f + 6.5f) / 6.5f * 100f).ToString("000");
-                                info += ((this[o][s][i].position.z * 0.5f + 6.5f) / 6.5f * 100f).ToString("000");
-                                info += ((this[o][s][i].spin.x * 0.5f + 0.5f) * 100f).ToString("000");
-                                info += ((this[o][s][i].spin.y * 0.5f + 0.5f) * 100f).ToString("000");
+                                info += ((this[playerRegion][opponentRegion][i].position.x * 0.5f + 6.5f) / 6.5f * 100f).ToString("000");
+                                info += ((this[playerRegion][opponentRegion][i].position.z * 0.5f + 6.5f) / 6.5f * 100f).ToString("000");
+                                info += ((this[playerRegion][opponentRegion][i].spin.x * 0.5f + 0.5f) * 100f).ToString("000");
+                                info += ((this[playerRegion][opponentRegion][i].spin.y * 0.5f + 0.5f) * 100f).ToString("000");
                             }
                         }
                     }
@@ -303,8 +303,8 @@ namespace BallPlacement
                 return;
             
            int i;
-           int region;
-           int region2;
+           int playerRegion;
+           int opponentRegion;
            int index;
             for (i = 0; i < 10; i++)
             {
@@ -328,18 +328,18 @@ namespace BallPlacement
                 {
                     string[] stuff = SplitIntoThree(data[i]);
                     // Entry 10 + 15*p + o holds player region p, opponent region o.
-                    region = (i - 10) / 15;
-                    region2 = (i - 10) % 15;
-                    if (this[region] == null)
+                    playerRegion = (i - 10) / 15;
+                    opponentRegion = (i - 10) % 15;
+                    if (this[playerRegion] == null)
                     {
-                        this[region] = new PlacementGrid();
+                        this[playerRegion] = new PlacementGrid();
                     }
-                    if (this[region][region2] == null)
+                    if (this[playerRegion][opponentRegion] == null)
                     {
-                        this[region][region2] = new OpponentPosition();
+                        this[playerRegion][opponentRegion] = new OpponentPosition();
                     }
-                    this[region][region2].powershots = int.Parse(stuff[0]);
-                    this[region][region2].powershotChance = (float)int.Parse(stuff[1]) / 100f;
+                    this[playerRegion][opponentRegion].powershots = int.Parse(stuff[0]);
+                    this[playerRegion][opponentRegion].powershotChance = (float)int.Parse(stuff[1]) / 100f;
 
                     for (int j = 0; j < 8; j++)
                     {
@@ -347,9 +347,9 @@ namespace BallPlacement
                         index = j * 4 + 2;
                         if (index + 3 < stuff.Length)
                         {
-                            this[region][region2][j] = new PlacementPosition();
-                            this[region][region2][j].position = Vector3.right * ((((float)int.Parse(stuff[index]) / 100f) * 6.5f - 6.5f) * 2f) + Vector3.forward * ((((float)int.Parse(stuff[index + 1]) / 100f) * 6.5f - 6.5f) * 2f);
-                            this[region][region2][j].spin = new Vector2(((float)int.Parse(stuff[index + 2]) / 100f - 0.5f) * 2f, ((float)int.Parse(stuff[index + 3]) / 100f - 0.5f) * 2f);
+                            this[playerRegion][opponentRegion][j] = new PlacementPosition();
+                            this[playerRegion][opponentRegion][j].position = Vector3.right * ((((float)int.Parse(stuff[index]) / 100f) * 6.5f - 6.5f) * 2f) + Vector3.forward * ((((float)int.Parse(stuff[index + 1]) / 100f) * 6.5f - 6.5f) * 2f);
+                            this[playerRegion][opponentRegion][j].spin = new Vector2(((float)int.Parse(stuff[index + 2]) / 100f - 0.5f) * 2f, ((float)int.Parse(stuff[index + 3]) / 100f - 0.5f) * 2f);
                         }
                         else
                             break;
